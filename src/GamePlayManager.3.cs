@@ -1,0 +1,621 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using DG.Tweening;
+using CodeStage.AntiCheat.Storage;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine.UI;
+using System.Linq;
+using tk2dRuntime.TileMap;
+using tk2dSpriteAnimationCurveUtility;
+using System.Security.Cryptography;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
+using Sfs2X.Requests;
+using Sfs2X.Util;
+using Newtonsoft.Json;
+using System.IO;
+using Sfs2X;
+
+public partial class GamePlayManager : MonoBehaviour
+{
+	/// <summary>
+	/// Resets the table for a new round: three opponents get a name, avatar, frame and stake, then
+	/// the scene takes the colours and trophies of the current level. Ends by calling SetSpeed, so
+	/// anything that speed depends on must already be set above it.
+	/// </summary>
+	public void ColorCheck()
+	{
+		GameVariables.HasPlayed = true;
+
+		upper_CPU_1.gameObject.SetActive(false);
+		upper_CPU_2.gameObject.SetActive(false);
+		upper_CPU_3.gameObject.SetActive(false);
+		upper_Player.gameObject.SetActive(false);
+
+		bool hideBar = ObscuredPrefs.GetBool("HideBar", false);
+		if (hideBar)
+		{
+			bottom_Transform.FindChild("Bottom").localPosition = new Vector3(0f, -1f, 0f);
+		}
+		else
+		{
+			bottom_Transform.FindChild("Bottom").localPosition = new Vector3(0f, 0f, 0f);
+		}
+
+		lastWinner = "None";
+		int numberRandom = 0;
+		int number = 0;
+		List<string> cpu_1Names = new List<string>();
+		List<string> cpu_2Names = new List<string>();
+		List<string> cpu_3Names = new List<string>();
+		List<string> cpu_4Names = new List<string>();
+		List<string> cache_Cpu_Infos = new List<string>();
+
+		// Real opponent entries are used only when at least ten are known; the player's own name
+		// is left out so the player never faces themselves. Below ten, the four localized name
+		// lists are filled instead, and cache_Cpu_Infos stays empty.
+		if (cpu_Infos != null && cpu_Infos.Count >= 10)
+		{
+			for (int i = 0; i < cpu_Infos.Count; i++)
+			{
+				if (cpu_Infos[i].name != GameVariables.gameSave.PlayerName)
+				{
+					cache_Cpu_Infos.Add(cpu_Infos[i].name);
+				}
+			}
+		}
+		else
+		{
+			// Each list asks for the "CPU_n_" entry of the current language, so all four lists
+			// hold the same count of names, one per child of "CPU".
+			for (int i = 0; i < Utilities.TextStringParentCount("CPU"); i++)
+			{
+				cpu_1Names.Add(Utilities.TextString("CPU", "Name_" + (i + 1).ToString(), "CPU_1_" + GameVariables.Language));
+			}
+			for (int i = 0; i < Utilities.TextStringParentCount("CPU"); i++)
+			{
+				cpu_2Names.Add(Utilities.TextString("CPU", "Name_" + (i + 1).ToString(), "CPU_2_" + GameVariables.Language));
+			}
+			for (int i = 0; i < Utilities.TextStringParentCount("CPU"); i++)
+			{
+				cpu_3Names.Add(Utilities.TextString("CPU", "Name_" + (i + 1).ToString(), "CPU_3_" + GameVariables.Language));
+			}
+			for (int i = 0; i < Utilities.TextStringParentCount("CPU"); i++)
+			{
+				cpu_4Names.Add(Utilities.TextString("CPU", "Name_" + (i + 1).ToString(), "CPU_4_" + GameVariables.Language));
+			}
+		}
+
+		// More than three cached names forces case 5 (a real opponent). Otherwise one of the four
+		// localized lists is picked; Random.Range with ints excludes the upper bound, so this
+		// yields 1 to 4.
+		if (cache_Cpu_Infos != null && cache_Cpu_Infos.Count > 3)
+		{
+			numberRandom = 5;
+		}
+		else
+		{
+			numberRandom = UnityEngine.Random.Range(1, 5);
+		}
+
+		switch (numberRandom)
+		{
+			case 1:
+				// If the chosen list is empty, Random.Range(0, 0) returns 0 and the index throws,
+				// so the "CPU" text table must hold at least one name.
+				number = UnityEngine.Random.Range(0, cpu_1Names.Count);
+				cpu_1_Name_Text.text = cpu_1Names[number];
+				// The name is removed so a later seat drawing from the same list can't show it
+				// twice. Removing by value drops only the first match.
+				cpu_1Names.Remove(cpu_1_Name_Text.text);
+
+				// Local opponents all show the same avatar, built from Manager.Original_Texture
+				// with a centred pivot and 100 pixels per unit.
+				Sprite spr = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = spr;
+
+				// The frame key has two forms: a third of the time "S" plus 1 to 10, e.g. "S7";
+				// otherwise a number 1 to 10, an underscore and 1 to 5, e.g. "4_2".
+				int num = UnityEngine.Random.Range(1, 11);
+				int type = UnityEngine.Random.Range(0, 3);
+				string str = string.Empty;
+
+				if (type == 0)
+				{
+					str = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str = num.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), str);
+				break;
+			case 2:
+				number = UnityEngine.Random.Range(0, cpu_2Names.Count);
+				cpu_1_Name_Text.text = cpu_2Names[number];
+				cpu_2Names.Remove(cpu_1_Name_Text.text);
+
+				Sprite spr2 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = spr2;
+
+				int num2 = UnityEngine.Random.Range(1, 11);
+				int type2 = UnityEngine.Random.Range(0, 3);
+				string str2 = string.Empty;
+
+				if (type2 == 0)
+				{
+					str2 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str2 = num2.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), str2);
+				break;
+			case 3:
+				number = UnityEngine.Random.Range(0, cpu_3Names.Count);
+				cpu_1_Name_Text.text = cpu_3Names[number];
+				cpu_3Names.Remove(cpu_1_Name_Text.text);
+
+				Sprite spr3 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = spr3;
+
+				int num3 = UnityEngine.Random.Range(1, 11);
+				int type3 = UnityEngine.Random.Range(0, 3);
+				string str3 = string.Empty;
+
+				if (type3 == 0)
+				{
+					str3 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str3 = num3.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), str3);
+				break;
+			case 4:
+				number = UnityEngine.Random.Range(0, cpu_4Names.Count);
+				cpu_1_Name_Text.text = cpu_4Names[number];
+				cpu_4Names.Remove(cpu_1_Name_Text.text);
+
+				Sprite spr4 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = spr4;
+
+				int num4 = UnityEngine.Random.Range(1, 11);
+				int type4 = UnityEngine.Random.Range(0, 3);
+				string str4 = string.Empty;
+
+				if (type4 == 0)
+				{
+					str4 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str4 = num4.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), str4);
+				break;
+			case 5:
+				// The cached list has more than three entries here, so the draw can't be empty.
+				number = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
+				cpu_1_Name_Text.text = cache_Cpu_Infos[number];
+
+				// The texture from the last real opponent's image is destroyed before a new one
+				// loads, so a texture isn't left behind each round.
+				if (cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().material.mainTexture != null)
+				{
+					Destroy(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().material.mainTexture);
+				}
+
+				// Removing inside the loop shifts later items back one; the entry just after a
+				// match is skipped. Each matching entry is removed so a later seat can't pick that
+				// opponent again.
+				for (int i = 0; i < cpu_Infos.Count; i++)
+				{
+					if (cpu_1_Name_Text.text == cpu_Infos[i].name)
+					{
+						// The image loads at 129 by 129 and the callback goes to
+						// Leaderboard.Self_Obj, so the avatar can show up after this method has
+						// returned.
+						JalreTo.LoadAndCacheImage(cpu_Infos[i].imageURL, Leaderboard.Self_Obj, "LoadUserImage", 129, 129, cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), false);
+						Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), cpu_Infos[i].headFrame);
+						cpu_Infos.Remove(cpu_Infos[i]);
+					}
+				}
+				// Removing the name keeps the count check for the next seat correct: once three or
+				// fewer are left, the next seat falls back to a localized name.
+				cache_Cpu_Infos.Remove(cpu_1_Name_Text.text);
+				break;
+		}
+
+		// Same pick as for seat one, now for seat two, against the shrunken cache.
+		if (cache_Cpu_Infos != null && cache_Cpu_Infos.Count > 3)
+		{
+			numberRandom = 5;
+		}
+		else
+		{
+			numberRandom = UnityEngine.Random.Range(1, 5);
+		}
+
+		switch (numberRandom)
+		{
+			case 1:
+				number = UnityEngine.Random.Range(0, cpu_1Names.Count);
+				cpu_2_Name_Text.text = cpu_1Names[number];
+				cpu_1Names.Remove(cpu_2_Name_Text.text);
+
+				Sprite spr5 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = spr5;
+
+				int num5 = UnityEngine.Random.Range(1, 11);
+				int type5 = UnityEngine.Random.Range(0, 3);
+				string str5 = string.Empty;
+
+				if (type5 == 0)
+				{
+					str5 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str5 = num5.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), str5);
+				break;
+			case 2:
+				number = UnityEngine.Random.Range(0, cpu_2Names.Count);
+				cpu_2_Name_Text.text = cpu_2Names[number];
+				cpu_2Names.Remove(cpu_2_Name_Text.text);
+
+				Sprite spr6 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = spr6;
+
+				int num6 = UnityEngine.Random.Range(1, 11);
+				int type6 = UnityEngine.Random.Range(0, 3);
+				string str6 = string.Empty;
+
+				if (type6 == 0)
+				{
+					str6 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str6 = num6.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), str6);
+				break;
+			case 3:
+				number = UnityEngine.Random.Range(0, cpu_3Names.Count);
+				cpu_2_Name_Text.text = cpu_3Names[number];
+				cpu_3Names.Remove(cpu_2_Name_Text.text);
+
+				Sprite spr7 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = spr7;
+
+				int num7 = UnityEngine.Random.Range(1, 11);
+				int type7 = UnityEngine.Random.Range(0, 3);
+				string str7 = string.Empty;
+
+				if (type7 == 0)
+				{
+					str7 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str7 = num7.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), str7);
+				break;
+			case 4:
+				number = UnityEngine.Random.Range(0, cpu_4Names.Count);
+				cpu_2_Name_Text.text = cpu_4Names[number];
+				cpu_4Names.Remove(cpu_2_Name_Text.text);
+
+				Sprite spr8 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = spr8;
+
+				int num8 = UnityEngine.Random.Range(1, 11);
+				int type8 = UnityEngine.Random.Range(0, 3);
+				string str8 = string.Empty;
+
+				if (type8 == 0)
+				{
+					str8 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str8 = num8.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), str8);
+				break;
+			case 5:
+				number = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
+				cpu_2_Name_Text.text = cache_Cpu_Infos[number];
+				if (cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().material.mainTexture != null)
+				{
+					Destroy(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().material.mainTexture);
+				}
+				for (int i = 0; i < cpu_Infos.Count; i++)
+				{
+					if (cpu_2_Name_Text.text == cpu_Infos[i].name)
+					{
+						JalreTo.LoadAndCacheImage(cpu_Infos[i].imageURL, Leaderboard.Self_Obj, "LoadUserImage", 129, 129, cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), false);
+						Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), cpu_Infos[i].headFrame);
+						cpu_Infos.Remove(cpu_Infos[i]);
+					}
+				}
+				cache_Cpu_Infos.Remove(cpu_2_Name_Text.text);
+				break;
+		}
+
+		// Same pick for seat three. Seats can mix real and localized opponents once the cache
+		// drops to three or fewer.
+		if (cache_Cpu_Infos != null && cache_Cpu_Infos.Count > 3)
+		{
+			numberRandom = 5;
+		}
+		else
+		{
+			numberRandom = UnityEngine.Random.Range(1, 5);
+		}
+
+		switch (numberRandom)
+		{
+			case 1:
+				number = UnityEngine.Random.Range(0, cpu_1Names.Count);
+				cpu_3_Name_Text.text = cpu_1Names[number];
+				cpu_1Names.Remove(cpu_3_Name_Text.text);
+
+				Sprite spr9 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = spr9;
+
+				int num9 = UnityEngine.Random.Range(1, 11);
+				int type9 = UnityEngine.Random.Range(0, 3);
+				string str9 = string.Empty;
+
+				if (type9 == 0)
+				{
+					str9 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str9 = num9.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), str9);
+				break;
+			case 2:
+				number = UnityEngine.Random.Range(0, cpu_2Names.Count);
+				cpu_3_Name_Text.text = cpu_2Names[number];
+				cpu_2Names.Remove(cpu_3_Name_Text.text);
+
+				Sprite spr10 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = spr10;
+
+				int num10 = UnityEngine.Random.Range(1, 11);
+				int type10 = UnityEngine.Random.Range(0, 3);
+				string str10 = string.Empty;
+
+				if (type10 == 0)
+				{
+					str10 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str10 = num10.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), str10);
+				break;
+			case 3:
+				number = UnityEngine.Random.Range(0, cpu_3Names.Count);
+				cpu_3_Name_Text.text = cpu_3Names[number];
+				cpu_3Names.Remove(cpu_3_Name_Text.text);
+
+				Sprite spr11 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = spr11;
+
+				int num11 = UnityEngine.Random.Range(1, 11);
+				int type11 = UnityEngine.Random.Range(0, 3);
+				string str11 = string.Empty;
+
+				if (type11 == 0)
+				{
+					str11 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					str11 = num11.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), str11);
+				break;
+			case 4:
+				number = UnityEngine.Random.Range(0, cpu_4Names.Count);
+				cpu_3_Name_Text.text = cpu_4Names[number];
+				cpu_4Names.Remove(cpu_3_Name_Text.text);
+
+				Sprite spr12 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
+				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = spr12;
+
+				// The steps are the same as in the other seats, but num12 is only drawn in the
+				// branch that uses it.
+				int type12 = UnityEngine.Random.Range(0, 3);
+				string str12 = string.Empty;
+
+				if (type12 == 0)
+				{
+					str12 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+				}
+				else
+				{
+					int num12 = UnityEngine.Random.Range(1, 11);
+					str12 = num12.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+				}
+				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), str12);
+				break;
+			case 5:
+				number = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
+				cpu_3_Name_Text.text = cache_Cpu_Infos[number];
+				if (cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().material.mainTexture != null)
+				{
+					Destroy(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().material.mainTexture);
+				}
+				for (int i = 0; i < cpu_Infos.Count; i++)
+				{
+					if (cpu_3_Name_Text.text == cpu_Infos[i].name)
+					{
+						JalreTo.LoadAndCacheImage(cpu_Infos[i].imageURL, Leaderboard.Self_Obj, "LoadUserImage", 129, 129, cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), false);
+						Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), cpu_Infos[i].headFrame);
+						cpu_Infos.Remove(cpu_Infos[i]);
+					}
+				}
+				cache_Cpu_Infos.Remove(cpu_3_Name_Text.text);
+				break;
+		}
+
+		// Names of 13 or more characters drop from size 35 to 30 so they still fit the name box.
+		if (cpu_1_Name_Text.text.Length >= 13)
+		{
+			cpu_1_Name_Text.fontSize = 30;
+		}
+		else
+		{
+			cpu_1_Name_Text.fontSize = 35;
+		}
+
+		if (cpu_2_Name_Text.text.Length >= 13)
+		{
+			cpu_2_Name_Text.fontSize = 30;
+		}
+		else
+		{
+			cpu_2_Name_Text.fontSize = 35;
+		}
+
+		if (cpu_3_Name_Text.text.Length >= 13)
+		{
+			cpu_3_Name_Text.fontSize = 30;
+		}
+		else
+		{
+			cpu_3_Name_Text.fontSize = 35;
+		}
+
+		// The stake base comes from the current level's condition. Below the last level it is half
+		// that condition; at or past the end of LevelInfos it is twice the last level's condition.
+		// E.g. a condition of 1000 gives a base of 500.
+		double currenciesBasedOnPassedLevels = 0; 
+		if(GameVariables.CurrentLevel < GameVariables.LevelInfos.Length){
+			currenciesBasedOnPassedLevels = (double)GameVariables.LevelInfos[GameVariables.CurrentLevel].condition / 2;
+		}
+		else{
+			// CurrentLevel must be at least 1 here, or the index -1 throws.
+			currenciesBasedOnPassedLevels = (double)GameVariables.LevelInfos[GameVariables.CurrentLevel - 1].condition * 2;
+		}
+		
+		// Stakes run from 10% below to 30% above the base: a base of 500 gives a range of 450 to
+		// 650.
+		double lowValue = currenciesBasedOnPassedLevels - (currenciesBasedOnPassedLevels * 0.1);
+		double highValue = currenciesBasedOnPassedLevels + (currenciesBasedOnPassedLevels * 0.3);
+		// One System.Random, seeded from the clock, gives all three stakes, so they differ from
+		// each other; a new instance per stake made too fast could repeat values.
+		System.Random random = new System.Random();
+		double result = random.NextDouble() * (highValue - lowValue) + lowValue;
+		cpu_1_Currency = (ObscuredDouble)result;
+		// The stake is stored as ObscuredDouble so it isn't held as a plain number in memory, then
+		// passed through NumberLimit before it is shown.
+		cpu_1_Currency = (ObscuredDouble)Utilities.NumberLimit(cpu_1_Currency);
+
+		result = random.NextDouble() * (highValue - lowValue) + lowValue;
+		cpu_2_Currency = (ObscuredDouble)result;
+		cpu_2_Currency = (ObscuredDouble)Utilities.NumberLimit(cpu_2_Currency);
+
+		result = random.NextDouble() * (highValue - lowValue) + lowValue;
+		cpu_3_Currency = (ObscuredDouble)result;
+		cpu_3_Currency = (ObscuredDouble)Utilities.NumberLimit(cpu_3_Currency);
+
+		cpu_1_Currency_Text.text = Utilities.CurrencyType(cpu_1_Currency);
+		cpu_2_Currency_Text.text = Utilities.CurrencyType(cpu_2_Currency);
+		cpu_3_Currency_Text.text = Utilities.CurrencyType(cpu_3_Currency);
+		playerCurrency.text = Utilities.CurrencyType(GameVariables.gameSave.Currency);
+
+		cpu_1_Transform.FindChild("Arrow").gameObject.SetActive(false);
+		cpu_2_Transform.FindChild("Arrow").gameObject.SetActive(false);
+		cpu_3_Transform.FindChild("Arrow").gameObject.SetActive(false);
+		playerCurrency_Transform.FindChild("Arrow").gameObject.SetActive(false);
+
+		// The middle buttons start at zero scale, which leaves them hidden until something scales
+		// them back up.
+		foreach (Transform a in middleButtonsAnim.transform)
+		{
+			a.localScale = Vector3.zero;
+		}
+
+		Color color = Color.white;
+		Color color2 = Color.white;
+		Color color3 = Color.white;
+		Color color4 = Color.white;
+
+		// The curtain colour is fixed at (225, 38, 38) on every level; only the edge sprite
+		// changes with level.
+		color4 = new Color(225f / 255f, 38f / 255f, 38f / 255f, 1f);
+
+		// Trophies by level: none up to 3, the first for 4 to 6, the first and second for 7 and 8,
+		// and only the third from 9 on. Level 0 or below also falls in the first band.
+		if (GameVariables.CurrentLevel <= 3)
+		{
+			first_Transform.gameObject.SetActive(false);
+			second_Transform.gameObject.SetActive(false);
+			third_Transform.gameObject.SetActive(false);
+		}
+		if (GameVariables.CurrentLevel >= 4
+			&& GameVariables.CurrentLevel <= 6)
+		{
+			first_Transform.gameObject.SetActive(true);
+			second_Transform.gameObject.SetActive(false);
+			third_Transform.gameObject.SetActive(false);
+		}
+		if (GameVariables.CurrentLevel >= 7
+			&& GameVariables.CurrentLevel <= 8)
+		{
+			first_Transform.gameObject.SetActive(true);
+			second_Transform.gameObject.SetActive(true);
+			third_Transform.gameObject.SetActive(false);
+		}
+		if (GameVariables.CurrentLevel >= 9)
+		{
+			first_Transform.gameObject.SetActive(false);
+			second_Transform.gameObject.SetActive(false);
+			third_Transform.gameObject.SetActive(true);
+		}
+
+		// Gold curtain edges up to level 6, then the "goldwool" edges.
+		if (GameVariables.CurrentLevel <= 6)
+		{
+			curtain_Transform.FindChild("Left").FindChild("Edge").GetComponent<tk2dSprite>().SetSprite("Curtains_gold");
+			curtain_Transform.FindChild("Right").FindChild("Edge").GetComponent<tk2dSprite>().SetSprite("Curtains_gold");
+		}
+		else
+		{
+			curtain_Transform.FindChild("Left").FindChild("Edge").GetComponent<tk2dSprite>().SetSprite("Curtains_goldwool");
+			curtain_Transform.FindChild("Right").FindChild("Edge").GetComponent<tk2dSprite>().SetSprite("Curtains_goldwool");
+		}
+
+		// ColorSample is indexed by level minus one, with 0 to 255 channels scaled to Unity's 0 to
+		// 1 range. CurrentLevel must be from 1 up to the table's row count, or the lookup throws.
+		// All three colours are the same value.
+		color = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
+		color2 = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
+		color3 = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
+
+		mainBackgroundSprite.color = color;
+		light_Transform.GetComponent<tk2dSprite>().color = color2;
+		foreach (Transform a in corner_Transform)
+		{
+			a.GetComponent<tk2dSprite>().color = color3;
+		}
+		curtain_Transform.FindChild("Left").GetComponent<tk2dSprite>().color = color4;
+		curtain_Transform.FindChild("Right").GetComponent<tk2dSprite>().color = color4;
+		SetSpeed();
+	}
+}

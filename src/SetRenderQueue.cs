@@ -1,0 +1,44 @@
+using UnityEngine;
+
+/// <summary>
+/// Forces this renderer and every descendant into one material render queue so the whole hierarchy
+/// draws at the same point.
+/// </summary>
+[AddComponentMenu("Rendering/SetRenderQueue")]
+public class SetRenderQueue : MonoBehaviour
+{
+    [SerializeField]
+    protected int m_queues = 3000;
+    
+    private void OnPreRender()
+    {
+        GetComponent<MeshRenderer>().sortingOrder = 50;
+        // Renderer.material returns a per-object material instance, so the queue change affects
+        // only this object.
+        GetComponent<Renderer>().material.renderQueue = m_queues;
+        ChildOrder(transform, m_queues);
+    }
+       
+    protected void Awake()
+    {
+        GetComponent<MeshRenderer>().sortingOrder = 50;
+        GetComponent<Renderer>().material.renderQueue = m_queues;
+        ChildOrder(transform, m_queues);
+    }
+
+    protected void OnSpawned()
+    {
+        GetComponent<Renderer>().material.renderQueue = m_queues;
+    }
+    
+    void ChildOrder(Transform root, int order)
+    {        
+        foreach (Transform child in root)
+        {
+            // Every child, at any depth, must carry a Renderer, otherwise GetComponent returns
+            // null and this line throws.
+            child.GetComponent<Renderer>().material.renderQueue = order;
+            ChildOrder(child, order);
+        }
+    }
+}
