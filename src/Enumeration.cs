@@ -73,6 +73,6 @@ public enum ChestState { Default, CanOpen, Opened, Closed }
 public enum Message
 {
     Default, RenameError, Rename, FreeRename, LeaveGame, NoNetwork, FreeQuestChange, GemQuestChange,
-    NoGem, ExchangeCoin, StorageGoldReturn, NoAction, ReturnToBuildingPop, BuyFrame, LavaMob,
+    NoGem, ExchangeCoin, StorageGoldReturn, NoAction, ReturnToBuildingPop, BuyFrame, JalreTo,
     Lobby, LobbyPurchase, Unfriend, LeaveGameplay, NextGame, NextGameAdd, NextLevel, GoToCoin, NotEnoughCoin
 }

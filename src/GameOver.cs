@@ -166,7 +166,7 @@ public class GameOver : MonoBehaviour
 
                     CCCallFunc.Create(Self_Obj,"SetButtons","false"),                       //直接取消按鈕功能，避免提前按到什麼
                     CCEaseBackIn.Create(CCActionTween.Create(0.25f,Self_Obj,"ScaleAnimation",GameOver_Transform,1,0)),//縮小本場景
-                    CCCallFunc.Create(GamePlay.Self_Obj, "SetGameOverMusicActive", "false"),//遊戲結束場景音樂關閉
+                    CCCallFunc.Create(Self_Obj, "SetGameOverMusicActive", "false"),//遊戲結束場景音樂關閉
                     CCCallFunc.Create(Self_Obj, "SetGameOverObject", "false"),              //關閉遊戲結束場景之GameObject
                     CCCallFunc.Create(Self_Obj, "ReturnToMenu", "Returning to Menu"),       //開始回到選單
                     CCCallFunc.Create(Self_Obj, "SetButtons", "true"),                      //開啟按鈕功能

@@ -1,37 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JalreToGamble;
+using static JalreToGamble;
 
 public partial class GamePlayManager : MonoBehaviour
 {
 	public static int currentBetCounts = 0;
-	public static GameObject Self_Obj;
-	public static GameObject Mask_Obj;
-
-	public Transform bottom_Transform;
-	public Transform bottom_Left_Transform;
-	public Transform playerCurrency_Transform;
-	public Transform cpu_1_Transform;
-	public Transform cpu_2_Transform;
-	public Transform cpu_3_Transform;
-	public Transform tableCards_Transform;
-	public tk2dTiledSprite mainBackgroundSprite;
-
-	public Transform light_Transform;
-	public Transform corner_Transform;
-	public Transform curtain_Transform;
-	public Transform first_Transform;
-	public Transform second_Transform;
-	public Transform third_Transform;
-	public AudioSource button_AudioPlayer;
-	public Transform noHand_Transform;
-	public Transform bet_Transform;
-	public GameObject mask_Obj;
-	public Transform playerClearedSprite;
-	public Transform cpu_1_ClearedSprite;
-	public Transform cpu_2_ClearedSprite;
-	public Transform cpu_3_ClearedSprite;
-	public tk2dSprite[] localization_Sprites;
 	
 	// 模擬多少次
 	private int simulationCounts = 7;

@@ -8,15 +8,15 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
-public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
+public class Manager : MonoBehaviour, JalreToGamble.IBehavior
 {
     //IAB PRODUCT ID
-    public const string IAB_ITEM_PILE = "com.example.app.product.gem.pile";
-    public const string IAB_ITEM_POUCH = "com.example.app.product.gem.pouch";
-    public const string IAB_ITEM_BAG = "com.example.app.product.gem.bag";
-    public const string IAB_ITEM_BOX = "com.example.app.product.gem.box";
-    public const string IAB_ITEM_CRATE = "com.example.app.product.gem.crate";
-    public const string IAB_SUBSCRIPTION = "com.example.app.product.vip";
+    public const string IAB_ITEM_PILE = GameVariables.IAB_ITEM_PILE;
+    public const string IAB_ITEM_POUCH = GameVariables.IAB_ITEM_POUCH;
+    public const string IAB_ITEM_BAG = GameVariables.IAB_ITEM_BAG;
+    public const string IAB_ITEM_BOX = GameVariables.IAB_ITEM_BOX;
+    public const string IAB_ITEM_CRATE = GameVariables.IAB_ITEM_CRATE;
+    public const string IAB_SUBSCRIPTION = GameVariables.IAB_SUBSCRIPTION;
 
     public SpriteRenderer profile_Sprite;
     public static SpriteRenderer Profile_Sprite;
@@ -65,46 +65,46 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
                 // Every threshold already reached is reported again on each game played. The
                 // platform call is made for each of them, not only for the one just crossed.
-                if (LavaMob.IsLoginPlatform())
+                if (JalreTo.IsLoginPlatform())
                 {
                     if (GameVariables.gameSave.Achievement_Played >= 1)
                     {
-                        LavaMob.ReportProgress("ACHIEVEMENT_ID_1_TIME_PLAYED");
+                        JalreTo.ReportProgress("ACHIEVEMENT_ID_1_TIME_PLAYED");
                     }
 
                     if (GameVariables.gameSave.Achievement_Played >= 10)
                     {
-                        LavaMob.ReportProgress("ACHIEVEMENT_ID_10_TIME_PLAYED");
+                        JalreTo.ReportProgress("ACHIEVEMENT_ID_10_TIME_PLAYED");
                     }
 
                     if (GameVariables.gameSave.Achievement_Played >= 50)
                     {
-                        LavaMob.ReportProgress("ACHIEVEMENT_ID_50_TIME_PLAYED");
+                        JalreTo.ReportProgress("ACHIEVEMENT_ID_50_TIME_PLAYED");
                     }
 
                     if (GameVariables.gameSave.Achievement_Played >= 100)
                     {
-                        LavaMob.ReportProgress("ACHIEVEMENT_ID_100_TIME_PLAYED");
+                        JalreTo.ReportProgress("ACHIEVEMENT_ID_100_TIME_PLAYED");
                     }
 
                     if (GameVariables.gameSave.Achievement_Played >= 500)
                     {
-                        LavaMob.ReportProgress("ACHIEVEMENT_ID_500_TIME_PLAYED");
+                        JalreTo.ReportProgress("ACHIEVEMENT_ID_500_TIME_PLAYED");
                     }
 
                     if (GameVariables.gameSave.Achievement_Played >= 1000)
                     {
-                        LavaMob.ReportProgress("ACHIEVEMENT_ID_1000_TIME_PLAYED");
+                        JalreTo.ReportProgress("ACHIEVEMENT_ID_1000_TIME_PLAYED");
                     }
 
                     if (GameVariables.gameSave.Achievement_Played >= 5000)
                     {
-                        LavaMob.ReportProgress("ACHIEVEMENT_ID_5000_TIME_PLAYED");
+                        JalreTo.ReportProgress("ACHIEVEMENT_ID_5000_TIME_PLAYED");
                     }
 
                     if (GameVariables.gameSave.Achievement_Played >= 10000)
                     {
-                        LavaMob.ReportProgress("ACHIEVEMENT_ID_10000_TIME_PLAYED");
+                        JalreTo.ReportProgress("ACHIEVEMENT_ID_10000_TIME_PLAYED");
                     }
                 }
                 break;
@@ -288,7 +288,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
     private void Login()
     {
         Loading.LoadingAnimation(true);
-        LavaMobGamble.Login(this, gameObject, "OnLogin");
+        JalreToGamble.Login(this, gameObject, "OnLogin");
     }
 
     private void Initilization()
@@ -326,13 +326,13 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
     private void LoadSave(string message)
     {
-        LavaMob.DebugLog(message);
+        JalreTo.DebugLog(message);
 
         // An empty or "{}" save is skipped, so a fresh install keeps the defaults already in
         // gameSave.
-        if (!string.IsNullOrEmpty(LavaMob.GetGameData()) && !LavaMob.GetGameData().Equals("{}"))
+        if (!string.IsNullOrEmpty(JalreTo.GetGameData()) && !JalreTo.GetGameData().Equals("{}"))
         {
-            object list = JSON.JsonDecode(LavaMob.GetGameData());
+            object list = JSON.JsonDecode(JalreTo.GetGameData());
             Utilities.LoadSave(list);
         }
 
@@ -343,19 +343,19 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
     private void AssignName(string message)
     {
-        LavaMob.DebugLog(message);
+        JalreTo.DebugLog(message);
 
         // A name is picked only on the first run. The platform account name is preferred and is
         // also uploaded; next comes the stored user name, and "Player" is the fallback. The flag
         // is cleared even when the fallback is used.
         if (GameVariables.gameSave.IsFirstTime)
         {
-            if (LavaMob.HasNetwork())
+            if (JalreTo.HasNetwork())
             {
-                if (LavaMob.GetPlatformUser() != null &&
-                    !string.IsNullOrEmpty(LavaMob.GetPlatformUser().name))
+                if (JalreTo.GetPlatformUser() != null &&
+                    !string.IsNullOrEmpty(JalreTo.GetPlatformUser().name))
                 {
-                    string playerName = LavaMob.GetPlatformUser().name;
+                    string playerName = JalreTo.GetPlatformUser().name;
 
                     var playerNameByte = Encoding.UTF8.GetBytes(playerName);
                     // Characters are cut from the end until the UTF-8 form fits in 15 bytes. A
@@ -368,21 +368,21 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
                     }
 
                     GameVariables.gameSave.PlayerName = playerName;
-                    LavaMob.UploadUserName(GameVariables.gameSave.PlayerName, gameObject, string.Empty,
+                    JalreTo.UploadUserName(GameVariables.gameSave.PlayerName, gameObject, string.Empty,
                         string.Empty);
                 }
-                else if (LavaMob.GetUserName() != null && LavaMob.GetUserName() != String.Empty)
+                else if (JalreTo.GetUserName() != null && JalreTo.GetUserName() != String.Empty)
                 {
-                    GameVariables.gameSave.PlayerName = LavaMob.GetUserName();
+                    GameVariables.gameSave.PlayerName = JalreTo.GetUserName();
                 }
                 else
                 {
                     GameVariables.gameSave.PlayerName = "Player";
                 }
             }
-            else if (LavaMob.GetUserName() != null && LavaMob.GetUserName() != String.Empty)
+            else if (JalreTo.GetUserName() != null && JalreTo.GetUserName() != String.Empty)
             {
-                GameVariables.gameSave.PlayerName = LavaMob.GetUserName();
+                GameVariables.gameSave.PlayerName = JalreTo.GetUserName();
             }
             else
             {
@@ -395,11 +395,11 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
     private void LoadProfileImage(string message)
     {
-        LavaMob.DebugLog(message);
+        JalreTo.DebugLog(message);
 
-        if (LavaMob.GetPlatformUser() != null && !string.IsNullOrEmpty(LavaMob.GetPlatformUser().imgUrl))
+        if (JalreTo.GetPlatformUser() != null && !string.IsNullOrEmpty(JalreTo.GetPlatformUser().imgUrl))
         {
-            LavaMob.LoadAndCacheImage(LavaMob.GetPlatformUser().imgUrl, gameObject, "OnLoadProfileImage", 129, 129,
+            JalreTo.LoadAndCacheImage(JalreTo.GetPlatformUser().imgUrl, gameObject, "OnLoadProfileImage", 129, 129,
                 profile_Sprite);
         }
         else
@@ -413,7 +413,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
     private void LoadHistoryData(string message)
     {
-        LavaMob.DebugLog(message);
+        JalreTo.DebugLog(message);
         GameVariables.HistoryData = new List<Hashtable>();
 
         for (var i = 0; i < GameVariables.gameSave.gameHistory.Length; i++)
@@ -428,7 +428,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
     private void LoadAvatarFrame(string message)
     {
-        LavaMob.DebugLog(message);
+        JalreTo.DebugLog(message);
 
         // The first ten frames always get level 0, and every level is rewritten on each load, so
         // whatever levels are stored in the save are replaced here.
@@ -455,7 +455,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
     private void LoadInGameItems(string message)
     {
-        LavaMob.DebugLog(message);
+        JalreTo.DebugLog(message);
 
         if (GameVariables.gameSave.expDoubleTime > 0)
         {
@@ -492,9 +492,9 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
     private void QueryIAB(string message)
     {
-        LavaMob.DebugLog(message);
+        JalreTo.DebugLog(message);
 
-        LavaMob.QueryItems(gameObject, "OnQueryItems", IAB_ITEM_PILE, IAB_ITEM_POUCH, IAB_ITEM_BAG, IAB_ITEM_BOX,
+        JalreTo.QueryItems(gameObject, "OnQueryItems", IAB_ITEM_PILE, IAB_ITEM_POUCH, IAB_ITEM_BAG, IAB_ITEM_BOX,
             IAB_ITEM_CRATE);
     }
 
@@ -522,7 +522,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
         }
 
         // A lastPurchase outside 0–4 falls back to the pile product.
-        LavaMob.PurchaseItem(Purchase.Self_Obj, "OnPurchaseItem", purchaseItem);
+        JalreTo.PurchaseItem(Purchase.Self_Obj, "OnPurchaseItem", purchaseItem);
     }
 
     //回來 - 成功登入
@@ -536,7 +536,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
         {
             // A failed login is retried right away and with no limit. Initialization starts only
             // after a successful login.
-            LavaMobGamble.Login(this, gameObject, "OnLogin");
+            JalreToGamble.Login(this, gameObject, "OnLogin");
         }
     }
 
@@ -608,7 +608,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
     private void EditorFunction(string message)
     {
-        LavaMob.DebugLog("this is editor");
+        JalreTo.DebugLog("this is editor");
 
         Loading.LoadingAnimation(false);
 
@@ -685,7 +685,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
                 {
                     GameVariables.IsVIP = false;
                     GameVariables.gameSave.vipExpirationDate = 0;
-                    LavaMob.QuerySubscription(Purchase.Self_Obj, "OnQuerySubscription", IAB_SUBSCRIPTION);
+                    JalreTo.QuerySubscription(Purchase.Self_Obj, "OnQuerySubscription", IAB_SUBSCRIPTION);
                 }
             }
         }
@@ -698,7 +698,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
         PopUpListener = listener;
         PopUpCallBack = callBack;
 
-        Utilities.Message(message, buttons, Message.LavaMob);
+        Utilities.Message(message, buttons, Message.JalreTo);
         Loading.LoadingAnimation(false);
     }
 
@@ -731,24 +731,24 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
                     // The ids cancelled here must match the ids registered when focus is lost
                     // ("3000" chest, "4000" same-day sign-in, "4001" repeating sign-in), or stale
                     // reminders stay queued.
-                    LavaMob.CancelNotification("3000");
-                    LavaMob.CancelNotification("4000");
-                    LavaMob.CancelNotification("4001");
+                    JalreTo.CancelNotification("3000");
+                    JalreTo.CancelNotification("4000");
+                    JalreTo.CancelNotification("4001");
                 }
             }
             else
             {
                 if (Application.platform == RuntimePlatform.Android)
                 {
-                    if (LavaMobGamble.TreasureCooldown > 0)
+                    if (JalreToGamble.TreasureCooldown > 0)
                     {
-                        LavaMob.RegisterNotification("3000", "icon",
+                        JalreTo.RegisterNotification("3000", "icon",
                             Utilities.TextString("Others", "Game", GameVariables.Language),
                             Utilities.TextString("Notification", "Chest", GameVariables.Language),
-                            (int) LavaMobGamble.GetReceivableCoolDown());
+                            (int) JalreToGamble.GetReceivableCoolDown());
                     }
 
-                    if (!LavaMobGamble.IsSignInToday)
+                    if (!JalreToGamble.IsSignInToday)
                     {
                         // 19:00 today. The reminder is only registered while that time is still
                         // ahead; after 19:00 the delay would be zero or negative and nothing is
@@ -758,7 +758,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
                         if (timecrap.TotalSeconds > 0)
                         {
-                            LavaMob.RegisterNotification("4000", "icon",
+                            JalreTo.RegisterNotification("4000", "icon",
                                 Utilities.TextString("Others", "Game", GameVariables.Language),
                                 Utilities.TextString("Notification", "SignIn", GameVariables.Language),
                                 (int) timecrap.TotalSeconds);
@@ -767,7 +767,7 @@ public class Manager : MonoBehaviour, LavaMobGamble.IBehavior
 
                     var repeat = DateTime.Today.AddHours(43);
                     var even = repeat.Subtract(DateTime.Now);
-                    LavaMob.RegisterNotification("4001", "icon",
+                    JalreTo.RegisterNotification("4001", "icon",
                         Utilities.TextString("Others", "Game", GameVariables.Language),
                         Utilities.TextString("Notification", "SignIn", GameVariables.Language),
                         (int) even.TotalSeconds, 86400);

@@ -1,5 +1,5 @@
 using UnityEngine;
-using JalreToGamble.Ranking;
+using static JalreToGamble.Ranking;
 
 /// <summary>
 /// Leaderboard pop-up for one opponent. Other scripts reach it only through the static fields, so

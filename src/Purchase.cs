@@ -997,6 +997,27 @@ public class Purchase : MonoBehaviour
         Utilities.SetScene(Scene.Purchase, Self_Obj);
     }
 
+    /// <summary>
+    /// The out-animation hides the page being left, as the in-animation showed it (Transition_In).
+    /// </summary>
+    private void SetPurchaseObject(string value)
+    {
+        switch (Purchase_Page)
+        {
+            case Page.Main:
+                SetMainObject(value);
+                break;
+            case Page.Diamond:
+                SetDiamondObject(value);
+                break;
+            case Page.Coin:
+                SetCoinObject(value);
+                break;
+            case Page.AvatarFrame:
+                SetAvatarFrameObject(value);
+                break;
+        }
+    }
     private void SetMainObject(string value)
     {
         bool paras = Utilities.LoadBool(value, false);
