@@ -6,7 +6,8 @@
 // Trees are written as  name[:kind+kind][@x,y[,z]][(children)]  with siblings separated by spaces.
 // Kinds: text (TextMesh), tk (tk2dTextMesh), sprite/sliced/clipped/tiled (tk2d sprites), button
 // (BoxCollider + tk2dButton), collider, avatar (SpriteRenderer with front_Frame and back_Frame), anim
-// (Animation), queue (SetRenderQueue), hit (a gameplay button the touch ray hits), off (inactive).
+// (Animation), queue (SetRenderQueue), order (ChangeTextOrder), shader (ChangeTextRenderer), fade
+// (TransparencyAnimation), hit (a gameplay button the touch ray hits), off (inactive).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -172,7 +173,7 @@ static class Scenes
         // Leaderboard_Info closes it. The tabs show "<name>_Press" and their "Back" when chosen.
         Tree(lb.leaderboard_Obj.transform, "opponent_Obj:off(opponent_Transform(Leaderboard_Info:button@0,0,-1 Photo:avatar Name:text Level:text " +
             "WinRate:text btn_Opponent:button+sprite@0,-0.7,-1)) leaderboard_Transform(btn_Coin:button+sprite(Coin:text Back) " +
-            "btn_All_Level:button+sprite(Level:text Back) SelfStat List)");
+            "btn_All_Level:button+sprite(Level:text Back) SelfStat(Name:text+shader(Shadow:text) Rank:text+shader(Shadow:text) Value:text+shader(Shadow:text)) List)");
         Transform o = At(lb.leaderboard_Obj.transform, "opponent_Obj/opponent_Transform"), p = At(lb.leaderboard_Obj.transform, "leaderboard_Transform");
         At<BoxCollider>(o, "Leaderboard_Info").size = new Vector3(3, 2, 1);
         lb.opponent_Obj = o.parent.gameObject; lb.opponent_Transform = o; lb.opponent_Sprite = At<SpriteRenderer>(o, "Photo");
@@ -181,6 +182,9 @@ static class Scenes
         lb.leaderboard_Transform = p; lb.button_Transforms = new[] { At(p, "btn_Coin"), At(p, "btn_All_Level") };
         lb.selfStat_Transform = At(p, "SelfStat"); lb.leaderboardListParent_Transform = At(p, "List");
         lb.buttons = Take();
+        // The flags: "default" (id 0, an unknown country) and the country codes the server gives.
+        lb.sprite_Data = Tree(lb.transform, "Countries").gameObject.AddComponent<tk2dSpriteCollectionData>();
+        lb.sprite_Data.spriteDefinitions = "default tw hk mo cn sg my jp kr th ph id vn us ca gb au".Split(' ').Select(n => new tk2dSpriteDefinition { name = n }).ToArray();
     }
 
     static void Opponent()
@@ -196,13 +200,16 @@ static class Scenes
     {
         SignIn s = Root<SignIn>("SignIn");
         s.signIn_Obj = Page(s, "signIn_Obj");
-        s.signIn_Transform = Tree(s.signIn_Obj.transform, "signIn_Transform(Notice:text SevenDays(List) ThirtyDays(List) btn_Exit:button)");
+        s.signIn_Transform = Tree(s.signIn_Obj.transform, "signIn_Transform(Title:text Notice:text Reminder_1:text Reminder_2:text SevenDays(List) ThirtyDays(List) btn_Exit:button)");
         s.notice_TextMeshes = new[] { At<TextMesh>(s.signIn_Transform, "Notice") };
+        s.title_TextMeshes = new[] { At<TextMesh>(s.signIn_Transform, "Title") };
+        s.reminder_1_TextMesh = At<TextMesh>(s.signIn_Transform, "Reminder_1"); s.reminder_2_TextMesh = At<TextMesh>(s.signIn_Transform, "Reminder_2");
         s.sevenDay_Transform = At(s.signIn_Transform, "SevenDays");
         s.thirtyDay_Transform = At(s.signIn_Transform, "ThirtyDays");
-        // Cells "1".."N", each with its own btn_On (only today's is shown); days 1, 7 and 30 keep
-        // their gem reward text, the others show the stage's coins.
-        const string cell = "(sign_A_:sprite sign_a_:sprite sign_B_:sprite sign_b_:sprite Value:tk Title:text Check Arrow:sprite btn_On:button)";
+        // Cells "1".."N", each with its own btn_On (only today's is shown, so only its
+        // TransparencyAnimation runs: today's sign sprites "on"); days 1, 7 and 30 keep their gem
+        // reward text, the others show the stage's coins.
+        const string cell = "(sign_A_:sprite sign_a_:sprite sign_B_:sprite sign_b_:sprite Value:tk Title:text Check Arrow:sprite btn_On:button+sprite+fade)";
         foreach (Transform cal in new[] { s.sevenDay_Transform, s.thirtyDay_Transform })
         {
             Transform list = At(cal, "List");
@@ -219,7 +226,7 @@ static class Scenes
         t.main_Obj = Page(t, "main_Obj"); t.coin_Obj = Page(t, "coin_Obj"); t.diamond_Obj = Page(t, "diamond_Obj"); t.howToPlay_Obj = Page(t, "howToPlay_Obj");
         t.main_Transform = Tree(t.main_Obj.transform, "main_Transform(btn_Coin:button btn_Diamond:button btn_HowToPlay:button)");
         // Cards are named by their Daily text keys; each leads to its source.
-        const string card = "(Title:text Content:text";
+        const string card = "(Title:text+order(Outline:text) Content:text+order(Outline:text)";
         t.coin_Transform = Tree(t.coin_Obj.transform, "coin_Transform(Coin_1" + card + " btn_GoToExchange:button) Coin_2" + card + " btn_GoToSignIn:button) " +
             "Coin_3" + card + " btn_GoToQuest:button) Coin_4" + card + " btn_GoToChest:button) btn_Exit:button)");
         t.diamond_Transform = Tree(t.diamond_Obj.transform, "diamond_Transform(Diamond_1" + card + " btn_GoToPurchase:button) Diamond_2" + card +
@@ -227,7 +234,7 @@ static class Scenes
         t.coin_Transforms = Kids(t.coin_Transform).Where(c => c.name.StartsWith("Coin_")).ToArray();
         t.diamond_Transforms = Kids(t.diamond_Transform).Where(c => c.name.StartsWith("Diamond_")).ToArray();
         t.howToPlay_Transform = Tree(t.howToPlay_Obj.transform, "howToPlay_Transform(Title:text tutorial_Transform(Rules:text) btn_Exit:button)");
-        t.tutorialTitle_TextMesh = At<TextMesh>(t.howToPlay_Transform, "Title");
+        t.tutorialTitle_TextMesh = At<TextMesh>(t.howToPlay_Transform, "Title"); t.tutorial_Transform = At(t.howToPlay_Transform, "tutorial_Transform");
         t.tutorial_TextMesh = At<TextMesh>(t.howToPlay_Transform, "tutorial_Transform/Rules");
         t.buttons = Take();
     }
@@ -268,7 +275,7 @@ static class Scenes
         pu.avatarFrame_Transform = Tree(pu.avatarFrame_Obj.transform, "avatarFrame_Transform(List Pages@0,-2.8(" +
             string.Join(" ", Enumerable.Range(1, 12).Select(i => i + ":sprite")) + "))");
         pu.avatarFrameParent_Transform = At(pu.avatarFrame_Transform, "List");
-        pu.avatarFrameParent_Transform.localScale = new Vector3(0.8f, 0.8f, 1);
+        pu.avatarFrame_Obj.transform.localScale = new Vector3(0.8f, 0.8f, 1);
         pu.page_Transform = At(pu.avatarFrame_Transform, "Pages");
         pu.buttons = Take();
     }
@@ -401,8 +408,17 @@ static class Scenes
             " Reward(Text Congrat Value) Gem:off:anim Buttons@0,0.6(btn_Next:button@-1.5,-3.4 btn_ScreenShot:button@1.5,-3.4 btn_Sure:button@4,-3.4)) " +
             "Player_Lines" + lines + " CPU_1_Lines" + lines + " CPU_2_Lines" + lines + " CPU_3_Lines" + lines);
         Transform r = go.gameOver_Transform = At(page, "gameOver_Transform");
+        // The winner's banner (placed over the winner's column), faded by its clip through Transparency.
+        m.win_Transform = Tree(m.transform, "win_Transform:off:anim(Frame:sprite Ribbon:sprite Text:sprite)");
+        Transparency banner = Script<Transparency>(m.win_Transform.gameObject);
+        banner.frameSprite = At<tk2dSprite>(m.win_Transform, "Frame"); banner.ribbonSprite = At<tk2dSprite>(m.win_Transform, "Ribbon");
+        banner.textSprite = At<tk2dSprite>(m.win_Transform, "Text"); banner.alphaValue = 1;
         go.end_Transform = At(page, "end_Transform");
         m.player_Transform = At(r, "Player"); m.cpu_1_Transform = At(r, "CPU_1"); m.cpu_2_Transform = At(r, "CPU_2"); m.cpu_3_Transform = At(r, "CPU_3");
+        // TextCheck collapses the slots; the seat's GameOver_Loser_In clip opens them again.
+        var rowsIn = new AnimationClip { name = "GameOver_Loser_In" };
+        for (int i = 1; i <= 6; i++) { rowsIn.SetCurve("" + i, typeof(Transform), "localScale.x", AnimationCurve.Linear(0, 0, 0.5f, 1)); rowsIn.SetCurve("" + i, typeof(Transform), "localScale.y", AnimationCurve.Linear(0, 0, 0.5f, 1)); }
+        foreach (Transform seat in new[] { m.player_Transform, m.cpu_1_Transform, m.cpu_2_Transform, m.cpu_3_Transform }) seat.GetComponent<Animation>().AddClip(rowsIn, rowsIn.name);
         m.player_Line_Obj = Obj(page, "Player_Lines"); m.cpu_1_Obj = Obj(page, "CPU_1_Lines"); m.cpu_2_Obj = Obj(page, "CPU_2_Lines"); m.cpu_3_Obj = Obj(page, "CPU_3_Lines");
         m.rewardTransform = At(r, "Reward"); m.gem_Obj = Obj(r, "Gem"); m.gem_Anim = m.gem_Obj.GetComponent<Animation>();
         m.nextTransform = At(r, "Buttons/btn_Next"); m.screenShotTransform = At(r, "Buttons/btn_ScreenShot");
@@ -602,6 +618,13 @@ static class Scenes
             case "anim": go.AddComponent<Animation>(); break;
             case "collider": go.AddComponent<BoxCollider>(); break;
             case "queue": Script<SetRenderQueue>(go); break;
+            case "order": Script<ChangeTextOrder>(go); break;
+            case "shader":
+                Script<ChangeTextRenderer>(go).textShader = Shader.Find("GUI/Text Shader");
+                go.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Font" };
+                break;
+            // Animated in Unity by the sign-in cell's clips; at rest fully opaque, showing "on".
+            case "fade": Script<TransparencyAnimation>(go).alphaValue = 1; break;
             case "button":
                 go.AddComponent<BoxCollider>();
                 made.Add(go.AddComponent<tk2dButton>());

@@ -1937,7 +1937,7 @@ public class Alliance : MonoBehaviour
                                         }
                                         else
                                         {
-                                            JalreTo.SubscribeItem(Manager.Self_Obj, "onSubscribeItem", "com.calvinex.funbigtwo.product.vip");
+                                            JalreTo.SubscribeItem(Purchase.Self_Obj, "OnSubscribeItem", "com.calvinex.funbigtwo.product.vip");
                                         }
                                     }
                                     else

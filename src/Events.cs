@@ -92,6 +92,7 @@ public class Events : MonoBehaviour
     #region Initialization
     void Initialization(string message = null)
     {
+        SetDefaultSprite();
         // The event and country textures are loaded before anything else; OnEventsTextureLoaded
         // then starts the online queries that lead to Transition_In.
         object[] textureParas = new object[] { new Material[][] { GameMaterials.Event_Materials, GameMaterials.Country_Materials }, new string[] { "Event", "Countries" }, Self_Obj, "OnEventsTextureLoaded" };
@@ -441,8 +442,7 @@ public class Events : MonoBehaviour
         ChangeTextAndColor(selfText.FindChild("Name"), string.Empty, light_Color, dark_Color);
         ChangeTextAndColor(selfText.FindChild("Rank"), string.Empty, light_Color, dark_Color);
         ChangeTextAndColor(selfText.FindChild("Value"), string.Empty, light_Color, dark_Color);
-        // The rows are built from the static Ranking, not from the tempRanking argument, so
-        // Ranking must already hold the list for the page being shown.
+        Ranking = tempRanking;
         if (Ranking.rankingDatas != null && Ranking.rankingDatas.Length > 0)
         {
             int entryCounter = Ranking.rankingDatas.Length;
@@ -1040,17 +1040,7 @@ public class Events : MonoBehaviour
             // MainPage read these later to decide whether the claim button shows.
             HasEvent02RewardReceived = JalreToGamble.IsEvent02RewardReceived();
             Event02RewardGem = JalreToGamble.GetEvent02RewardGem();
-
-            // This repeats the check above, so while the competition is running Event_Counts goes
-            // up twice and the join request is sent twice.
-            if (JalreToGamble.GetEvent02StartRemain() <= 0f && JalreToGamble.GetEvent02EndRemain() > 0f)
-            {
-                GameVariables.Event_Counts++;
-                if (JalreToGamble.GetEvent02State() == "started")
-                {
-                    JalreToGamble.JoinEvent02(Manager.Manager_Static, gameObject, "OnJoinEvent02", GameVariables.ErrorCodes);
-                }
-            }
+            Ranking = JalreToGamble.GetEvent02Ranking();
 
             Transition_In();
         }
@@ -1195,7 +1185,7 @@ public class Events : MonoBehaviour
                     // gets a message instead of starting the game.
                     if (GameVariables.gameSave.Currency < 5000)
                     {
-                        Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_COIN", GameVariables.Language), new string[] { "Close", "GoLook" }, Message.NoAction);
+                        Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_COIN", GameVariables.Language), new string[] { "Close", "GoLook" }, Message.GoToCoin);
                     }
                     else
                     {

@@ -516,6 +516,7 @@ public class Menu : MonoBehaviour
 				JalreTo.ShowOfferWall (Manager.Self_Obj, "OnMissionWallBack");
 				break;
 			case DAILY_BUTTON:
+				Tutorial.Destination_Page = Page.Main;
 				Utilities.ChangeScene (Tutorial.Self_Obj, "Initialization");
 				break;
 			case HOME_BUTTON:

@@ -421,10 +421,10 @@ public class PopUp : MonoBehaviour
                 GameOver.Self_Obj.SendMessage("NewGame");
                 break;
             case Message.NextLevel:
+                GameVariables.CurrentLevel++;
                 GamePlayManager.Self_Obj.SendMessage("ColorCheck");
                 GameOverManager.HasAddedBet = false;
                 GamePlayManager.currentBetCounts = 0;
-                GameVariables.CurrentLevel++;
                 GameOver.Self_Obj.SendMessage("NewGame");
                 break;
             case Message.GoToCoin:

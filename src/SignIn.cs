@@ -47,6 +47,7 @@ public class SignIn : MonoBehaviour {
     }
     //--------------------------------------------------------------------------
     void Initialization(string message = null) {
+         SetLanguageText();
          // Texture loading calls back OnSignInTextureLoaded on this object, and that callback
          // starts the online query.
          object[] paras = { new Material[][] { GameMaterials.SignIn_Materials }, new string[] { "SignIn" }, Self_Obj, "OnSignInTextureLoaded" };

@@ -99,10 +99,11 @@ public static class Utilities
         return result;
     }
 
-    /// <summary>A whole number with thousands separators, e.g. 12345.6 gives "12,346".</summary>
+    /// <summary>A whole number with thousands separators and no sign, e.g. 12345.6 and -12345.6
+    /// give "12,346": the callers put "+" or "-" in front themselves.</summary>
     public static string CurrencyType(double value)
     {
-        return value.ToString("N0", CultureInfo.InvariantCulture);
+        return Math.Abs(value).ToString("N0", CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -200,7 +200,7 @@ public static partial class JalreTo
     // ---- ads, offer wall, lobby messages: nothing offered ----
     public static void InitOfferWall() { }
     public static int GetOfferCount() { return 0; }
-    public static void ShowOfferWall(GameObject target, string callback) { Answer(target, callback, 0); }
+    public static void ShowOfferWall(GameObject target, string callback) { Record("offer wall"); Answer(target, callback, 0); }
     public static void ShowAd() { }
     public static void GetLobbyPopupMessage(GameObject target, string callback, bool hasPlayed)
     {

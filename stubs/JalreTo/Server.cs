@@ -32,7 +32,7 @@ public static partial class JalreToGamble
     static readonly double[] OtherBuilding = { 0, 1, 3000, 900, 10 };
     const int MaxBuildingLevel = 10;
     const int MaxFriendship = 100, FriendshipStep = 10;      // an upgrade costs 10 gems per step reached
-    const double ChestSeconds = 4 * 3600;                    // a chest fills to its capacity in this time
+    const double ChestSeconds = 4 * 3600, AlliesToFill = 10; // chest cooldown; allies' shares that fill it in that time
     const int Event01Gems = 5;                               // per game won in the free-gem hour
     static readonly int[] Event02Gems = { 100, 50, 30, 10 }; // ranks 1, 2, 3, 4-10
     const int Event02JoinedGems = 5;                         // any other rank
@@ -93,7 +93,7 @@ public static partial class JalreToGamble
             if (state != null) return state;
             try { if (File.Exists(ServerFile)) state = JsonConvert.DeserializeObject<State>(File.ReadAllText(ServerFile)); }
             catch (JsonException e) { JalreTo.DebugLog("[JalreTo] " + ServerFile + ": " + e.Message); }
-            if (state == null) state = new State { GoldAt = Now.AddSeconds(-ChestSeconds), GemAt = Now.AddSeconds(-ChestSeconds) };
+            if (state == null) state = new State();
             ReadUsers();
             return state;
         }
@@ -154,23 +154,27 @@ public static partial class JalreToGamble
         Reply(target, callback, error, null);
     }
 
-    /// A call that the game has paid for (or that pays out): its trade is recorded on the device
-    /// before it is sent and settled when the answer arrives, so AccomplishTrade can tell later
-    /// whether it was carried out (isDone) or must be refunded. A payout that fails leaves no trade.
+    /// A call that the game has paid for (or that pays out): its trade is recorded and settled when
+    /// the answer arrives, so AccomplishTrade can tell later whether it was carried out (isDone) or
+    /// must be refunded. The request reaches the server on the next frame (not done if the network
+    /// is gone by then), its answer a frame later. A payout that fails leaves no trade.
     static void Paid(GameObject target, string callback, Trade type, string key, string userData, Func<TradeRecord, string> work)
     {
         var trade = new TradeRecord { Type = type, Key = key ?? string.Empty, UserData = string.IsNullOrEmpty(userData) ? "{}" : userData };
         bool payout = type == Trade.GainGold || type == Trade.GainGem;
-        string error = "-200";
-        if (JalreTo.StandIn.Network)
+        Engine.NextFrame(() =>
         {
-            ReadUsers();
-            error = TradePending(type, trade.Key) ? "building_upgrade_2" : work(trade);
-            trade.Done = error == null;
-        }
-        if (!payout || error == null) S.Trades.Add(trade);
-        Save();
-        Reply(target, callback, error, () => S.Trades.Remove(trade));
+            string error = "-200";
+            if (JalreTo.StandIn.Network)
+            {
+                ReadUsers();
+                error = TradePending(type, trade.Key) ? "building_upgrade_2" : work(trade);
+                trade.Done = error == null;
+            }
+            if (!payout || error == null) S.Trades.Add(trade);
+            Save();
+            Reply(target, callback, error, () => S.Trades.Remove(trade));
+        });
     }
 
     static bool TradePending(Trade type, string key)
@@ -253,6 +257,7 @@ public static partial class JalreToGamble
         return l;
     }
 
+    /// Ten known users; with fewer known, BackgroundQuery asks again every few frames (it refills below ten).
     static void PickRandomUsers()
     {
         randomUsers = Shuffled(users.Where(u => u.uid != JalreTo.GetUID())).Take(10)
@@ -312,10 +317,16 @@ public static partial class JalreToGamble
 
     static string RemoveAlly(string uid) { return S.Allies.Remove(uid) ? null : "alliance_remove_1"; }
 
-    // ---- chests: each fills to its capacity over ChestSeconds after it was last emptied ----
+    // ---- chests: full until first opened, then opened once per ChestSeconds; allies fill them, each
+    // ally 1/AlliesToFill of the capacity per ChestSeconds, one more share per FriendshipStep ----
     static double Cooldown(DateTime at) { return Math.Max(0, Math.Ceiling((at.AddSeconds(ChestSeconds) - Now).TotalSeconds)); }
     static double ChestCooldown() { return Cooldown(S.GoldAt); }
-    static double Stored(DateTime at, double max) { return Math.Floor(max * Math.Min(1, Math.Max(0, (Now - at).TotalSeconds) / ChestSeconds)); }
+    static double Stored(DateTime at, double max)
+    {
+        if (at == default(DateTime)) return max;
+        double shares = S.Allies.Values.Sum(l => 1 + l / FriendshipStep) / AlliesToFill;
+        return Math.Floor(max * Math.Min(1, shares * Math.Max(0, (Now - at).TotalSeconds) / ChestSeconds));
+    }
 
     static string Gain(TradeRecord trade)
     {

@@ -124,7 +124,16 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        /// <summary>As in Unity, drawn by the camera: enabled, active and (by its position) in the main camera's view.</summary>
+        public bool isVisible
+        {
+            get
+            {
+                if (!enabled || !gameObject.activeInHierarchy) return false;
+                Vector3 v = Camera.main.WorldToViewportPoint(transform.position);
+                return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
+            }
+        }
 
         public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
 

@@ -1,0 +1,215 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Issue 12: the buildings: details, coin upgrade, gem speed-up, apply after the timer, trade sync.</summary>
+public class BuildingTests
+{
+    static string Text(string key) { return Utilities.TextString("Message", key, GameVariables.Language); }
+    static string Popup() { PopUp p = Game.Root<PopUp>(); return p.popUp_Obj.activeSelf ? p.popUp_TextMesh.text.Replace("\n", " ") : ""; }
+    static string Toast() { return Game.Root<Toast>().toast_TextMesh.text; }
+    static double Coins { get { return (double)GameVariables.gameSave.Currency; } }
+    static double Gems { get { return (double)GameVariables.gameSave.Diamond; } }
+
+    /// <summary>The lobby (or that game), then the buildings strip with that building's details open.</summary>
+    static Game Open(string building, Game game = null)
+    {
+        game = game ?? Game.Lobby();
+        Assert.True(game.Host.Press("btn_Building"));
+        Assert.True(game.Host.Press(building + "/btn_BuildingInfo"));
+        return game;
+    }
+
+    /// <summary>The press whose answer (frames = 1) or whose request and answer (frames = 0) the network loses.</summary>
+    static void PressAndDrop(Game game, string button, int frames)
+    {
+        game.Host.Settle = 0;
+        Assert.True(game.Host.Press(button));
+        game.Host.Wait(frames / 30f);
+        game.Host.Network(false);
+        game.Host.Settle = 2;
+        game.Host.Wait(1);
+        Assert.Equal(Text("TEXT_BUILDING_ERROR"), Popup());
+        game.Host.Network(true);
+        Assert.True(game.Host.Press("btn_No"));
+    }
+
+    // ---- jobs ----
+
+    [Fact]
+    public void TheStripOpensAtTheFirstBuildingAndSwipesToAnotherOnesDetails()
+    {
+        using var game = Game.Lobby();
+        GameVariables.gameSave.CurrentTitleLevel = 15;
+        Assert.True(game.Host.Press("btn_Building"));
+        Building b = Game.Root<Building>();
+        Assert.Equal(0f, b.building_Transform.localPosition.x);
+        Assert.True(game.Host.Drag("Building", 35, 0));
+        Assert.Equal(-35f, b.building_Transform.localPosition.x);
+        Assert.Contains("Requirement \"Unlocks at level 20\"", game.Show("lucky_star"));
+        Assert.True(game.Host.Press("lucky_star/btn_BuildingInfo"));
+        string pop = game.Show("pop_Transform");
+        foreach (string line in new[] { "Title \"Lucky Star\"", "Before \"0.5%\"", "After \"1.0%\"", "Coin_Bot \"8,000\"", "Timer \"00:30:00\"",
+                                        "C_Level \"15\"", "Requirement \"20\"", "Level \"1\"" })
+            Assert.Contains(line, pop);
+        Assert.DoesNotContain("btn_Upgrade", pop);
+        Assert.True(game.Host.Press("btn_Exit"));
+        Assert.False(b.pop_Obj.activeSelf);
+    }
+
+    [Fact]
+    public void UpgradesWithCoinsWhenTheyAreEnoughAndTheOnlySlotIsFree()
+    {
+        using var game = Game.Lobby();
+        GameVariables.gameSave.Currency = 2999;
+        Open("scroll", game);
+        Assert.True(game.Host.Press("btn_Upgrade"));
+        Assert.Equal(Text("TEXT_BUILDING_COIN"), Popup());
+        Assert.True(game.Host.Press("btn_No"));
+        Utilities.UpdateCoin(1);
+        Assert.True(game.Host.Press("btn_Upgrade"));
+        Assert.Equal(0, Coins);
+        string screen = game.Show();
+        Assert.Contains("Gem \"10\"", screen);
+        Assert.Contains("btn_Speed [button]", screen);
+        Assert.Contains("Timer \"00:14:5", game.Show("scroll"));
+        Assert.True(GameVariables.gameSave.buildingList[1].isUpgrading);
+        Assert.Equal(900, JalreToGamble.GetBuildingData("scroll").upgradeRemainTime, 1);
+        Assert.True(game.Host.Press("btn_Exit"));
+        Assert.True(game.Host.Press("gold_box/btn_BuildingInfo"));
+        Assert.True(game.Host.Press("btn_Upgrade"));
+        Assert.Equal(Text("TEXT_BUILDING_VIP"), Popup());
+        Assert.False(JalreToGamble.GetBuildingData("gold_box").isUpgrading);
+    }
+
+    [Fact]
+    public void FinishesAnUpgradeAtOnceWithGems()
+    {
+        using var game = Open("scroll");
+        Assert.True(game.Host.Press("btn_Upgrade"));
+        Assert.True(game.Host.Press("btn_Speed"));
+        Assert.Equal(Text("TEXT_BUILDING_GEM"), Popup());
+        Assert.True(game.Host.Press("btn_No"));
+        Utilities.UpdateGem(12);
+        Assert.True(game.Host.Press("btn_Speed"));
+        Assert.Equal(2, Gems);
+        Assert.Equal(Text("TEXT_BUILDING_APPLY"), Toast());
+        string pop = game.Show("pop_Transform");
+        foreach (string line in new[] { "Level \"2\"", "Before \"15\"", "After \"20\"", "Coin_Bot \"6,000\"", "btn_Upgrade [button]" })
+            Assert.Contains(line, pop);
+        Assert.Equal(15, GameVariables.gameSave.buildingList[1].currentEffect);
+        Assert.Equal(2, JalreToGamble.GetBuildingData("scroll").currentLevel);
+    }
+
+    [Fact]
+    public void AnUpgradeWhoseTimeHasRunOutBadgesTheLobbyAndIsApplied()
+    {
+        var game = Open("scroll");
+        Assert.True(game.Host.Press("btn_Upgrade"));
+        game.Host.Quit();
+        game.Dispose();
+        // The player comes back 15 minutes later.
+        game = new Game(game.Data);
+        JalreTo.StandIn.ClockOffset = TimeSpan.FromMinutes(15);
+        Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 20));
+        game.Host.Wait(2);
+        using (game)
+        {
+            Assert.Contains("btn_Building [button]\n      Tip\n        Number \"1\"", game.Show());
+            Open("scroll", game);
+            Assert.Equal(Text("TEXT_BUILDING_NOTICE_APPLY"), Toast());
+            Assert.Contains("Complete\n    complete_ <complete_EN_US>", game.Show("scroll"));
+            Assert.True(game.Host.Press("btn_Apply"));
+            Assert.Equal(Text("TEXT_BUILDING_APPLY"), Toast());
+            Assert.Contains("Level \"2\"", game.Show("pop_Transform"));
+            Assert.Equal(2, JalreToGamble.GetBuildingData("scroll").currentLevel);
+            game.Host.Back();
+            Assert.Equal(Scene.Menu, GameVariables.CurrentScene);
+            Assert.False(Menu.BuildingTip_Transform.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void APaidUpgradeThatNeverArrivedIsRefundedAndOneWhoseAnswerWasLostIsSynced()
+    {
+        using var game = Open("scroll");
+        PressAndDrop(game, "btn_Upgrade", 0);
+        Assert.Equal(7000, Coins);
+        Assert.Contains("btn_Sync_Building [button]", game.Show("pop_Transform"));
+        Assert.True(game.Host.Press("btn_Sync_Building"));
+        Assert.Equal(Text("TEXT_BUILDING_ERROR_COIN").Replace("%", "3,000"), Popup());
+        Assert.Equal(10000, Coins);
+        Assert.True(game.Host.Press("btn_No"));
+        PressAndDrop(game, "btn_Upgrade", 1);
+        Assert.True(game.Host.Press("btn_Sync_Building"));
+        Assert.Equal("", Popup());
+        Assert.Equal(7000, Coins);
+        Assert.Contains("btn_Speed [button]", game.Show("pop_Transform"));
+        Assert.False(JalreToGamble.HasUnaccomplishedTrade(JalreToGamble.Trade.UpgradeBuilding, "scroll"));
+        game.Host.Back();
+        game.Host.Network(false);
+        Assert.True(game.Host.Press("btn_Building"));
+        Assert.Equal(Text("TEXT_ERROR_BUILDING"), Popup());
+        Assert.True(game.Host.Press("btn_No"));
+        Assert.Equal(Scene.Menu, GameVariables.CurrentScene);
+    }
+
+    // ---- rules ----
+
+    [Fact]
+    public void BuildingsBelowTheTitleLevelOrAtTheTopLevelOfferNoUpgrade()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "bigtwo-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        File.WriteAllText(Path.Combine(data, "jalreto_server.json"), "{\"Levels\":{\"scroll\":10}}");
+        using var game = Open("scroll", Game.Lobby(data));
+        string pop = game.Show("pop_Transform");
+        Assert.Contains("Level \"10\"", pop);
+        Assert.Contains("After \"55\"", pop);
+        Assert.DoesNotContain("btn_Upgrade", pop);
+        // The crown (title level 5, shown from 3) is only a lock.
+        Assert.EndsWith("\ncrown\n", game.Show("crown"));
+    }
+
+    [Fact]
+    public void AVipRunsTwoUpgradesAtOnceAndNoThird()
+    {
+        using var game = Game.Lobby();
+        GameVariables.IsVIP = true;
+        GameVariables.gameSave.CurrentTitleLevel = 3;
+        Open("scroll", game);
+        Assert.True(game.Host.Press("btn_Upgrade"));
+        Assert.True(game.Host.Press("btn_Exit"));
+        Assert.True(game.Host.Press("gold_box/btn_BuildingInfo"));
+        Assert.True(game.Host.Press("btn_Upgrade"));
+        Assert.Equal("", Popup());
+        Assert.Equal(5000, Coins);
+        Assert.True(JalreToGamble.GetBuildingData("gold_box").isUpgrading);
+        Assert.True(game.Host.Press("btn_Exit"));
+        Assert.True(game.Host.Drag("Building", 20, 0));
+        Assert.True(game.Host.Press("alliance/btn_BuildingInfo"));
+        Assert.DoesNotContain("btn_Upgrade", game.Show("pop_Transform"));
+    }
+
+    [Fact]
+    public void AGemSpeedUpThatNeverArrivedIsRefundedAndOneWhoseAnswerWasLostIsSynced()
+    {
+        using var game = Open("scroll");
+        Utilities.UpdateGem(10);
+        Assert.True(game.Host.Press("btn_Upgrade"));
+        PressAndDrop(game, "btn_Speed", 0);
+        Assert.Equal(0, Gems);
+        Assert.True(game.Host.Press("btn_Sync_Building"));
+        Assert.Equal(Text("TEXT_BUILDING_ERROR_GEM").Replace("%", "10"), Popup());
+        Assert.Equal(10, Gems);
+        Assert.True(game.Host.Press("btn_No"));
+        PressAndDrop(game, "btn_Speed", 1);
+        Assert.True(game.Host.Press("btn_Sync_Building"));
+        Assert.Equal(Text("TEXT_BUILDING_SYNC"), Toast());
+        Assert.Equal(0, Gems);
+        string pop = game.Show("pop_Transform");
+        Assert.Contains("Level \"2\"", pop);
+        Assert.Contains("btn_Upgrade [button]", pop);
+    }
+}

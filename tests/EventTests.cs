@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The events screen: the free-gem hour (Event01, 21:00-22:00) and the competition (Event02, 15:00-18:00).</summary>
+public class EventTests
+{
+    const string Users = "[{\"uid\":\"1\",\"name\":\"Ann\",\"event01\":10,\"event02\":3000},{\"uid\":\"2\",\"name\":\"Bob\",\"event01\":5,\"event02\":1000}]";
+
+    /// <summary>Boots to the lobby with two other players and the server's local time at `hour` today.</summary>
+    static Game At(double hour, int seed = 1)
+    {
+        var game = new Game(null, seed);
+        Directory.CreateDirectory(game.Data);
+        File.WriteAllText(Path.Combine(game.Data, "users.json"), Users);
+        SetClock(hour);
+        Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 20), game.Screen.ToString());
+        game.Host.Wait(2);
+        return game;
+    }
+
+    static void SetClock(double hour) { JalreTo.StandIn.ClockOffset = DateTime.Today.AddHours(hour) - DateTime.Now; }
+
+    static string Open(Game game, string page)
+    {
+        Assert.True(game.Host.Press("btn_Event"));
+        if (page != null) Assert.True(game.Host.Press(page));
+        return game.Show();
+    }
+
+    /// <summary>
+    /// Enters the event's game from its page with 10,000 coins and plays the round on screen (the player leads
+    /// its biggest combination, else the tip, else passes); the deal follows the clock, so a lost round is
+    /// left and the game entered again, until one is won (at most eight).
+    /// </summary>
+    static void WinEventGame(Game game, string page, string enter)
+    {
+        for (int round = 0; round < 8; round++)
+        {
+            GameVariables.gameSave.Currency = 10000;
+            Open(game, page);
+            Assert.True(game.Host.Press(enter));
+            game.Host.Settle = 0.2f;
+            Func<string, bool> tap = b => GameVariables.CurrentScene != Scene.GameOver && game.Host.Tap(b);
+            for (int i = 0; i < 300 && GameVariables.CurrentScene != Scene.GameOver; i++)
+            {
+                foreach (string b in new[] { "btn_SF", "btn_Foak", "btn_FullHouse", "btn_Flush", "btn_Straight", "btn_Toak", "btn_Pair" })
+                    if (tap(b) && tap("btn_Play")) break;
+                tap("btn_Tip"); tap("btn_Play"); tap("btn_Pass");
+            }
+            game.Host.Settle = 2f;
+            game.Host.Wait(3);
+            if (Game.Root<GameOver>().gameOver_Manager.result == "win") return;
+            game.Host.Back();
+            Assert.True(game.Host.Press("btn_Yes"));
+            Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 10));
+        }
+        Assert.Fail("no round won");
+    }
+
+    [Fact]
+    public void HubShowsTheFreeGemsLockedWithItsCountdownTheRunningCompetitionReadyAndTheBadgeCountsIt()
+    {
+        using var game = At(16.5);
+        Assert.Matches("btn_Event \\[button\\]\\s+Tip\\s+Number \"1\"", game.Show());
+        string hub = Open(game, null);
+        Assert.Matches("btn_Event01 \\[button\\]\\s+Lock\\s+Description \"[^\"]*21:00 to 22:00[^\"]*\"\\s+Text \"Starts in\"\\s+Timer \"4:(29:[0-5]\\d|30:00)\"", hub);
+        Assert.Matches("btn_Event02 \\[button\\]\\s+Ready\\s+ready_ <ready_EN_US>", hub);
+        game.Host.Back();
+        Assert.Matches("btn_Event \\[button\\]\\s+Tip\\s+Number \"1\"", game.Show());   // the running competition counted once
+    }
+
+    [Fact]
+    public void AtHalfPastNineTheFreeGemsAreReadyAndTheCompetitionWaitsForTomorrow()
+    {
+        using var game = At(21.5);
+        string hub = Open(game, null);
+        Assert.Matches("btn_Event01 \\[button\\]\\s+Ready\\s+ready_ <ready_EN_US>", hub);
+        Assert.Matches("btn_Event02 \\[button\\]\\s+Lock\\s+Description \"[^\"]*15:00 to 18:00[^\"]*\"\\s+Text \"Starts in\"\\s+Timer \"17:(29:[0-5]\\d|30:00)\"", hub);
+    }
+
+    [Fact]
+    public void EachEventShowsItsRankingAndTheCompetitionSwitchesBetweenRankAndRewardTabs()
+    {
+        using var game = At(16.5);
+        string gems = Open(game, "btn_Event01");
+        Assert.Matches("1\\s+Frame\\s+Background <Rank_bg_Gold>\\s+Country <default>\\s+Icon <Rank_Gold>\\s+Texts\\s+Name \"Ann\"\\s+Value \"Gems 10\"", gems);
+        Assert.Matches("Name \"Bob\"\\s+Value \"Gems 5\"", gems);
+        Assert.DoesNotContain("Player\"", gems.Substring(gems.IndexOf("Tab")));       // not joined before the hour
+        Assert.Matches("btn_Next_Event01 \\[button\\]\\s+Sprite <next_EN_US>", gems);
+        foreach (Transform row in Game.Root<Events>().event01_Transform)
+            Assert.NotNull(row.FindChild("Profile").GetComponent<SpriteRenderer>().sprite);  // no picture: the default one
+        game.Host.Back();
+        string comp = Open(game, "btn_Event02");
+        Assert.Matches("3\\s+Frame\\s+Background <Rank_bg_Red>\\s+Country <default>\\s+Icon <Rank_Bronze>\\s+Texts\\s+Name \"Player\"\\s+Value \"Won 0\"", comp);
+        Assert.Matches("btn_Rank <btn_red_press> \\[button\\][\\s\\S]*List\\s+Rows\\s+1", comp);
+        Assert.True(game.Host.Press("btn_RankReward"));
+        string rewards = game.Show();
+        Assert.Matches("btn_RankReward <btn_blue_press> \\[button\\]\\s+Rank \"Rewards\"\\s+Reward_List\\s+Participate \"Join\"", rewards);
+        Assert.DoesNotContain("Rows", rewards);
+        Assert.True(game.Host.Press("btn_Rank"));
+        Assert.Contains("Name \"Ann\"", game.Show());
+    }
+
+    [Fact]
+    public void AnEventGameNeedsFiveThousandCoinsElseTheMessageOffersTheCoinPage()
+    {
+        using var game = At(21.5);
+        GameVariables.gameSave.Currency = 4999;
+        Open(game, "btn_Event01");
+        Assert.True(game.Host.Press("btn_Enter_Event01"));
+        Assert.Contains("Text \"You need at least 5,000 coins to play.", game.Show());
+        Assert.True(game.Host.Press("btn_Yes"));
+        Assert.Contains("btn_GoToExchange", game.Show());
+        game.Host.Back();
+        GameVariables.gameSave.Currency = 5000;
+        Open(game, "btn_Event01");
+        Assert.True(game.Host.Press("btn_Enter_Event01"));
+        Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Gameplay, 5));
+    }
+
+    [Fact]
+    public void TheCompetitionRewardIsClaimedOnceAfterTheCompetition()
+    {
+        using var game = At(16.5);            // the lobby joins the running competition
+        SetClock(19);
+        string comp = Open(game, "btn_Event02");
+        Assert.Contains("event02Message_TextMesh \"You placed 3!\\nClaim your 30 gems.\"", comp);
+        Assert.True(game.Host.Press("btn_Comp_GetReward"));
+        Assert.Contains("Text \"You got 30 gems!\"", game.Show());
+        Assert.Equal(30d, (double)GameVariables.gameSave.Diamond);
+        Assert.True(game.Host.Press("btn_No"));
+        Assert.DoesNotContain("btn_Comp_GetReward", game.Show());
+        game.Host.Back();
+        Assert.DoesNotContain("btn_Comp_GetReward", Open(game, "btn_Event02"));
+        Assert.Equal(30d, (double)GameVariables.gameSave.Diamond);
+    }
+
+    [Fact]
+    public void AGameWonInTheFreeGemHourGivesItsBonusGems()
+    {
+        using var game = At(21.5);
+        WinEventGame(game, "btn_Event01", "btn_Enter_Event01");
+        Assert.True(game.Host.Press("btn_End"));
+        Assert.Matches("Reward\\s+Text \"[^\"]+\"\\s+Congrat \"[^\"]+\"\\s+Value \"X 5\"", game.Show());
+        Assert.Equal(5d, (double)GameVariables.gameSave.Diamond);
+    }
+
+    [Fact]
+    public void AGameWonInTheCompetitionAddsItsWinningsToThePlayersRanking()
+    {
+        using var game = At(16.5);
+        WinEventGame(game, "btn_Event02", "btn_Enter_Event02");
+        double won = (double)GameVariables.gameSave.Currency - 10000;
+        game.Host.Back();
+        Assert.True(game.Host.Press("btn_Yes"));
+        Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 10));
+        string comp = Open(game, "btn_Event02");
+        Assert.Matches("Self\\s+Name \"Player\"\\s+Rank \"\\d\"\\s+Value \"Won " + Utilities.CurrencyType(won) + "\"", comp);
+    }
+}
