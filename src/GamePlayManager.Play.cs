@@ -333,9 +333,10 @@ public partial class GamePlayManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Fills what GameOverManager reads (multipliers and the cards left), settles the round with
-    /// PreGameOver and opens the result screen over the table. Input stops first, so the cards
-    /// under the result screen can't be played.
+    /// Fills what GameOverManager reads (multipliers and the cards left), opens the result screen
+    /// over the table and settles the round with PreGameOver: the screen's Initialization sets the
+    /// commission that PreGameOver takes. Input stops first, so the cards under the result screen
+    /// can't be played.
     /// </summary>
     void GameOverHandOff()
     {
@@ -353,8 +354,8 @@ public partial class GamePlayManager : MonoBehaviour
         GameOverManager.cpu_2_Deck_List = new List<Vector3>(cpu_2_Deck_List);
         GameOverManager.cpu_3_Deck_List = new List<Vector3>(cpu_3_Deck_List);
 
-        gameOverManager.PreGameOver();
         GameOver.Self_Obj.SendMessage("Initialization");
+        gameOverManager.PreGameOver();
     }
 
     /// <summary>

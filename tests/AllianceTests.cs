@@ -178,7 +178,7 @@ public class AllianceTests
 
     /// <summary>Presses with the network dropping right after (the request is lost) or a frame
     /// later (only the answer is lost); the game's error sends the player to the lobby.</summary>
-    static void PressAndDrop(Game game, string button, int frames)
+    static void PressAndDrop(Game game, string button, int frames, string page = "btn_Allies")
     {
         game.Host.Settle = 0;
         Assert.True(game.Host.Press(button));
@@ -190,7 +190,7 @@ public class AllianceTests
         game.Host.Network(true);
         game.Host.Press("btn_No");
         game.Host.Press("btn_Alliance");
-        game.Host.Press("btn_Allies");
+        game.Host.Press(page);
     }
 
     [Fact]
@@ -240,5 +240,34 @@ public class AllianceTests
         Assert.True(game.Host.Press("btn_Upgrade_Allies"));
         Assert.Equal(Scene.Building, GameVariables.CurrentScene);
         Assert.Equal(-20f, Building.StartingPosition);
+    }
+
+    [Fact]
+    public void ACollectionWhoseAnswerWasLostIsPaidOnTheNextVisit()
+    {
+        using var game = Open("btn_Storage");
+        PressAndDrop(game, "Normal/btn_Open", 1, "btn_Storage");
+        Assert.Equal(Text("Message", "TEXT_NOTICE_REWARD_COIN").Replace("%", "1,000"), Popup());
+        Assert.Equal(11000, Coins);
+        Assert.False(JalreToGamble.HasUnaccomplishedTrade(JalreToGamble.Trade.GainGold, ""));
+    }
+
+    [Fact]
+    public void RefusalsShowTheServersReasonAndOfflineActionsAskForTheInternet()
+    {
+        using var game = Open("btn_Add");
+        game.Host.Press("EnterID");
+        game.Host.Type("1001");
+        Assert.True(game.Host.Press("btn_Send"));
+        Assert.Equal(Text("Alliance", "alliance_request_send_3"), Toast());
+        game.Host.Back();
+        game.Host.Press("btn_Alliance");
+        game.Host.Press("btn_Allies");
+        game.Host.Network(false);
+        Assert.True(game.Host.Press("btn_Respond"));
+        Assert.Equal(Text("Message", "TEXT_ERROR_INTERNET"), Popup());
+        Assert.True(game.Host.Press("btn_No"));
+        Assert.Equal(Scene.Menu, GameVariables.CurrentScene);
+        Assert.Equal(2, JalreToGamble.GetInviteMeAlliance().Length);
     }
 }

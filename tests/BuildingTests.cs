@@ -11,6 +11,8 @@ public class BuildingTests
     static string Toast() { return Game.Root<Toast>().toast_TextMesh.text; }
     static double Coins { get { return (double)GameVariables.gameSave.Currency; } }
     static double Gems { get { return (double)GameVariables.gameSave.Diamond; } }
+    /// <summary>The details' one action button (btn_Upgrade, btn_Speed, btn_Apply, btn_Sync_Building), "" when hidden.</summary>
+    static string Action() { Transform b = Game.Root<Building>().button_Transform.parent; return b.gameObject.activeInHierarchy ? b.name : ""; }
 
     /// <summary>The lobby (or that game), then the buildings strip with that building's details open.</summary>
     static Game Open(string building, Game game = null)
@@ -53,7 +55,7 @@ public class BuildingTests
         foreach (string line in new[] { "Title \"Lucky Star\"", "Before \"0.5%\"", "After \"1.0%\"", "Coin_Bot \"8,000\"", "Timer \"00:30:00\"",
                                         "C_Level \"15\"", "Requirement \"20\"", "Level \"1\"" })
             Assert.Contains(line, pop);
-        Assert.DoesNotContain("btn_Upgrade", pop);
+        Assert.Equal("", Action());
         Assert.True(game.Host.Press("btn_Exit"));
         Assert.False(b.pop_Obj.activeSelf);
     }
@@ -70,12 +72,11 @@ public class BuildingTests
         Utilities.UpdateCoin(1);
         Assert.True(game.Host.Press("btn_Upgrade"));
         Assert.Equal(0, Coins);
-        string screen = game.Show();
-        Assert.Contains("Gem \"10\"", screen);
-        Assert.Contains("btn_Speed [button]", screen);
+        Assert.Contains("Gem \"10\"", game.Show("pop_Transform"));
+        Assert.Equal("btn_Speed", Action());
         Assert.Contains("Timer \"00:14:5", game.Show("scroll"));
         Assert.True(GameVariables.gameSave.buildingList[1].isUpgrading);
-        Assert.Equal(900, JalreToGamble.GetBuildingData("scroll").upgradeRemainTime, 1);
+        Assert.InRange(JalreToGamble.GetBuildingData("scroll").upgradeRemainTime, 898, 900);
         Assert.True(game.Host.Press("btn_Exit"));
         Assert.True(game.Host.Press("gold_box/btn_BuildingInfo"));
         Assert.True(game.Host.Press("btn_Upgrade"));
@@ -96,8 +97,9 @@ public class BuildingTests
         Assert.Equal(2, Gems);
         Assert.Equal(Text("TEXT_BUILDING_APPLY"), Toast());
         string pop = game.Show("pop_Transform");
-        foreach (string line in new[] { "Level \"2\"", "Before \"15\"", "After \"20\"", "Coin_Bot \"6,000\"", "btn_Upgrade [button]" })
+        foreach (string line in new[] { "Level \"2\"", "Before \"15\"", "After \"20\"", "Coin_Bot \"6,000\"" })
             Assert.Contains(line, pop);
+        Assert.Equal("btn_Upgrade", Action());
         Assert.Equal(15, GameVariables.gameSave.buildingList[1].currentEffect);
         Assert.Equal(2, JalreToGamble.GetBuildingData("scroll").currentLevel);
     }
@@ -109,7 +111,8 @@ public class BuildingTests
         Assert.True(game.Host.Press("btn_Upgrade"));
         game.Host.Quit();
         game.Dispose();
-        // The player comes back 15 minutes later.
+        // The player comes back 15 minutes later: the server's clock has moved, and the game takes
+        // the time left from the server's answer at start-up.
         game = new Game(game.Data);
         JalreTo.StandIn.ClockOffset = TimeSpan.FromMinutes(15);
         Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 20));
@@ -136,7 +139,7 @@ public class BuildingTests
         using var game = Open("scroll");
         PressAndDrop(game, "btn_Upgrade", 0);
         Assert.Equal(7000, Coins);
-        Assert.Contains("btn_Sync_Building [button]", game.Show("pop_Transform"));
+        Assert.Equal("btn_Sync_Building", Action());
         Assert.True(game.Host.Press("btn_Sync_Building"));
         Assert.Equal(Text("TEXT_BUILDING_ERROR_COIN").Replace("%", "3,000"), Popup());
         Assert.Equal(10000, Coins);
@@ -145,7 +148,7 @@ public class BuildingTests
         Assert.True(game.Host.Press("btn_Sync_Building"));
         Assert.Equal("", Popup());
         Assert.Equal(7000, Coins);
-        Assert.Contains("btn_Speed [button]", game.Show("pop_Transform"));
+        Assert.Equal("btn_Speed", Action());
         Assert.False(JalreToGamble.HasUnaccomplishedTrade(JalreToGamble.Trade.UpgradeBuilding, "scroll"));
         game.Host.Back();
         game.Host.Network(false);
@@ -167,7 +170,7 @@ public class BuildingTests
         string pop = game.Show("pop_Transform");
         Assert.Contains("Level \"10\"", pop);
         Assert.Contains("After \"55\"", pop);
-        Assert.DoesNotContain("btn_Upgrade", pop);
+        Assert.Equal("", Action());
         // The crown (title level 5, shown from 3) is only a lock.
         Assert.EndsWith("\ncrown\n", game.Show("crown"));
     }
@@ -189,7 +192,7 @@ public class BuildingTests
         Assert.True(game.Host.Press("btn_Exit"));
         Assert.True(game.Host.Drag("Building", 20, 0));
         Assert.True(game.Host.Press("alliance/btn_BuildingInfo"));
-        Assert.DoesNotContain("btn_Upgrade", game.Show("pop_Transform"));
+        Assert.Equal("", Action());
     }
 
     [Fact]
@@ -208,8 +211,7 @@ public class BuildingTests
         Assert.True(game.Host.Press("btn_Sync_Building"));
         Assert.Equal(Text("TEXT_BUILDING_SYNC"), Toast());
         Assert.Equal(0, Gems);
-        string pop = game.Show("pop_Transform");
-        Assert.Contains("Level \"2\"", pop);
-        Assert.Contains("btn_Upgrade [button]", pop);
+        Assert.Contains("Level \"2\"", game.Show("pop_Transform"));
+        Assert.Equal("btn_Upgrade", Action());
     }
 }

@@ -9,9 +9,9 @@ public class EventTests
     const string Users = "[{\"uid\":\"1\",\"name\":\"Ann\",\"event01\":10,\"event02\":3000},{\"uid\":\"2\",\"name\":\"Bob\",\"event01\":5,\"event02\":1000}]";
 
     /// <summary>Boots to the lobby with two other players and the server's local time at `hour` today.</summary>
-    static Game At(double hour, int seed = 1)
+    static Game At(double hour, string data = null)
     {
-        var game = new Game(null, seed);
+        var game = new Game(data);
         Directory.CreateDirectory(game.Data);
         File.WriteAllText(Path.Combine(game.Data, "users.json"), Users);
         SetClock(hour);
@@ -89,12 +89,14 @@ public class EventTests
         Assert.Matches("Name \"Bob\"\\s+Value \"Gems 5\"", gems);
         Assert.DoesNotContain("Player\"", gems.Substring(gems.IndexOf("Tab")));       // not joined before the hour
         Assert.Matches("btn_Next_Event01 \\[button\\]\\s+Sprite <next_EN_US>", gems);
+        Assert.Matches("event01Timer_TextMesh \"4:(29:[0-5]\\d|30:00)\"", gems);             // until it starts
         foreach (Transform row in Game.Root<Events>().event01_Transform)
             Assert.NotNull(row.FindChild("Profile").GetComponent<SpriteRenderer>().sprite);  // no picture: the default one
         game.Host.Back();
         string comp = Open(game, "btn_Event02");
         Assert.Matches("3\\s+Frame\\s+Background <Rank_bg_Red>\\s+Country <default>\\s+Icon <Rank_Bronze>\\s+Texts\\s+Name \"Player\"\\s+Value \"Won 0\"", comp);
         Assert.Matches("btn_Rank <btn_red_press> \\[button\\][\\s\\S]*List\\s+Rows\\s+1", comp);
+        Assert.Matches("event02Timer_TextMesh \"1:(29:[0-5]\\d|30:00)\"", comp);             // until it ends
         Assert.True(game.Host.Press("btn_RankReward"));
         string rewards = game.Show();
         Assert.Matches("btn_RankReward <btn_blue_press> \\[button\\]\\s+Rank \"Rewards\"\\s+Reward_List\\s+Participate \"Join\"", rewards);
@@ -123,15 +125,22 @@ public class EventTests
     [Fact]
     public void TheCompetitionRewardIsClaimedOnceAfterTheCompetition()
     {
-        using var game = At(16.5);            // the lobby joins the running competition
-        SetClock(19);
-        string comp = Open(game, "btn_Event02");
-        Assert.Contains("event02Message_TextMesh \"You placed 3!\\nClaim your 30 gems.\"", comp);
+        string data;
+        using (var first = At(16.5)) data = first.Data;       // the lobby joins the running competition
+        using var game = At(19, data);
+        Assert.Matches("btn_Event \\[button\\]\\s+Tip\\s+Number \"1\"", game.Show());   // the reward to claim
+        Assert.Matches("Text \"Claim your reward\"\\s+Timer \"(19:59:[0-5]\\d|20:00:00)\"\\s+Banner\\s+Title \"[^\"]+\"\\s+Tip\\s+Number \"!\"", Open(game, null));
+        game.Host.Back();
+        Assert.Contains("event02Message_TextMesh \"You placed 3!\\nClaim your 30 gems.\"", Open(game, "btn_Event02"));
         Assert.True(game.Host.Press("btn_Comp_GetReward"));
         Assert.Contains("Text \"You got 30 gems!\"", game.Show());
         Assert.Equal(30d, (double)GameVariables.gameSave.Diamond);
         Assert.True(game.Host.Press("btn_No"));
         Assert.DoesNotContain("btn_Comp_GetReward", game.Show());
+        game.Host.Back();
+        string hub = Open(game, null);
+        Assert.Contains("Text \"Starts in\"", hub);
+        Assert.DoesNotContain("Number \"!\"", hub);
         game.Host.Back();
         Assert.DoesNotContain("btn_Comp_GetReward", Open(game, "btn_Event02"));
         Assert.Equal(30d, (double)GameVariables.gameSave.Diamond);
@@ -158,5 +167,17 @@ public class EventTests
         Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 10));
         string comp = Open(game, "btn_Event02");
         Assert.Matches("Self\\s+Name \"Player\"\\s+Rank \"\\d\"\\s+Value \"Won " + Utilities.CurrencyType(won) + "\"", comp);
+    }
+
+    [Fact]
+    public void WithoutNetworkTheHubSaysSoAndLeavesThePlayerInTheLobby()
+    {
+        using var game = At(19);
+        game.Host.Network(false);
+        Assert.True(game.Host.Press("btn_Event"));
+        Assert.Contains("Text \"No network connection.", game.Show());
+        Assert.True(game.Host.Press("btn_No"));
+        Assert.Equal(Scene.Menu, GameVariables.CurrentScene);
+        Assert.Contains("btn_Event [button]", game.Show());
     }
 }
