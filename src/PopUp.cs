@@ -501,7 +501,7 @@ public class PopUp : MonoBehaviour
     /// This wraps text to lineLength characters. EN_US splits on spaces and ZH_TW splits per
     /// character. Any other language produces no tokens and returns an empty string.
     /// </summary>
-    private static string ResolveTextSize(string input, int lineLength)
+    public static string ResolveTextSize(string input, int lineLength)
     {
         string[] strArray1 = new string[0];
         switch (GameVariables.Language)

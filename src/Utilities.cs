@@ -49,54 +49,10 @@ public static class Utilities
         return keys == null ? 0 : keys.Count;
     }
 
-    /// <summary>
-    /// Wraps text at lineLength characters: per character in ZH_TW, per word in EN_US. Any other
-    /// language gives an empty string. Same rule as the pop-up's own copy.
-    /// </summary>
+    /// <summary>Wraps text at lineLength characters, by the pop-up's rule.</summary>
     public static string ResolveTextSize(string input, int lineLength)
     {
-        string[] tokens = new string[0];
-        switch (GameVariables.Language)
-        {
-        case "ZH_TW":
-            tokens = new string[input.Length];
-            for (int i = 0; i < input.Length; i++)
-                tokens[i] = Convert.ToString(input[i]);
-            break;
-        case "EN_US":
-            tokens = input.Split(new char[] { ' ' });
-            break;
-        }
-
-        string result = string.Empty;
-        string line = string.Empty;
-        foreach (string token in tokens)
-        {
-            string longer = string.Empty;
-            switch (GameVariables.Language)
-            {
-            case "ZH_TW":
-                longer = line + token;
-                break;
-            case "EN_US":
-                longer = line + " " + token;
-                break;
-            }
-            if (longer.Length > lineLength)
-            {
-                result = result + line + "\n";
-                line = token;
-            }
-            else
-            {
-                line = longer;
-            }
-        }
-        result = result + line;
-
-        if (result.Length > 0 && result.Substring(0, 1) == " ")
-            return result.Substring(1, result.Length - 1);
-        return result;
+        return PopUp.ResolveTextSize(input, lineLength);
     }
 
     /// <summary>A whole number with thousands separators and no sign, e.g. 12345.6 and -12345.6
