@@ -361,20 +361,9 @@ public sealed class Host : IDisposable
 
     // GetComponent adds missing engine/tk2d components (the unwritten scene would hold them), so the host
     // looks components up without adding any.
-    static readonly FieldInfo ComponentList = typeof(GameObject).GetField("components", BindingFlags.Instance | BindingFlags.NonPublic);
+    static T Comp<T>(GameObject go) where T : class { return go.GetComponents<T>().FirstOrDefault(); }
 
-    static T Comp<T>(GameObject go) where T : class
-    {
-        foreach (Component c in (IEnumerable)ComponentList.GetValue(go))
-            if (c != null && c is T t) return t;
-        return null;
-    }
-
-    static IEnumerable<MonoBehaviour> Scripts(GameObject go)
-    {
-        foreach (Component c in ((IEnumerable)ComponentList.GetValue(go)).Cast<Component>().ToList())
-            if (c != null && c is MonoBehaviour mb) yield return mb;
-    }
+    static IEnumerable<MonoBehaviour> Scripts(GameObject go) { return go.GetComponents<MonoBehaviour>(); }
 
     /// <summary>The text of a `send` argument as the receiving method's parameter type.</summary>
     static object Convert(GameObject go, string method, string arg)
