@@ -18,7 +18,7 @@ public sealed class Host : IDisposable
     /// <summary>Errors, exceptions and failed asserts the game logged ("Exception: message").</summary>
     public readonly List<string> Errors = new List<string>();
     /// <summary>Where command results and `show` go.</summary>
-    public TextWriter Out;
+    readonly TextWriter Out;
     /// <summary>Simulated seconds run after every command except show, wait and quit.</summary>
     public float Settle = 2f;
 
@@ -49,11 +49,11 @@ public sealed class Host : IDisposable
 
     public bool QuitRequested { get { return quit || Engine.QuitRequested; } }
 
-    /// <summary>Runs one command line; false once the program should end.</summary>
-    public bool Execute(string line)
+    /// <summary>Runs one command line.</summary>
+    public void Execute(string line)
     {
         line = (line ?? "").Trim();
-        if (line.Length == 0 || line.StartsWith("#")) return !QuitRequested;
+        if (line.Length == 0 || line.StartsWith("#")) return;
         int space = line.IndexOf(' ');
         string cmd = space < 0 ? line : line.Substring(0, space);
         string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
@@ -80,7 +80,6 @@ public sealed class Host : IDisposable
             case "quit": Quit(); break;
             default: Out.WriteLine("unknown command: " + cmd + " (press, tap, type, back, wait, send, network, focus, drag, show, quit)"); break;
         }
-        return !QuitRequested;
     }
 
     // ---- commands ----
@@ -306,7 +305,6 @@ public sealed class Host : IDisposable
         int index = 0;
         int hash = spec.LastIndexOf('#');
         if (hash > 0 && int.TryParse(spec.Substring(hash + 1), out index)) spec = spec.Substring(0, hash);
-        else index = 0;
         bool absolute = spec.StartsWith("/");
         string[] parts = spec.Trim('/').Split('/');
 
@@ -363,13 +361,11 @@ public sealed class Host : IDisposable
     // looks components up without adding any.
     static T Comp<T>(GameObject go) where T : class { return go.GetComponents<T>().FirstOrDefault(); }
 
-    static IEnumerable<MonoBehaviour> Scripts(GameObject go) { return go.GetComponents<MonoBehaviour>(); }
-
     /// <summary>The text of a `send` argument as the receiving method's parameter type.</summary>
     static object Convert(GameObject go, string method, string arg)
     {
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        foreach (MonoBehaviour mb in Scripts(go))
+        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             foreach (MethodInfo m in mb.GetType().GetMethods(all))
             {
                 if (m.Name != method || m.GetParameters().Length == 0) continue;

@@ -23,10 +23,7 @@ static class Program
         using (Host host = new Host(data, seed))
         {
             string line;
-            while (!host.QuitRequested && (line = Console.ReadLine()) != null)
-            {
-                if (!host.Execute(line)) break;
-            }
+            while (!host.QuitRequested && (line = Console.ReadLine()) != null) host.Execute(line);
         }
         return 0;
     }

@@ -483,14 +483,6 @@ static class Scenes
             Script<BuyAvatarFrame>(Obj(frame.transform, "btn_Purchase")).self_Button = Take()[0];
             return Done(frame);
         });
-        pool.RegisterPrefab("Shouts", () =>
-        {
-            GameObject shout = Make("Shouts", "");
-            shout.AddComponent<tk2dSprite>();
-            shout.AddComponent<Animation>();
-            Script<Shouts>(shout);
-            return Done(shout);
-        });
     }
 
     // A prefab instance is built by Make, its scripts added, then Done.
@@ -498,7 +490,7 @@ static class Scenes
     {
         made.Clear();
         GameObject root = Go(name);
-        if (tree.Length > 0) Tree(root.transform, tree);
+        Tree(root.transform, tree);
         return root;
     }
 

@@ -2,7 +2,6 @@
 // back easing and calls by method name, run per object and stepped every frame by Time.deltaTime.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -178,7 +177,7 @@ public class CCCallFunc : CCFiniteTimeAction
     {
         if (target != null && !string.IsNullOrEmpty(method))
         {
-            CCActionRunner.Send(target, method, arg, SendMessageOptions.DontRequireReceiver);
+            target.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
         }
         return dt;
     }
@@ -213,7 +212,7 @@ public class CCActionTween : CCActionInterval
         double value = t == 1f ? to : from + (to - from) * t;
         if (target != null)
         {
-            CCActionRunner.Send(target, method, new object[] { value, param }, SendMessageOptions.RequireReceiver);
+            target.SendMessage(method, new object[] { value, param }, SendMessageOptions.RequireReceiver);
         }
     }
 }
@@ -445,21 +444,6 @@ public class CCActionRunner : MonoBehaviour
             entries[i].stopped = true;
         }
         entries.Clear();
-    }
-
-    /// <summary>
-    /// SendMessage for the actions: a receiver that throws is logged, as Unity does, and the action goes on.
-    /// </summary>
-    internal static void Send(GameObject target, string method, object arg, SendMessageOptions options)
-    {
-        try
-        {
-            target.SendMessage(method, arg, options);
-        }
-        catch (Exception e)
-        {
-            Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
-        }
     }
 
     void Update()

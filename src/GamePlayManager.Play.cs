@@ -114,18 +114,16 @@ public partial class GamePlayManager : MonoBehaviour
     /// </summary>
     void RoundStart()
     {
-        HandOrder[] seats = { HandOrder.South, HandOrder.West, HandOrder.North, HandOrder.East };
-        for (int i = 0; i < seats.Length; i++)
+        foreach (HandOrder seat in Seats)
         {
-            Transform holder = SeatTable(seats[i]);
-            foreach (Transform child in holder)
+            foreach (Transform child in SeatTable(seat))
             {
                 if (child.name == "Pass" || child.name == "Clear" || child.name == "YouWin")
                 {
                     child.gameObject.SetActive(false);
                 }
             }
-            SeatCleared(seats[i]).gameObject.SetActive(false);
+            SeatCleared(seat).gameObject.SetActive(false);
         }
         dragonCards_Transform.FindChild("YouWin").gameObject.SetActive(false);
     }
@@ -137,23 +135,11 @@ public partial class GamePlayManager : MonoBehaviour
     void BeginTurn(HandOrder seat)
     {
         currentPlayer = SeatName(seat);
-        playOrder = seat;
         playTimer = 0;
+        ShowTurn(seat);
 
-        SeatArrow(HandOrder.South).gameObject.SetActive(seat == HandOrder.South);
-        SeatArrow(HandOrder.West).gameObject.SetActive(seat == HandOrder.West);
-        SeatArrow(HandOrder.North).gameObject.SetActive(seat == HandOrder.North);
-        SeatArrow(HandOrder.East).gameObject.SetActive(seat == HandOrder.East);
-
-        bool playerTurn = seat == HandOrder.South;
-        foreach (Transform a in middleButtonsAnim.transform)
+        if (seat == HandOrder.South)
         {
-            a.localScale = playerTurn ? Vector3.one : Vector3.zero;
-        }
-
-        if (playerTurn)
-        {
-            playerTurnCounter++;
             smart_Counter = "0";
             smart_Index = 0;
             tipTransform_List = ToTransforms(LegalHands(own_Deck_List, currentTableHands, currentTableFlush));
@@ -170,11 +156,27 @@ public partial class GamePlayManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The arrow of the seat whose turn it is, and the middle buttons on the player's turn.
+    /// HandOrder.Null hides them all.
+    /// </summary>
+    void ShowTurn(HandOrder seat)
+    {
+        foreach (HandOrder s in Seats)
+        {
+            SeatArrow(s).gameObject.SetActive(s == seat);
+        }
+        foreach (Transform a in middleButtonsAnim.transform)
+        {
+            a.localScale = seat == HandOrder.South ? Vector3.one : Vector3.zero;
+        }
+    }
+
+    /// <summary>
     /// True when the table is empty: the opening lead or a free lead. The leader can't pass.
     /// </summary>
-    bool IsLeading()
+    static bool IsLeading(Vector4 table)
     {
-        return currentTableHands.x == TABLE_OPENING || currentTableHands.x == TABLE_FREE;
+        return table.x == TABLE_OPENING || table.x == TABLE_FREE;
     }
 
     bool IsPlayerTurn()
@@ -280,10 +282,10 @@ public partial class GamePlayManager : MonoBehaviour
     /// </summary>
     void NewTrick()
     {
-        ClearSeatTable(HandOrder.South);
-        ClearSeatTable(HandOrder.West);
-        ClearSeatTable(HandOrder.North);
-        ClearSeatTable(HandOrder.East);
+        foreach (HandOrder seat in Seats)
+        {
+            ClearSeatTable(seat);
+        }
         currentTableHands = new Vector4(TABLE_FREE, 0, 0, 0);
         currentTableFlush = new List<float>();
         resetCounter = 0;
@@ -305,14 +307,7 @@ public partial class GamePlayManager : MonoBehaviour
         canPlayHands = false;
         isNoHand = false;
 
-        SeatArrow(HandOrder.South).gameObject.SetActive(false);
-        SeatArrow(HandOrder.West).gameObject.SetActive(false);
-        SeatArrow(HandOrder.North).gameObject.SetActive(false);
-        SeatArrow(HandOrder.East).gameObject.SetActive(false);
-        foreach (Transform a in middleButtonsAnim.transform)
-        {
-            a.localScale = Vector3.zero;
-        }
+        ShowTurn(HandOrder.Null);
         noHand_Transform.FindChild("noCards_").localScale = new Vector3(0, 0, 1);
         ButtonReset(0);
 
@@ -380,15 +375,7 @@ public partial class GamePlayManager : MonoBehaviour
         WinnerMultiplier multiplier = new WinnerMultiplier();
         List<float> flush = new List<float>();
         Vector4 summary = EvaluateHand(lastHand, flush);
-        bool hasTwo = false;
-        for (int i = 0; i < lastHand.Count; i++)
-        {
-            if (lastHand[i].x == 13)
-            {
-                hasTwo = true;
-            }
-        }
-        multiplier.LastIsTwo = (summary.x >= HAND_SINGLE && summary.x <= HAND_TOAK && hasTwo) ? 2 : 1;
+        multiplier.LastIsTwo = (summary.x >= HAND_SINGLE && summary.x <= HAND_TOAK && HasTwo(lastHand)) ? 2 : 1;
         multiplier.LastIsStraight = summary.x == HAND_STRAIGHT ? 2 : 1;
         multiplier.LastIsFullHouse = summary.x == HAND_FULLHOUSE ? 2 : 1;
         multiplier.LastIsFoak = summary.x == HAND_FOAK ? 2 : 1;
@@ -418,11 +405,13 @@ public partial class GamePlayManager : MonoBehaviour
         canPlayHands = false;
         currentPlayer = string.Empty;
 
-        ClearSeatTable(HandOrder.South);
-        ClearSeatTable(HandOrder.West);
-        ClearSeatTable(HandOrder.North);
-        ClearSeatTable(HandOrder.East);
+        foreach (HandOrder seat in Seats)
+        {
+            ClearSeatTable(seat);
+            HideChildren(SeatTable(seat));
+        }
         DespawnCards(dragonCards_Transform);
+        HideChildren(dragonCards_Transform);
         DespawnCards(playerCards_Transform);
         DespawnList(cpu_1_DeckTransform_List);
         DespawnList(cpu_2_DeckTransform_List);
@@ -441,27 +430,6 @@ public partial class GamePlayManager : MonoBehaviour
         smartTransform_List = new List<List<Transform>>();
         tipTransform_List = new List<List<Transform>>();
 
-        foreach (Transform child in playerTableTransforms)
-        {
-            child.gameObject.SetActive(false);
-        }
-        foreach (Transform child in cpu_1_TableTransform)
-        {
-            child.gameObject.SetActive(false);
-        }
-        foreach (Transform child in cpu_2_TableTransform)
-        {
-            child.gameObject.SetActive(false);
-        }
-        foreach (Transform child in cpu_3_TableTransform)
-        {
-            child.gameObject.SetActive(false);
-        }
-        foreach (Transform child in dragonCards_Transform)
-        {
-            child.gameObject.SetActive(false);
-        }
-
         bet_Transform.FindChild("ZH_TW").localScale = Vector3.zero;
         bet_Transform.FindChild("EN_US").localScale = Vector3.zero;
         bet_Transform.gameObject.SetActive(false);
@@ -474,16 +442,17 @@ public partial class GamePlayManager : MonoBehaviour
         upper_CPU_1.gameObject.SetActive(false);
         upper_CPU_2.gameObject.SetActive(false);
         upper_CPU_3.gameObject.SetActive(false);
-        SeatArrow(HandOrder.South).gameObject.SetActive(false);
-        SeatArrow(HandOrder.West).gameObject.SetActive(false);
-        SeatArrow(HandOrder.North).gameObject.SetActive(false);
-        SeatArrow(HandOrder.East).gameObject.SetActive(false);
+        ShowTurn(HandOrder.Null);
         noHand_Transform.FindChild("noCards_").localScale = new Vector3(0, 0, 1);
-        foreach (Transform a in middleButtonsAnim.transform)
-        {
-            a.localScale = Vector3.zero;
-        }
         ButtonReset(0);
+    }
+
+    static void HideChildren(Transform holder)
+    {
+        foreach (Transform child in holder)
+        {
+            child.gameObject.SetActive(false);
+        }
     }
     #endregion
 
@@ -603,7 +572,7 @@ public partial class GamePlayManager : MonoBehaviour
     /// </summary>
     void PassButton()
     {
-        if (!IsPlayerTurn() || IsLeading())
+        if (!IsPlayerTurn() || IsLeading(currentTableHands))
         {
             return;
         }
@@ -632,16 +601,7 @@ public partial class GamePlayManager : MonoBehaviour
         {
             return;
         }
-        if (smart_Counter != "Tip")
-        {
-            smart_Counter = "Tip";
-            smart_Index = 0;
-        }
-        else
-        {
-            smart_Index = (smart_Index + 1) % tipTransform_List.Count;
-        }
-        SelectTransforms(tipTransform_List[smart_Index]);
+        CycleSelection("Tip", tipTransform_List);
     }
 
     /// <summary>
@@ -672,17 +632,25 @@ public partial class GamePlayManager : MonoBehaviour
         {
             return;
         }
+        CycleSelection(type, smartTransform_List);
+    }
 
-        if (smart_Counter != type)
+    /// <summary>
+    /// Selects the first option when counter differs from the last button's, else the next one,
+    /// round and round.
+    /// </summary>
+    void CycleSelection(string counter, List<List<Transform>> options)
+    {
+        if (smart_Counter != counter)
         {
-            smart_Counter = type;
+            smart_Counter = counter;
             smart_Index = 0;
         }
         else
         {
-            smart_Index = (smart_Index + 1) % smartTransform_List.Count;
+            smart_Index = (smart_Index + 1) % options.Count;
         }
-        SelectTransforms(smartTransform_List[smart_Index]);
+        SelectTransforms(options[smart_Index]);
     }
 
     static int HandTypeOf(string type)
@@ -859,36 +827,20 @@ public partial class GamePlayManager : MonoBehaviour
     void ButtonReset(int mode)
     {
         bool playerTurn = mode != 0 && IsPlayerTurn();
-        bool pass = playerTurn && !IsLeading();
+        bool pass = playerTurn && !IsLeading(currentTableHands);
         SetButtonLook(btn_Pass_Sprite, pass);
         SetButtonLook(btn_Reset_Sprite, playerTurn && currentSelections != null && currentSelections.Count > 0);
         SetButtonLook(btn_Tip_Sprite, playerTurn && tipTransform_List != null && tipTransform_List.Count > 0);
         SetButtonLook(btn_Play_Sprite, playerTurn && canPlayHands);
 
-        Transform word = btn_Pass_Sprite.FindChild("btn_word_pass");
-        if (word != null)
-        {
-            word.GetComponent<tk2dSprite>().SetSprite(pass ? "btn_word_pass" : "btn_word_pass2");
-        }
-        word = btn_Play_Sprite.FindChild("btn_word_card_");
-        if (word != null)
-        {
-            word.GetComponent<tk2dSprite>().SetSprite((playerTurn && canPlayHands ? "btn_word_card_" : "btn_word_card2_") + GameVariables.Language);
-        }
+        ChangeSprite(btn_Pass_Sprite.FindChild("btn_word_pass"), pass ? "btn_word_pass" : "btn_word_pass2");
+        ChangeSprite(btn_Play_Sprite.FindChild("btn_word_card_"), (playerTurn && canPlayHands ? "btn_word_card_" : "btn_word_card2_") + GameVariables.Language);
     }
 
-    static void SetButtonLook(Transform button, bool on)
+    void SetButtonLook(Transform button, bool on)
     {
-        Transform left = button.FindChild("Left");
-        Transform right = button.FindChild("Right");
-        if (left != null)
-        {
-            left.GetComponent<tk2dSprite>().SetSprite(on ? "btn_bg_green" : "btn_bg_black");
-        }
-        if (right != null)
-        {
-            right.GetComponent<tk2dSprite>().SetSprite(on ? "btn_bg_green" : "btn_bg_black");
-        }
+        ChangeSprite(button.FindChild("Left"), on ? "btn_bg_green" : "btn_bg_black");
+        ChangeSprite(button.FindChild("Right"), on ? "btn_bg_green" : "btn_bg_black");
     }
 
     void ChangeSprite(Transform target, string spriteName)
@@ -1077,6 +1029,8 @@ public partial class GamePlayManager : MonoBehaviour
     #endregion
 
     #region Seats
+    static readonly HandOrder[] Seats = { HandOrder.South, HandOrder.West, HandOrder.North, HandOrder.East };
+
     // Turns go round as the deal does: player (South), CPU 3 (East), CPU 2 (North), CPU 1 (West).
     static HandOrder NextSeat(HandOrder seat)
     {
@@ -1570,7 +1524,7 @@ public partial class GamePlayManager : MonoBehaviour
     /// </summary>
     static List<HandInfo> LegalHands(List<Vector3> hand, Vector4 table, List<float> tableFlush)
     {
-        bool leading = table.x == TABLE_OPENING || table.x == TABLE_FREE;
+        bool leading = IsLeading(table);
         List<HandInfo> plays = FindHands(hand, leading ? 0 : (int)table.y);
         if (!leading && hand.Count == 13)
         {
@@ -1610,27 +1564,8 @@ public partial class GamePlayManager : MonoBehaviour
     void CPUTurn(HandOrder seat)
     {
         List<Vector3> hand = SeatDeck(seat);
-        bool leading = IsLeading();
+        bool leading = IsLeading(currentTableHands);
         List<HandInfo> plays = LegalHands(hand, currentTableHands, currentTableFlush);
-
-        currentPairCounts = 0;
-        currentToAKCounts = 0;
-        currentFoAKCounts = 0;
-        currentStraightCounts = 0;
-        currentStraightFlushCounts = 0;
-        currentFlushCounts = 0;
-        for (int i = 0; i < plays.Count; i++)
-        {
-            switch ((int)plays[i].summary.x)
-            {
-                case HAND_PAIR: currentPairCounts++; break;
-                case HAND_TOAK: currentToAKCounts++; break;
-                case HAND_FOAK: currentFoAKCounts++; break;
-                case HAND_STRAIGHT: currentStraightCounts++; break;
-                case HAND_SF: currentStraightFlushCounts++; break;
-                case HAND_FLUSH: currentFlushCounts++; break;
-            }
-        }
 
         HandInfo choice = null;
         for (int i = 0; i < plays.Count; i++)
@@ -1667,13 +1602,11 @@ public partial class GamePlayManager : MonoBehaviour
 
         if (choice == null)
         {
-            currentCPUSelection = new List<Vector3>();
             PassTurn(seat);
             return;
         }
 
-        currentCPUSelection = new List<Vector3>(choice.cards);
-        PlayHand(seat, currentCPUSelection);
+        PlayHand(seat, choice.cards);
     }
 
     /// <summary>
@@ -1805,7 +1738,7 @@ public partial class GamePlayManager : MonoBehaviour
             }
         }
 
-        if (table.x == TABLE_OPENING || table.x == TABLE_FREE)
+        if (IsLeading(table))
         {
             Vector3 lowest = hand[0];
             for (int i = 1; i < hand.Count; i++)
@@ -1873,12 +1806,11 @@ public partial class GamePlayManager : MonoBehaviour
         }
 
         float others = 0;
-        HandOrder[] seats = { HandOrder.South, HandOrder.West, HandOrder.North, HandOrder.East };
-        for (int i = 0; i < seats.Length; i++)
+        foreach (HandOrder other in Seats)
         {
-            if (seats[i] != seat && seats[i] != winner)
+            if (other != seat && other != winner)
             {
-                others += SimLoserScore(seats[i]);
+                others += SimLoserScore(other);
             }
         }
         return seat == winner ? others : others - 3 * own;

@@ -6,11 +6,6 @@ public class Quest
 {
   public Quest()
   {
-    id = 0;
-    currentEXP = 0;
-    destEXP = 0;
-    questLevel = 0;
-    rewards = 0;
     shouldRenew = true;
   }
 

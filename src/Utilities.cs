@@ -642,12 +642,7 @@ public static class Utilities
         return TryDouble(value, out result) ? (int)Math.Round(result) : def;
     }
 
-    public static long LoadLong(object value)
-    {
-        return LoadLong(value, 0L);
-    }
-
-    static long LoadLong(object value, long def)
+    public static long LoadLong(object value, long def = 0L)
     {
         if (value is long)
             return (long)value;

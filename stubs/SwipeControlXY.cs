@@ -22,7 +22,7 @@ public class SwipeControlXY : MonoBehaviour
     // Host: a finger drag by delta (in the control's value units), if the control takes input now.
     public void Drag(Vector2 delta)
     {
-        if (!controlEnabled || !enabled || !gameObject.activeInHierarchy) return;
+        if (!controlEnabled || !isActiveAndEnabled) return;
         currentValue = new Vector2(Clamp(currentValue.x + delta.x, minValue.x, maxValue.x), Clamp(currentValue.y + delta.y, minValue.y, maxValue.y));
         smoothValue = currentValue;
     }
@@ -30,6 +30,6 @@ public class SwipeControlXY : MonoBehaviour
     // The screens set a maximum below the minimum for leftward lists, so the bounds go either way.
     static float Clamp(float v, float a, float b)
     {
-        return v < System.Math.Min(a, b) ? System.Math.Min(a, b) : v > System.Math.Max(a, b) ? System.Math.Max(a, b) : v;
+        return Mathf.Clamp(v, Mathf.Min(a, b), Mathf.Max(a, b));
     }
 }

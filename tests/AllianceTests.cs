@@ -1,22 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class AllianceTests
+public class AllianceTests : ScreenTests
 {
     // Ann is an ally at friendship 30; Bob and Cid invite the player; Dan and Eve are strangers.
     const string Users = "[{\"uid\":\"1001\",\"name\":\"Ann\",\"ally\":true,\"friendshipLevel\":30,\"totalLevel\":12}," +
         "{\"uid\":\"1002\",\"name\":\"Bob\",\"invitesMe\":true,\"totalLevel\":5},{\"uid\":\"1003\",\"name\":\"Cid\",\"invitesMe\":true}," +
         "{\"uid\":\"1004\",\"name\":\"Dan\"},{\"uid\":\"1005\",\"name\":\"Eve\"}]";
-    static string Text(string category, string key) { return Utilities.TextString(category, key, GameVariables.Language); }
-    static string Popup() { PopUp p = Game.Root<PopUp>(); return p.popUp_Obj.activeSelf ? p.popUp_TextMesh.text.Replace("\n", " ") : ""; }
-    static string Toast() { return Game.Root<Toast>().toast_TextMesh.text; }
-    static double Gems { get { return (double)GameVariables.gameSave.Diamond; } }
-    static double Coins { get { return (double)GameVariables.gameSave.Currency; } }
     static Alliance Hub { get { return Game.Root<Alliance>(); } }
-    static string Label(Transform t, string path) { return t.Find(path).GetComponent<TextMesh>().text; }
     /// <summary>The shown row (ally, invitation or recommendation) of that player.</summary>
     static Transform Row(string name)
     {
@@ -28,10 +21,7 @@ public class AllianceTests
     /// <summary>Boots with those users known to the server and the gems, then opens the alliance hub (and a page).</summary>
     static Game Open(string page, double gems = 0, string users = Users)
     {
-        string data = Path.Combine(Path.GetTempPath(), "bigtwo-tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "users.json"), users);
-        Game game = Game.Lobby(data);
+        Game game = Game.Lobby(Game.NewData("users.json", users));
         Utilities.UpdateGem(gems);
         Assert.True(game.Host.Press("btn_Alliance"));
         if (page != null) Assert.True(game.Host.Press(page));
@@ -176,19 +166,11 @@ public class AllianceTests
         Assert.Equal(30, JalreToGamble.GetMyAlliance()[0].friendshipLevel);
     }
 
-    /// <summary>Presses with the network dropping right after (the request is lost) or a frame
-    /// later (only the answer is lost); the game's error sends the player to the lobby.</summary>
-    static void PressAndDrop(Game game, string button, int frames, string page = "btn_Allies")
+    /// <summary>A press whose request or answer the network loses (PressAndDrop); the game's error sends
+    /// the player to the lobby, and the player opens the hub's page again.</summary>
+    static void PressAndDropThenReopen(Game game, string button, int frames, string page = "btn_Allies")
     {
-        game.Host.Settle = 0;
-        Assert.True(game.Host.Press(button));
-        game.Host.Wait(frames / 30f);
-        game.Host.Network(false);
-        game.Host.Settle = 2;
-        game.Host.Wait(1);
-        Assert.Equal(Text("Message", "TEXT_ERROR_ERROR"), Popup());
-        game.Host.Network(true);
-        game.Host.Press("btn_No");
+        PressAndDrop(game, button, frames, "TEXT_ERROR_ERROR");
         game.Host.Press("btn_Alliance");
         game.Host.Press(page);
     }
@@ -197,7 +179,7 @@ public class AllianceTests
     public void AnUpgradeWhoseAnswerWasLostIsSettledAsDone()
     {
         using var game = Open("btn_Allies", 100);
-        PressAndDrop(game, "btn_Heart", 1);
+        PressAndDropThenReopen(game, "btn_Heart", 1);
         Assert.Equal(60, Gems);
         Assert.Equal("40", Label(Row("Ann"), "Friend/Value"));
         Assert.True(game.Host.Press("btn_Heart"));
@@ -210,7 +192,7 @@ public class AllianceTests
     public void PaidRequestsThatNeverArrivedAreRefunded()
     {
         using var game = Open("btn_Allies", 50);
-        PressAndDrop(game, "btn_Heart", 0);
+        PressAndDropThenReopen(game, "btn_Heart", 0);
         Assert.Equal(10, Gems);
         Assert.Equal("30", Label(Row("Ann"), "Friend/Value"));
         Assert.True(game.Host.Press("btn_Heart"));
@@ -218,7 +200,7 @@ public class AllianceTests
         Assert.Equal(50, Gems);
         game.Host.Press("btn_No");
         game.Host.Press("btn_Unfriend");
-        PressAndDrop(game, "btn_Yes", 0);
+        PressAndDropThenReopen(game, "btn_Yes", 0);
         Assert.Equal(40, Gems);
         game.Host.Press("btn_Unfriend");
         Assert.True(game.Host.Press("btn_Yes"));
@@ -246,7 +228,7 @@ public class AllianceTests
     public void ACollectionWhoseAnswerWasLostIsPaidOnTheNextVisit()
     {
         using var game = Open("btn_Storage");
-        PressAndDrop(game, "Normal/btn_Open", 1, "btn_Storage");
+        PressAndDropThenReopen(game, "Normal/btn_Open", 1, "btn_Storage");
         Assert.Equal(Text("Message", "TEXT_NOTICE_REWARD_COIN").Replace("%", "1,000"), Popup());
         Assert.Equal(11000, Coins);
         Assert.False(JalreToGamble.HasUnaccomplishedTrade(JalreToGamble.Trade.GainGold, ""));

@@ -1,16 +1,10 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Issue 12: the buildings: details, coin upgrade, gem speed-up, apply after the timer, trade sync.</summary>
-public class BuildingTests
+public class BuildingTests : ScreenTests
 {
-    static string Text(string key) { return Utilities.TextString("Message", key, GameVariables.Language); }
-    static string Popup() { PopUp p = Game.Root<PopUp>(); return p.popUp_Obj.activeSelf ? p.popUp_TextMesh.text.Replace("\n", " ") : ""; }
-    static string Toast() { return Game.Root<Toast>().toast_TextMesh.text; }
-    static double Coins { get { return (double)GameVariables.gameSave.Currency; } }
-    static double Gems { get { return (double)GameVariables.gameSave.Diamond; } }
     /// <summary>The details' one action button (btn_Upgrade, btn_Speed, btn_Apply, btn_Sync_Building), "" when hidden.</summary>
     static string Action() { Transform b = Game.Root<Building>().button_Transform.parent; return b.gameObject.activeInHierarchy ? b.name : ""; }
 
@@ -21,20 +15,6 @@ public class BuildingTests
         Assert.True(game.Host.Press("btn_Building"));
         Assert.True(game.Host.Press(building + "/btn_BuildingInfo"));
         return game;
-    }
-
-    /// <summary>The press whose answer (frames = 1) or whose request and answer (frames = 0) the network loses.</summary>
-    static void PressAndDrop(Game game, string button, int frames)
-    {
-        game.Host.Settle = 0;
-        Assert.True(game.Host.Press(button));
-        game.Host.Wait(frames / 30f);
-        game.Host.Network(false);
-        game.Host.Settle = 2;
-        game.Host.Wait(1);
-        Assert.Equal(Text("TEXT_BUILDING_ERROR"), Popup());
-        game.Host.Network(true);
-        Assert.True(game.Host.Press("btn_No"));
     }
 
     // ---- jobs ----
@@ -107,17 +87,13 @@ public class BuildingTests
     [Fact]
     public void AnUpgradeWhoseTimeHasRunOutBadgesTheLobbyAndIsApplied()
     {
-        var game = Open("scroll");
-        Assert.True(game.Host.Press("btn_Upgrade"));
-        game.Host.Quit();
-        game.Dispose();
+        var first = Open("scroll");
+        Assert.True(first.Host.Press("btn_Upgrade"));
+        first.Host.Quit();
+        first.Dispose();
         // The player comes back 15 minutes later: the server's clock has moved, and the game takes
         // the time left from the server's answer at start-up.
-        game = new Game(game.Data);
-        JalreTo.StandIn.ClockOffset = TimeSpan.FromMinutes(15);
-        Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 20));
-        game.Host.Wait(2);
-        using (game)
+        using (var game = Game.Lobby(first.Data, () => JalreTo.StandIn.ClockOffset = TimeSpan.FromMinutes(15)))
         {
             Assert.Contains("btn_Building [button]\n      Tip\n        Number \"1\"", game.Show());
             Open("scroll", game);
@@ -137,16 +113,16 @@ public class BuildingTests
     public void APaidUpgradeThatNeverArrivedIsRefundedAndOneWhoseAnswerWasLostIsSynced()
     {
         using var game = Open("scroll");
-        PressAndDrop(game, "btn_Upgrade", 0);
+        PressAndDrop(game, "btn_Upgrade", 0, "TEXT_BUILDING_ERROR");
         Assert.Equal(7000, Coins);
         Assert.Equal("btn_Sync_Building", Action());
         Assert.True(game.Host.Press("btn_Sync_Building"));
         Assert.Equal(Text("TEXT_BUILDING_ERROR_COIN").Replace("%", "3,000"), Popup());
         Assert.Equal(10000, Coins);
         Assert.True(game.Host.Press("btn_No"));
-        PressAndDrop(game, "btn_Upgrade", 1);
+        PressAndDrop(game, "btn_Upgrade", 1, "TEXT_BUILDING_ERROR");
         Assert.True(game.Host.Press("btn_Sync_Building"));
-        Assert.Equal("", Popup());
+        Assert.Null(Popup());
         Assert.Equal(7000, Coins);
         Assert.Equal("btn_Speed", Action());
         Assert.False(JalreToGamble.HasUnaccomplishedTrade(JalreToGamble.Trade.UpgradeBuilding, "scroll"));
@@ -163,10 +139,7 @@ public class BuildingTests
     [Fact]
     public void BuildingsBelowTheTitleLevelOrAtTheTopLevelOfferNoUpgrade()
     {
-        string data = Path.Combine(Path.GetTempPath(), "bigtwo-tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "jalreto_server.json"), "{\"Levels\":{\"scroll\":10}}");
-        using var game = Open("scroll", Game.Lobby(data));
+        using var game = Open("scroll", Game.Lobby(Game.NewData("jalreto_server.json", "{\"Levels\":{\"scroll\":10}}")));
         string pop = game.Show("pop_Transform");
         Assert.Contains("Level \"10\"", pop);
         Assert.Contains("After \"55\"", pop);
@@ -186,7 +159,7 @@ public class BuildingTests
         Assert.True(game.Host.Press("btn_Exit"));
         Assert.True(game.Host.Press("gold_box/btn_BuildingInfo"));
         Assert.True(game.Host.Press("btn_Upgrade"));
-        Assert.Equal("", Popup());
+        Assert.Null(Popup());
         Assert.Equal(5000, Coins);
         Assert.True(JalreToGamble.GetBuildingData("gold_box").isUpgrading);
         Assert.True(game.Host.Press("btn_Exit"));
@@ -201,13 +174,13 @@ public class BuildingTests
         using var game = Open("scroll");
         Utilities.UpdateGem(10);
         Assert.True(game.Host.Press("btn_Upgrade"));
-        PressAndDrop(game, "btn_Speed", 0);
+        PressAndDrop(game, "btn_Speed", 0, "TEXT_BUILDING_ERROR");
         Assert.Equal(0, Gems);
         Assert.True(game.Host.Press("btn_Sync_Building"));
         Assert.Equal(Text("TEXT_BUILDING_ERROR_GEM").Replace("%", "10"), Popup());
         Assert.Equal(10, Gems);
         Assert.True(game.Host.Press("btn_No"));
-        PressAndDrop(game, "btn_Speed", 1);
+        PressAndDrop(game, "btn_Speed", 1, "TEXT_BUILDING_ERROR");
         Assert.True(game.Host.Press("btn_Sync_Building"));
         Assert.Equal(Text("TEXT_BUILDING_SYNC"), Toast());
         Assert.Equal(0, Gems);

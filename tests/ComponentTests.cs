@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using PathologicalGames;
@@ -8,17 +7,6 @@ using Xunit;
 
 public class ComponentTests
 {
-    static readonly string Photo = "file:" + Path.Combine(AppContext.BaseDirectory, "Resources", "Leaderboard_1_HD.png");
-
-    static string NewData(int users)
-    {
-        string data = Path.Combine(Path.GetTempPath(), "bigtwo-tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "users.json"), JsonConvert.SerializeObject(Enumerable.Range(1, users).Select(i =>
-            new { uid = "u" + i, name = "User" + i, imageURL = Photo, headFrame = "2_1", invitesMe = i == 1 })));
-        return data;
-    }
-
     static void Frame() { Engine.Step(); }
 
     [Fact]
@@ -71,13 +59,11 @@ public class ComponentTests
     [Fact]
     public void BackgroundChainFetchesTheRandomUsersForTheCpuSeatsThenPollsQuietly()
     {
-        var game = new Game(NewData(12));
+        string known = JsonConvert.SerializeObject(Enumerable.Range(1, 12).Select(i =>
+            new { uid = "u" + i, name = "User" + i, imageURL = Game.Photo, headFrame = "2_1", invitesMe = i == 1 }));
         // 21:30 on the server's clock: the free-gem event runs.
-        JalreTo.StandIn.ClockOffset = DateTime.Today.AddHours(21.5) - DateTime.Now;
-        Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 20));
-        using (game)
+        using (var game = Game.Lobby(Game.NewData("users.json", known), () => JalreTo.StandIn.ClockOffset = DateTime.Today.AddHours(21.5) - DateTime.Now))
         {
-            game.Host.Wait(2);
             Assert.Equal(1, GameVariables.Allies_Counts);
             Assert.Equal(1, GameVariables.SignIn_Counts);
             Assert.Equal(1, GameVariables.Event_Counts);
@@ -167,15 +153,7 @@ public class ComponentTests
         GameVariables.gameSave.GameSpeed = 2;
         game.Host.Press("btn_Play");
         game.Host.Press("btn_Level");
-        GameObject arrow = Game.Root<GamePlay>().gamePlay_Manager.playerCurrency_Transform.FindChild("Arrow").gameObject;
-        game.Host.Settle = 0.04f;
-        while (game.Host.WaitUntil(() => arrow.activeSelf || GameVariables.CurrentScene == Scene.GameOver, 60) && GameVariables.CurrentScene != Scene.GameOver)
-        {
-            game.Host.Tap("btn_Tip");
-            game.Host.Tap("btn_Play");
-            if (arrow.activeSelf) game.Host.Tap("btn_Pass");
-        }
-        game.Host.Settle = 2f;
+        game.PlayRound(true);
         Transform banner = Game.Root<GameOver>().gameOver_Manager.win_Transform;
         Assert.True(banner.gameObject.activeInHierarchy);
         banner.GetComponent<Transparency>().alphaValue = 0.3f;   // a key of the banner's clip
@@ -217,6 +195,15 @@ public class ComponentTests
     {
         using var game = Game.Lobby();
         SpawnPool pool = PoolManager.Pools["CardSpawner"];
+        // Nothing in the game's code spawns a shout, so the host's pool has no such prefab: the test gives
+        // it one, the script with its animation.
+        pool.RegisterPrefab("Shouts", () =>
+        {
+            var shout = new GameObject("Shouts");
+            shout.AddComponent<Animation>();
+            shout.AddComponent<Shouts>();
+            return shout;
+        });
         int count = pool.Count;
         Transform shout = pool.Spawn("Shouts", Game.Root<GamePlay>().transform);
         shout.GetComponent<Animation>().Play("Shout");

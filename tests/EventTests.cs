@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -11,16 +10,8 @@ public class EventTests
     /// <summary>Boots to the lobby with two other players and the server's local time at `hour` today.</summary>
     static Game At(double hour, string data = null)
     {
-        var game = new Game(data);
-        Directory.CreateDirectory(game.Data);
-        File.WriteAllText(Path.Combine(game.Data, "users.json"), Users);
-        SetClock(hour);
-        Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 20), game.Screen.ToString());
-        game.Host.Wait(2);
-        return game;
+        return Game.Lobby(data ?? Game.NewData("users.json", Users), () => JalreTo.StandIn.ClockOffset = DateTime.Today.AddHours(hour) - DateTime.Now);
     }
-
-    static void SetClock(double hour) { JalreTo.StandIn.ClockOffset = DateTime.Today.AddHours(hour) - DateTime.Now; }
 
     static string Open(Game game, string page)
     {
@@ -30,9 +21,9 @@ public class EventTests
     }
 
     /// <summary>
-    /// Enters the event's game from its page with 10,000 coins and plays the round on screen (the player leads
-    /// its biggest combination, else the tip, else passes); the deal follows the clock, so a lost round is
-    /// left and the game entered again, until one is won (at most eight).
+    /// Enters the event's game from its page with 10,000 coins and plays the round on screen to win
+    /// (Game.PlayRound); the deal follows the clock, so a lost round is left and the game entered again,
+    /// until one is won (at most eight).
     /// </summary>
     static void WinEventGame(Game game, string page, string enter)
     {
@@ -41,16 +32,8 @@ public class EventTests
             GameVariables.gameSave.Currency = 10000;
             Open(game, page);
             Assert.True(game.Host.Press(enter));
-            game.Host.Settle = 0.2f;
-            Func<string, bool> tap = b => GameVariables.CurrentScene != Scene.GameOver && game.Host.Tap(b);
-            for (int i = 0; i < 300 && GameVariables.CurrentScene != Scene.GameOver; i++)
-            {
-                foreach (string b in new[] { "btn_SF", "btn_Foak", "btn_FullHouse", "btn_Flush", "btn_Straight", "btn_Toak", "btn_Pair" })
-                    if (tap(b) && tap("btn_Play")) break;
-                tap("btn_Tip"); tap("btn_Play"); tap("btn_Pass");
-            }
-            game.Host.Settle = 2f;
-            game.Host.Wait(3);
+            game.PlayRound(true);
+            game.Host.Wait(2);
             if (Game.Root<GameOver>().gameOver_Manager.result == "win") return;
             game.Host.Back();
             Assert.True(game.Host.Press("btn_Yes"));

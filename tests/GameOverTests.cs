@@ -1,28 +1,8 @@
 using System.Collections;
-using UnityEngine;
 using Xunit;
 
 public class GameOverTests
 {
-    /// <summary>Plays the round on the table as a player would until the result screen is up. On the
-    /// player's turn (the arrow at the player's coins): to win, the biggest hand the buttons find;
-    /// to lose, a pass (a lead takes the first tip).</summary>
-    static void PlayRound(Game game, bool win)
-    {
-        GameObject arrow = Game.Root<GamePlay>().gamePlay_Manager.playerCurrency_Transform.FindChild("Arrow").gameObject;
-        string[] hands = { "btn_SF", "btn_Foak", "btn_FullHouse", "btn_Flush", "btn_Straight", "btn_Toak", "btn_Pair", "btn_Tip" };
-        game.Host.Settle = 0.04f;
-        while (game.Host.WaitUntil(() => arrow.activeSelf || GameVariables.CurrentScene == Scene.GameOver, 60) && GameVariables.CurrentScene != Scene.GameOver)
-        {
-            if (!win) game.Host.Tap("btn_Pass");
-            foreach (string hand in win ? hands : new[] { "btn_Tip" })
-                if (arrow.activeSelf) { game.Host.Tap(hand); game.Host.Tap("btn_Play"); }
-            if (arrow.activeSelf) game.Host.Tap("btn_Pass");
-        }
-        game.Host.Settle = 2f;
-        game.Host.Wait(1);
-    }
-
     /// <summary>Every seat has the coins the stage asks.</summary>
     static bool AllCanStay()
     {
@@ -41,7 +21,7 @@ public class GameOverTests
             game.Host.Press("btn_Play");
             game.Host.Press("1/btn_Level");
             GameVariables.gameSave.Currency = coins;
-            PlayRound(game, win);
+            game.PlayRound(win);
             if (tries == 8 || (GamePlayManager.didPlayerWin == win && (!stay || AllCanStay()))) return game;
             game.Dispose();
         }
@@ -110,7 +90,7 @@ public class GameOverTests
             Assert.True(game.Host.WaitUntil(() => GamePlay.IsPlaying, 10));
             Assert.Contains("Number \"X2\"", game.Show("bet_Transform"));
             Assert.Equal(1, GameVariables.gameSave.Achievement_Add);
-            PlayRound(game, true);
+            game.PlayRound(true);
             Assert.Contains("priceText \"50\"", game.Show());
         }
         using (var game = Result(false, 40000, stay: true))
@@ -119,7 +99,7 @@ public class GameOverTests
             Assert.True(game.Host.WaitUntil(() => GamePlay.IsPlaying, 10));
             Assert.Equal(2, GameVariables.CurrentLevel);
             Assert.True(AllCanStay());
-            PlayRound(game, false);
+            game.PlayRound(false);
             Assert.Contains("priceText \"62\"", game.Show());
         }
     }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -7,15 +5,10 @@ using Xunit;
 
 public class LeaderboardTests
 {
-    static readonly string Photo = "file:" + Path.Combine(AppContext.BaseDirectory, "Resources", "Leaderboard_1_HD.png");
-
     /// <summary>Boots to the lobby with the other users the server knows (its users.json).</summary>
     static Game Lobby(params object[] users)
     {
-        string data = Path.Combine(Path.GetTempPath(), "bigtwo-tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "users.json"), JsonConvert.SerializeObject(users));
-        return Game.Lobby(data);
+        return Game.Lobby(Game.NewData("users.json", JsonConvert.SerializeObject(users)));
     }
 
     static Transform Row(int rank) { return Game.Root<Leaderboard>().leaderboardListParent_Transform.GetChild(rank - 1); }
@@ -25,7 +18,7 @@ public class LeaderboardTests
     public void CoinLeaderboardShowsTheTopHundredWithMedalsFlagsPhotosAndYourOwnLine()
     {
         using var game = Lobby(Enumerable.Range(1, 120).Select(i => (object)new
-            { uid = "u" + i, name = "User" + i, coin = 100 * i, country = i == 120 ? "tw" : "xx", imageURL = i == 120 ? Photo : null }).ToArray());
+            { uid = "u" + i, name = "User" + i, coin = 100 * i, country = i == 120 ? "tw" : "xx", imageURL = i == 120 ? Game.Photo : null }).ToArray());
         game.Host.Press("btn_Leaderboard");
         Assert.Equal(Scene.Leaderboard, GameVariables.CurrentScene);
         Assert.Equal(100, Game.Root<Leaderboard>().leaderboardListParent_Transform.childCount);
@@ -119,7 +112,7 @@ public class LeaderboardTests
     [Fact]
     public void PhotosLoadOnlyForRowsOnScreenAndOnlyThoseRowsTakeTaps()
     {
-        using var game = Lobby(Enumerable.Range(1, 10).Select(i => (object)new { uid = "u" + i, name = "User" + i, coin = 100 * i, imageURL = Photo }).ToArray());
+        using var game = Lobby(Enumerable.Range(1, 10).Select(i => (object)new { uid = "u" + i, name = "User" + i, coin = 100 * i, imageURL = Game.Photo }).ToArray());
         game.Host.Press("btn_Leaderboard");
         Assert.Equal(129, Picture(4).width);
         Assert.Same(Manager.Original_Texture, Picture(8));

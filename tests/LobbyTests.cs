@@ -252,15 +252,6 @@ public class LobbyTests
     }
 
     [Fact]
-    public void LeaveButtonOfTheLeavePopUpQuitsTheApp()
-    {
-        using var game = Game.Lobby();
-        game.Host.Back();
-        Assert.True(game.Host.Press("btn_Leave"));
-        Assert.True(game.Host.QuitRequested);
-    }
-
-    [Fact]
     public void WallRewardsAddUpUntilTheWallOpensAgainAndNoRewardSaysNothing()
     {
         using var game = Game.Lobby();

@@ -1,14 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Issue 6: the settings, rename, profile and history screens.</summary>
-public class ProfileTests
+public class ProfileTests : ScreenTests
 {
-    static string PopUpText() { return PopUp.PopUp_Obj.activeSelf ? PopUp.PopUp_TextMesh.text.Replace("\n", " ") : null; }
-
     static void Rename(Game game, string name)
     {
         game.Host.Press("InputField");
@@ -38,9 +35,9 @@ public class ProfileTests
         Assert.Contains("support: Player 10,000 0", JalreTo.StandIn.Log);
 
         h.Press("btn_Leave");
-        Assert.Equal("確定要離開遊戲嗎？", PopUpText());
+        Assert.Equal("確定要離開遊戲嗎？", Popup());
         h.Press("btn_No");                                          // Return
-        Assert.Null(PopUpText());
+        Assert.Null(Popup());
         Assert.Equal(Scene.Setting, GameVariables.CurrentScene);
         h.Press("btn_History");
         Assert.Equal(Scene.History, GameVariables.CurrentScene);
@@ -67,28 +64,25 @@ public class ProfileTests
     [Fact]
     public void RenameIsFreeOnceThenCosts250GemsAndRefusesATakenName()
     {
-        string data = Path.Combine(Path.GetTempPath(), "bigtwo-tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
-        File.WriteAllText(Path.Combine(data, "users.json"), "[{\"uid\":\"1001\",\"name\":\"Ann\"}]");
-        using var game = Game.Lobby(data);
+        using var game = Game.Lobby(Game.NewData("users.json", "[{\"uid\":\"1001\",\"name\":\"Ann\"}]"));
         game.Host.Press("btn_Rename");
         Rename(game, "Ann");
-        Assert.Equal("Your first name change is free. Change it now?", PopUpText());
+        Assert.Equal("Your first name change is free. Change it now?", Popup());
         game.Host.Press("btn_Yes");
-        Assert.Equal("That name is already taken.", PopUpText());
+        Assert.Equal("That name is already taken.", Popup());
         game.Host.Press("btn_No");
 
         Rename(game, "Bob_1");
         game.Host.Press("btn_Yes");
-        Assert.Equal("Your name has been changed.", PopUpText());
+        Assert.Equal("Your name has been changed.", Popup());
         game.Host.Press("btn_No");
         Rename(game, "Carl");
-        Assert.Equal("Not enough gems.", PopUpText());
+        Assert.Equal("Not enough gems.", Popup());
         game.Host.Press("btn_No");
 
         Utilities.UpdateGem(300);
         Rename(game, "Carl");
-        Assert.StartsWith("Change your name for 250 gems?", PopUpText());
+        Assert.StartsWith("Change your name for 250 gems?", Popup());
         game.Host.Press("btn_Yes");
         game.Host.Press("btn_No");
         Assert.Equal(50d, (double)GameVariables.gameSave.Diamond);
@@ -175,13 +169,13 @@ public class ProfileTests
             game.Host.Type(bad);
             Assert.True(typed == PopUp.PopUp_Obj.activeSelf, bad);
             game.Host.Press("btn_Rename");
-            Assert.True("Please enter a valid name." == PopUpText(), bad);
+            Assert.True("Please enter a valid name." == Popup(), bad);
             game.Host.Press("btn_No");
         }
         foreach (string good in new[] { "中", "abc def_ghi 123", "五個中文字" })
         {
             Rename(game, good);
-            Assert.True(PopUpText().StartsWith("Your first name change is free."), good);
+            Assert.True(Popup().StartsWith("Your first name change is free."), good);
             game.Host.Press("btn_No");
         }
     }

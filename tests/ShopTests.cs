@@ -2,15 +2,9 @@ using System;
 using UnityEngine;
 using Xunit;
 
-public class ShopTests
+public class ShopTests : ScreenTests
 {
-    static string Text(string key) { return Utilities.TextString("Message", key, GameVariables.Language); }
-    static double Gems { get { return (double)GameVariables.gameSave.Diamond; } }
-    static double Coins { get { return (double)GameVariables.gameSave.Currency; } }
-    /// <summary>The open pop-up's text, its wrapped lines joined again.</summary>
-    static string Popup() { PopUp p = Game.Root<PopUp>(); return p.popUp_Obj.activeSelf ? p.popUp_TextMesh.text.Replace("\n", " ") : ""; }
     static Purchase Shop { get { return Game.Root<Purchase>(); } }
-    static string Label(Transform t, string path) { return t.Find(path).GetComponent<TextMesh>().text; }
     static string FrameButton(string id) { return Shop.avatarFrameParent_Transform.Find(id + "/btn_Purchase/Text").GetComponent<tk2dSprite>().CurrentSprite.name; }
 
     [Fact]

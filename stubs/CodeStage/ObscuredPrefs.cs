@@ -8,8 +8,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 {
     public static class ObscuredPrefs
     {
-        static JObject noFolder = new JObject(); // only while no data folder is set
-
         public static void SetNewCryptoKey(string newKey) { }
 
         public static bool HasKey(string key) { return Prefs()[key] != null; }
@@ -38,16 +36,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static void SetBool(string key, bool value) { Set(key, value); }
 
-        static string FilePath()
-        {
-            string dir = Application.persistentDataPath;
-            return string.IsNullOrEmpty(dir) ? null : Path.Combine(dir, "prefs.json");
-        }
+        static string FilePath() { return Path.Combine(Application.persistentDataPath, "prefs.json"); }
 
         static JObject Prefs()
         {
             string path = FilePath();
-            if (path == null) return noFolder;
             return File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
         }
 
@@ -56,7 +49,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             JObject prefs = Prefs();
             prefs[key] = value;
             string path = FilePath();
-            if (path == null) return;
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, prefs.ToString());
         }

@@ -8,7 +8,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredDouble(double value) { this.value = value; }
         public static implicit operator ObscuredDouble(double value) { return new ObscuredDouble(value); }
         public static implicit operator double(ObscuredDouble value) { return value.value; }
-        public override string ToString() { return value.ToString(); }
         public string ToString(string format) { return value.ToString(format); }
     }
 
@@ -28,7 +27,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredBool(bool value) { this.value = value; }
         public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
         public static implicit operator bool(ObscuredBool value) { return value.value; }
-        public override string ToString() { return value.ToString(); }
     }
 
     public struct ObscuredLong
@@ -37,7 +35,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         ObscuredLong(long value) { this.value = value; }
         public static implicit operator ObscuredLong(long value) { return new ObscuredLong(value); }
         public static implicit operator long(ObscuredLong value) { return value.value; }
-        public override string ToString() { return value.ToString(); }
-        public string ToString(string format) { return value.ToString(format); }
     }
 }

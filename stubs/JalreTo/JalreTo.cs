@@ -60,11 +60,12 @@ public static partial class JalreTo
     /// Answers `callback` on `target` at the start of the next frame (skipped without a receiver).
     internal static void Answer(GameObject target, string callback, object arg)
     {
-        if (target == null || string.IsNullOrEmpty(callback)) return;
-        Engine.NextFrame(() =>
-        {
-            if (target != null) target.SendMessage(callback, arg, SendMessageOptions.DontRequireReceiver);
-        });
+        Engine.NextFrame(() => Send(target, callback, arg));
+    }
+
+    internal static void Send(GameObject target, string callback, object arg)
+    {
+        if (target != null && !string.IsNullOrEmpty(callback)) target.SendMessage(callback, arg, SendMessageOptions.DontRequireReceiver);
     }
 
     static void Record(string what)
@@ -97,17 +98,11 @@ public static partial class JalreTo
         SpriteRenderer userObj, bool flag = false)
     {
         Texture2D texture = null;
-        if (url != null && url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
+        byte[] bytes = WWW.ReadFile(url);
+        if (bytes != null)
         {
-            try
-            {
-                Uri uri;
-                string path = Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile ? uri.LocalPath : url.Substring(5);
-                byte[] bytes = File.ReadAllBytes(path);
-                texture = new Texture2D(2, 2);
-                if (!texture.LoadImage(bytes)) texture = null;
-            }
-            catch (Exception) { texture = null; }
+            texture = new Texture2D(2, 2);
+            if (!texture.LoadImage(bytes)) texture = null;
         }
         Answer(target, callback, new object[] { texture, userObj });
     }
@@ -181,10 +176,10 @@ public static partial class JalreTo
         bool ok = Billing();
         Record("subscribe " + productId + (ok ? " paid" : " failed"));
         if (ok) vipUntil = StandIn.Now.Date.AddDays(30);
-        Answer(target, callback, ok
-            ? new[] { "True", ((int)(vipUntil - DateTime.Today).TotalSeconds).ToString(), string.Empty, productId }
-            : new[] { "False", "0", string.Empty, productId });
+        Answer(target, callback, new[] { ok.ToString(), VipSeconds(ok), string.Empty, productId });
     }
+
+    static string VipSeconds(bool active) { return active ? ((int)(vipUntil - DateTime.Today).TotalSeconds).ToString() : "0"; }
 
     /// One row per id: [id, active "True"/"False", expiry in seconds after today's midnight].
     public static void QuerySubscription(GameObject target, string callback, params string[] productIds)
@@ -193,7 +188,7 @@ public static partial class JalreTo
         var rows = new List<string[]>();
         bool active = StandIn.Paid && vipUntil > StandIn.Now;
         foreach (string id in productIds)
-            rows.Add(new[] { id, active.ToString(), active ? ((int)(vipUntil - DateTime.Today).TotalSeconds).ToString() : "0" });
+            rows.Add(new[] { id, active.ToString(), VipSeconds(active) });
         Answer(target, callback, rows.ToArray());
     }
 

@@ -106,8 +106,8 @@ public static partial class JalreToGamble
     public static AllianceData[] GetRecommendAlliance() { return recommended; }
     public static int GetMaxAllianceCount() { return (int)Effect("alliance", S.Level("alliance")); }
     public static int GetMaxAllianceFriendshipLevel() { return MaxFriendship; }
-    public static double GetReceivableCoolDown() { return ChestCooldown(); }
-    public static double TreasureCooldown { get { return ChestCooldown(); } }
+    public static double GetReceivableCoolDown() { return Cooldown(S.GoldAt); }
+    public static double TreasureCooldown { get { return GetReceivableCoolDown(); } }
     public static double GetReceivableGold() { return Stored(S.GoldAt, GetGoldBoxMax()); }
     public static double GetReceivableGem() { return Stored(S.GemAt, GetGemBoxMax()); }
     public static double GetGoldBoxMax() { return Effect("gold_box", S.Level("gold_box")); }

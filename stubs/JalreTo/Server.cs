@@ -190,8 +190,7 @@ public static partial class JalreToGamble
             bool ok = error == null && JalreTo.StandIn.Network;
             JalreTo.serverError = ok ? string.Empty : error ?? "-200";
             if (ok && delivered != null) { delivered(); Save(); }
-            if (target != null && !string.IsNullOrEmpty(callback))
-                target.SendMessage(callback, ok, SendMessageOptions.DontRequireReceiver);
+            JalreTo.Send(target, callback, ok);
         });
     }
 
@@ -221,6 +220,9 @@ public static partial class JalreToGamble
     }
 
     static User FindUser(string uid) { return users.FirstOrDefault(u => u.uid == uid); }
+
+    /// The known users other than the player.
+    static IEnumerable<User> Others() { string me = JalreTo.GetUID(); return users.Where(u => u.uid != me); }
 
     internal static string PlayerName() { return S.Name; }
 
@@ -260,7 +262,7 @@ public static partial class JalreToGamble
     /// Ten known users; with fewer known, BackgroundQuery asks again every few frames (it refills below ten).
     static void PickRandomUsers()
     {
-        randomUsers = Shuffled(users.Where(u => u.uid != JalreTo.GetUID())).Take(10)
+        randomUsers = Shuffled(Others()).Take(10)
             .Select(u => new Friend { name = u.name, imageURL = u.imageURL, headFrame = u.headFrame }).ToArray();
     }
 
@@ -280,8 +282,7 @@ public static partial class JalreToGamble
 
     static void Recommend()
     {
-        string me = JalreTo.GetUID();
-        recommended = Shuffled(users.Where(u => u.uid != me && !S.Allies.ContainsKey(u.uid) && !S.InvitesMe.Contains(u.uid)
+        recommended = Shuffled(Others().Where(u => !S.Allies.ContainsKey(u.uid) && !S.InvitesMe.Contains(u.uid)
                                                 && !S.InvitesSent.Contains(u.uid))).Take(7).Select(Ally).ToArray();
     }
 
@@ -320,7 +321,6 @@ public static partial class JalreToGamble
     // ---- chests: full until first opened, then opened once per ChestSeconds; allies fill them, each
     // ally 1/AlliesToFill of the capacity per ChestSeconds, one more share per FriendshipStep ----
     static double Cooldown(DateTime at) { return Math.Max(0, Math.Ceiling((at.AddSeconds(ChestSeconds) - Now).TotalSeconds)); }
-    static double ChestCooldown() { return Cooldown(S.GoldAt); }
     static double Stored(DateTime at, double max)
     {
         if (at == default(DateTime)) return max;
@@ -453,24 +453,26 @@ public static partial class JalreToGamble
         return null;
     }
 
+    static double Score(EventDef e, User u) { return e == E1 ? u.event01 : u.event02; }
+
     static List<User> Entrants(EventDef e)
     {
         EventRecord mine = Record(e, false);
-        List<User> list = users.Where(u => (e == E1 ? u.event01 : u.event02) > 0).ToList();
+        List<User> list = users.Where(u => Score(e, u) > 0).ToList();
         if (mine != null && mine.Joined)
         {
             User me = Player();
             if (e == E1) me.event01 = mine.Value; else me.event02 = mine.Value;
             list.Add(me);
         }
-        return list.OrderByDescending(u => e == E1 ? u.event01 : u.event02).ToList();
+        return list.OrderByDescending(u => Score(e, u)).ToList();
     }
 
-    static Ranking EventRank(EventDef e) { return Rank(Entrants(e), u => e == E1 ? u.event01 : u.event02); }
+    static Ranking EventRank(EventDef e) { return Rank(Entrants(e), u => Score(e, u)); }
 
     static Ranking Rank(Func<User, double> value)
     {
-        var all = new List<User>(users.Where(u => u.uid != JalreTo.GetUID())) { Player() };
+        var all = new List<User>(Others()) { Player() };
         return Rank(all.OrderByDescending(value).ToList(), value);
     }
 

@@ -8,8 +8,8 @@ namespace UnityEngine
 {
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { Chinese = 6, English = 10, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum RuntimePlatform { Android = 11 }
+    public enum SystemLanguage { Chinese = 6, English = 10 }
 
     public static class Application
     {
@@ -29,7 +29,6 @@ namespace UnityEngine
         }
 
         public static string persistentDataPath { get; internal set; } = Path.GetFullPath("data");
-        public static bool isEditor { get { return false; } }
         public static int loadedLevel { get { return Engine.LoadedLevel; } }
         public static void LoadLevel(int index) { Engine.LoadLevel(index); }
         public static AsyncOperation LoadLevelAsync(int index) { Engine.LoadLevel(index); return new AsyncOperation(index); }
@@ -57,8 +56,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Application.Log(Convert.ToString(message), "", LogType.Log); }
-        public static void LogWarning(object message) { Application.Log(Convert.ToString(message), "", LogType.Warning); }
         public static void LogError(object message) { Application.Log(Convert.ToString(message), Environment.StackTrace, LogType.Error); }
         public static void LogException(Exception exception)
         {
@@ -68,19 +65,16 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get { return Engine.time; } }
         public static float deltaTime { get { return 1f / Engine.FramesPerSecond; } }
         public static int frameCount { get { return Engine.frame; } }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public int tapCount { get; set; }
     }
@@ -89,7 +83,6 @@ namespace UnityEngine
     public static class Input
     {
         public static int touchCount { get { return Engine.touches.Count; } }
-        public static Touch[] touches { get { return Engine.touches.ToArray(); } }
         public static Touch GetTouch(int index) { return Engine.touches[index]; }
         public static bool GetKeyDown(KeyCode key) { return key == KeyCode.Escape && Engine.escapeDown; }
     }
@@ -117,7 +110,6 @@ namespace UnityEngine
         private readonly int level;
         internal AsyncOperation(int level) { this.level = level; }
         public bool isDone { get { return Engine.LoadedLevel == level && !Engine.LevelPending; } }
-        public float progress { get { return isDone ? 1 : 0; } }
     }
 
     /// <summary>Assets come from the Resources folder next to the binaries.</summary>
@@ -137,42 +129,40 @@ namespace UnityEngine
             if (found != null) cache[path] = found;
             return found;
         }
-
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 
     /// <summary>Reads file: URLs; anything else fails as with no network. Done on the frame after it starts.</summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         private readonly int startFrame;
         private readonly byte[] data;
-        private readonly string err;
 
         public WWW(string url)
         {
             this.url = url;
             startFrame = Engine.frame;
-            try
-            {
-                if (url != null && url.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) data = File.ReadAllBytes(new Uri(url).LocalPath);
-                else err = "Could not resolve host: " + url;
-            }
-            catch (Exception e) { err = e.Message; }
+            data = ReadFile(url);
+        }
+
+        /// <summary>The bytes of a file: URL (file:/path or file:///path), else null as with no network.</summary>
+        internal static byte[] ReadFile(string url)
+        {
+            if (url == null || !url.StartsWith("file:", StringComparison.OrdinalIgnoreCase)) return null;
+            Uri uri;
+            try { return File.ReadAllBytes(Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile ? uri.LocalPath : url.Substring(5)); }
+            catch (Exception) { return null; } // an unreadable file fails as a missing host does: no bytes
         }
 
         public string url { get; private set; }
         public bool isDone { get { return Engine.frame > startFrame; } }
-        public string error { get { return isDone ? err : null; } }
         public byte[] bytes { get { return isDone && data != null ? data : new byte[0]; } }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture
         {
             get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
         }
-        public void Dispose() { }
     }
 
-    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+    public enum TouchScreenKeyboardType { Default }
 
     /// <summary>Opening takes the app's focus (OnApplicationFocus(false) next frame); Engine.Type finishes it.</summary>
     public class TouchScreenKeyboard
@@ -180,7 +170,6 @@ namespace UnityEngine
         public string text { get; set; }
         public bool done { get; internal set; }
         public bool active { get; set; }
-        public bool wasCanceled { get { return false; } }
 
         public TouchScreenKeyboard(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
         {

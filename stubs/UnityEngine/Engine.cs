@@ -166,7 +166,7 @@ namespace UnityEngine
         public static void Type(string text)
         {
             if (keyboard == null) return;
-            if (focusLossPending) { focusLossPending = false; Focus(false); }
+            LoseFocusIfPending();
             keyboard.text = text ?? "";
             keyboard.done = true;
             keyboard.active = false;
@@ -180,7 +180,12 @@ namespace UnityEngine
         {
             keyboard = kb;
             focusLossPending = true;
-            NextFrame(() => { if (focusLossPending) { focusLossPending = false; Focus(false); } });
+            NextFrame(LoseFocusIfPending);
+        }
+
+        private static void LoseFocusIfPending()
+        {
+            if (focusLossPending) { focusLossPending = false; Focus(false); }
         }
 
         internal static void ObjectCreated(GameObject go) { objects.Add(go); roots.Add(go); }
@@ -198,7 +203,7 @@ namespace UnityEngine
             Camera any = null;
             foreach (Camera cam in Live<Camera>())
             {
-                if (!cam.enabled || !cam.gameObject.activeInHierarchy) continue;
+                if (!cam.isActiveAndEnabled) continue;
                 if (cam.gameObject.tag == "MainCamera") return cam;
                 if (any == null) any = cam;
             }
@@ -248,8 +253,8 @@ namespace UnityEngine
         internal static void EnabledChanged(MonoBehaviour mb)
         {
             if (mb.pending || !mb.awoken || mb.destroyed || !mb.gameObject.activeInHierarchy) return;
-            if (mb.enabled && !mb.onEnabled) { mb.onEnabled = true; Call(mb, "OnEnable"); }
-            else if (!mb.enabled && mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+            if (mb.enabled) Activate(mb);
+            else if (mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
         }
 
         /// <summary>go's activeInHierarchy flipped: wake or disable the scripts of go and of the children that follow it.</summary>
@@ -291,29 +296,24 @@ namespace UnityEngine
         private static void Forget(GameObject go)
         {
             foreach (Transform child in go.transform.children.ToArray()) Forget(child.gameObject);
-            foreach (Component c in go.components.ToArray())
-            {
-                var mb = c as MonoBehaviour;
-                if (mb != null) { if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy"); StopCoroutines(mb); behaviours.Remove(mb); }
-                c.destroyed = true;
-                components.Remove(c);
-            }
+            foreach (Component c in go.components.ToArray()) Forget(c);
             go.destroyed = true;
             objects.Remove(go);
         }
 
-        private static void DestroyComponent(Component c)
+        private static void Forget(Component c)
         {
             var mb = c as MonoBehaviour;
-            if (mb != null)
-            {
-                Deactivate(mb);
-                if (mb.awoken) Call(mb, "OnDestroy");
-                behaviours.Remove(mb);
-            }
+            if (mb != null) { if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy"); StopCoroutines(mb); behaviours.Remove(mb); }
             c.destroyed = true;
-            c.gameObject.components.Remove(c);
             components.Remove(c);
+        }
+
+        private static void DestroyComponent(Component c)
+        {
+            if (c is MonoBehaviour mb) Deactivate(mb);
+            Forget(c);
+            c.gameObject.components.Remove(c);
         }
 
         // ---- calling scripts ----

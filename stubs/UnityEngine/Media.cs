@@ -63,7 +63,6 @@ namespace UnityEngine
         }
         public void AddClip(AnimationClip clip, string newName) { clips[newName] = clip; }
         public void Stop() { playing = null; }
-        public void Stop(string name) { if (playing == name) playing = null; }
         public bool isPlaying { get { return playing != null && Time.frameCount < endFrame && gameObject.activeInHierarchy; } }
         public bool IsPlaying(string name) { return isPlaying && playing == name; }
     }
@@ -73,16 +72,11 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         private bool playing;
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1;
-        public bool loop { get; set; }
-        public bool mute { get; set; }
         /// <summary>True from Play() until Stop(): clips have no length here.</summary>
-        public bool isPlaying { get { return playing && enabled && gameObject.activeInHierarchy; } }
+        public bool isPlaying { get { return playing && isActiveAndEnabled; } }
         public void Play() { playing = true; }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

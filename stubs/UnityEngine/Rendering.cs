@@ -6,7 +6,7 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3 }
 
     public static class Screen
     {
@@ -18,10 +18,8 @@ namespace UnityEngine
     /// <summary>Orthographic camera looking along +z; with size 3.2 one world unit is 100 screen pixels.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 3.2f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
 
         /// <summary>The first live camera tagged MainCamera; one is made when the scene has none.</summary>
         public static Camera main { get { return Engine.MainCamera(); } }
@@ -190,12 +188,12 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { ARGB32 = 5 }
 
-    public class Texture : Object
+    public abstract class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
+        public abstract int width { get; }
+        public abstract int height { get; }
     }
 
     /// <summary>Pixels are kept bottom row first, as Unity keeps them.</summary>
@@ -207,8 +205,8 @@ namespace UnityEngine
         public Texture2D(int width, int height) { Reset(width, height); }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Reset(width, height); }
 
-        public override int width { get { return w; } set { } }
-        public override int height { get { return h; } set { } }
+        public override int width { get { return w; } }
+        public override int height { get { return h; } }
 
         private void Reset(int width, int height)
         {
@@ -244,7 +242,6 @@ namespace UnityEngine
             if (colors == null || colors.Length != pixels.Length) throw new ArgumentException("Array size must be at least width*height");
             Array.Copy(colors, pixels, pixels.Length);
         }
-        public Color GetPixel(int x, int y) { return pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)]; }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
         public bool Resize(int width, int height) { Reset(width, height); return true; }
 
@@ -259,15 +256,11 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
     public class TextMesh : Component
     {
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
         public int fontSize { get; set; }
-        public TextAnchor anchor { get; set; }
-        public float characterSize { get; set; } = 1;
     }
 
     public class TextAsset : Object

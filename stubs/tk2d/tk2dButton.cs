@@ -16,7 +16,7 @@ public class tk2dButton : MonoBehaviour
     // Host: a press and release on the button. A handler's exception is logged, as a script's is.
     public void Press()
     {
-        if (!enabled || !gameObject.activeInHierarchy) return;
+        if (!isActiveAndEnabled) return;
         try
         {
             if (ButtonDownEvent != null) ButtonDownEvent(this);
