@@ -511,20 +511,62 @@ public partial class GamePlayManager : MonoBehaviour
             return;
         }
 
-        if (IsPartOf(target, btn_Play_Sprite)) PlayButton();
-        else if (IsPartOf(target, btn_Pass_Sprite)) PassButton();
-        else if (IsPartOf(target, btn_Reset_Sprite)) ResetButton();
-        else if (IsPartOf(target, btn_Tip_Sprite)) TipButton();
-        else if (IsPartOf(target, btn_Pair_Transform)) SmartButton("Pair");
-        else if (IsPartOf(target, btn_Toak_Transform)) SmartButton("Toak");
-        else if (IsPartOf(target, btn_Straight_Transform)) SmartButton("Straight");
-        else if (IsPartOf(target, btn_Flush_Transform)) SmartButton("Flush");
-        else if (IsPartOf(target, btn_FullHouse_Transform)) SmartButton("FullHouse");
-        else if (IsPartOf(target, btn_Foak_Transform)) SmartButton("Foak");
-        else if (IsPartOf(target, btn_SF_Transform)) SmartButton("SF");
-        else if (IsPartOf(target, btn_Dragon_Transform)) SmartButton("Dragon");
-        else if (target.name == "btn_Setting") SettingButton();
-        else if (target.name == "btn_Hide" || IsPartOf(target, hideText.transform)) HideBarButton();
+        if (IsPartOf(target, btn_Play_Sprite))
+        {
+            PlayButton();
+        }
+        else if (IsPartOf(target, btn_Pass_Sprite))
+        {
+            PassButton();
+        }
+        else if (IsPartOf(target, btn_Reset_Sprite))
+        {
+            ResetButton();
+        }
+        else if (IsPartOf(target, btn_Tip_Sprite))
+        {
+            TipButton();
+        }
+        else if (IsPartOf(target, btn_Pair_Transform))
+        {
+            SmartButton("Pair");
+        }
+        else if (IsPartOf(target, btn_Toak_Transform))
+        {
+            SmartButton("Toak");
+        }
+        else if (IsPartOf(target, btn_Straight_Transform))
+        {
+            SmartButton("Straight");
+        }
+        else if (IsPartOf(target, btn_Flush_Transform))
+        {
+            SmartButton("Flush");
+        }
+        else if (IsPartOf(target, btn_FullHouse_Transform))
+        {
+            SmartButton("FullHouse");
+        }
+        else if (IsPartOf(target, btn_Foak_Transform))
+        {
+            SmartButton("Foak");
+        }
+        else if (IsPartOf(target, btn_SF_Transform))
+        {
+            SmartButton("SF");
+        }
+        else if (IsPartOf(target, btn_Dragon_Transform))
+        {
+            SmartButton("Dragon");
+        }
+        else if (target.name == "btn_Setting")
+        {
+            SettingButton();
+        }
+        else if (target.name == "btn_Hide" || IsPartOf(target, hideText.transform))
+        {
+            HideBarButton();
+        }
     }
 
     static bool IsPopUpOpen()
@@ -657,15 +699,24 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (type)
         {
-            case "Pair": return HAND_PAIR;
-            case "Toak": return HAND_TOAK;
-            case "Straight": return HAND_STRAIGHT;
-            case "Flush": return HAND_FLUSH;
-            case "FullHouse": return HAND_FULLHOUSE;
-            case "Foak": return HAND_FOAK;
-            case "SF": return HAND_SF;
-            case "Dragon": return HAND_DRAGON;
-            default: return HAND_SINGLE;
+            case "Pair":
+                return HAND_PAIR;
+            case "Toak":
+                return HAND_TOAK;
+            case "Straight":
+                return HAND_STRAIGHT;
+            case "Flush":
+                return HAND_FLUSH;
+            case "FullHouse":
+                return HAND_FULLHOUSE;
+            case "Foak":
+                return HAND_FOAK;
+            case "SF":
+                return HAND_SF;
+            case "Dragon":
+                return HAND_DRAGON;
+            default:
+                return HAND_SINGLE;
         }
     }
 
@@ -781,14 +832,30 @@ public partial class GamePlayManager : MonoBehaviour
         {
             switch ((int)h.summary.x)
             {
-                case HAND_PAIR: btn_pairCounts++; break;
-                case HAND_TOAK: btn_toakCounts++; break;
-                case HAND_STRAIGHT: btn_straightCounts++; break;
-                case HAND_FLUSH: btn_flushCounts++; break;
-                case HAND_FULLHOUSE: btn_fullHouseCounts++; break;
-                case HAND_FOAK: btn_foakCounts++; break;
-                case HAND_SF: btn_straightflushCounts++; break;
-                case HAND_DRAGON: dragonCounts++; break;
+                case HAND_PAIR:
+                    btn_pairCounts++;
+                    break;
+                case HAND_TOAK:
+                    btn_toakCounts++;
+                    break;
+                case HAND_STRAIGHT:
+                    btn_straightCounts++;
+                    break;
+                case HAND_FLUSH:
+                    btn_flushCounts++;
+                    break;
+                case HAND_FULLHOUSE:
+                    btn_fullHouseCounts++;
+                    break;
+                case HAND_FOAK:
+                    btn_foakCounts++;
+                    break;
+                case HAND_SF:
+                    btn_straightflushCounts++;
+                    break;
+                case HAND_DRAGON:
+                    dragonCounts++;
+                    break;
             }
         }
 
@@ -1036,10 +1103,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.South: return HandOrder.East;
-            case HandOrder.East: return HandOrder.North;
-            case HandOrder.North: return HandOrder.West;
-            default: return HandOrder.South;
+            case HandOrder.South:
+                return HandOrder.East;
+            case HandOrder.East:
+                return HandOrder.North;
+            case HandOrder.North:
+                return HandOrder.West;
+            default:
+                return HandOrder.South;
         }
     }
 
@@ -1047,11 +1118,16 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.South: return "Player";
-            case HandOrder.West: return "CPU_1";
-            case HandOrder.North: return "CPU_2";
-            case HandOrder.East: return "CPU_3";
-            default: return "None";
+            case HandOrder.South:
+                return "Player";
+            case HandOrder.West:
+                return "CPU_1";
+            case HandOrder.North:
+                return "CPU_2";
+            case HandOrder.East:
+                return "CPU_3";
+            default:
+                return "None";
         }
     }
 
@@ -1059,10 +1135,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.South: return own_Deck_List;
-            case HandOrder.West: return cpu_1_Deck_List;
-            case HandOrder.North: return cpu_2_Deck_List;
-            default: return cpu_3_Deck_List;
+            case HandOrder.South:
+                return own_Deck_List;
+            case HandOrder.West:
+                return cpu_1_Deck_List;
+            case HandOrder.North:
+                return cpu_2_Deck_List;
+            default:
+                return cpu_3_Deck_List;
         }
     }
 
@@ -1070,10 +1150,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.South: return own_DeckTransform_List;
-            case HandOrder.West: return cpu_1_DeckTransform_List;
-            case HandOrder.North: return cpu_2_DeckTransform_List;
-            default: return cpu_3_DeckTransform_List;
+            case HandOrder.South:
+                return own_DeckTransform_List;
+            case HandOrder.West:
+                return cpu_1_DeckTransform_List;
+            case HandOrder.North:
+                return cpu_2_DeckTransform_List;
+            default:
+                return cpu_3_DeckTransform_List;
         }
     }
 
@@ -1081,10 +1165,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.South: return playerTableTransforms;
-            case HandOrder.West: return cpu_1_TableTransform;
-            case HandOrder.North: return cpu_2_TableTransform;
-            default: return cpu_3_TableTransform;
+            case HandOrder.South:
+                return playerTableTransforms;
+            case HandOrder.West:
+                return cpu_1_TableTransform;
+            case HandOrder.North:
+                return cpu_2_TableTransform;
+            default:
+                return cpu_3_TableTransform;
         }
     }
 
@@ -1092,10 +1180,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.South: return playerCurrency_Transform.FindChild("Arrow");
-            case HandOrder.West: return cpu_1_Transform.FindChild("Arrow");
-            case HandOrder.North: return cpu_2_Transform.FindChild("Arrow");
-            default: return cpu_3_Transform.FindChild("Arrow");
+            case HandOrder.South:
+                return playerCurrency_Transform.FindChild("Arrow");
+            case HandOrder.West:
+                return cpu_1_Transform.FindChild("Arrow");
+            case HandOrder.North:
+                return cpu_2_Transform.FindChild("Arrow");
+            default:
+                return cpu_3_Transform.FindChild("Arrow");
         }
     }
 
@@ -1103,10 +1195,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.South: return lastOne_Player;
-            case HandOrder.West: return lastOne_Cpu_1;
-            case HandOrder.North: return lastOne_Cpu_2;
-            default: return lastOne_Cpu_3;
+            case HandOrder.South:
+                return lastOne_Player;
+            case HandOrder.West:
+                return lastOne_Cpu_1;
+            case HandOrder.North:
+                return lastOne_Cpu_2;
+            default:
+                return lastOne_Cpu_3;
         }
     }
 
@@ -1114,9 +1210,12 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.West: return count_Cpu_1;
-            case HandOrder.North: return count_Cpu_2;
-            default: return count_Cpu_3;
+            case HandOrder.West:
+                return count_Cpu_1;
+            case HandOrder.North:
+                return count_Cpu_2;
+            default:
+                return count_Cpu_3;
         }
     }
 
@@ -1124,10 +1223,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.South: return playerClearedSprite;
-            case HandOrder.West: return cpu_1_ClearedSprite;
-            case HandOrder.North: return cpu_2_ClearedSprite;
-            default: return cpu_3_ClearedSprite;
+            case HandOrder.South:
+                return playerClearedSprite;
+            case HandOrder.West:
+                return cpu_1_ClearedSprite;
+            case HandOrder.North:
+                return cpu_2_ClearedSprite;
+            default:
+                return cpu_3_ClearedSprite;
         }
     }
 
@@ -1137,10 +1240,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.West: return sim_Cpu_1_Deck_List;
-            case HandOrder.North: return sim_Cpu_2_Deck_List;
-            case HandOrder.East: return sim_Cpu_3_Deck_List;
-            default: return sim_Cpu_4_Deck_List;
+            case HandOrder.West:
+                return sim_Cpu_1_Deck_List;
+            case HandOrder.North:
+                return sim_Cpu_2_Deck_List;
+            case HandOrder.East:
+                return sim_Cpu_3_Deck_List;
+            default:
+                return sim_Cpu_4_Deck_List;
         }
     }
 
@@ -1148,10 +1255,14 @@ public partial class GamePlayManager : MonoBehaviour
     {
         switch (seat)
         {
-            case HandOrder.West: return sim_Cpu_1_Multiplier;
-            case HandOrder.North: return sim_Cpu_2_Multiplier;
-            case HandOrder.East: return sim_Cpu_3_Multiplier;
-            default: return sim_Cpu_4_Multiplier;
+            case HandOrder.West:
+                return sim_Cpu_1_Multiplier;
+            case HandOrder.North:
+                return sim_Cpu_2_Multiplier;
+            case HandOrder.East:
+                return sim_Cpu_3_Multiplier;
+            default:
+                return sim_Cpu_4_Multiplier;
         }
     }
     #endregion

@@ -26,15 +26,21 @@ public static class Utilities
     public static string TextString(string category, string key, string field)
     {
         if (GameVariables.SaveTable == null || category == null || key == null || field == null)
+        {
             return string.Empty;
+        }
 
         Hashtable keys = GameVariables.SaveTable[category] as Hashtable;
         if (keys == null)
+        {
             return string.Empty;
+        }
 
         Hashtable fields = keys[key] as Hashtable;
         if (fields == null || fields[field] == null)
+        {
             return string.Empty;
+        }
 
         return Convert.ToString(fields[field], CultureInfo.InvariantCulture);
     }
@@ -43,7 +49,9 @@ public static class Utilities
     public static int TextStringParentCount(string category)
     {
         if (GameVariables.SaveTable == null || category == null)
+        {
             return 0;
+        }
 
         Hashtable keys = GameVariables.SaveTable[category] as Hashtable;
         return keys == null ? 0 : keys.Count;
@@ -69,18 +77,24 @@ public static class Utilities
     public static void SetAndLimitName(TextMesh text, string name)
     {
         if (text == null)
+        {
             return;
+        }
 
-        string shown = name ?? string.Empty;
+        string shown = name != null ? name : string.Empty;
         while (Encoding.UTF8.GetBytes(shown).Length > 15)
+        {
             shown = shown.Remove(shown.Length - 1);
+        }
 
         text.text = shown;
         foreach (Transform child in text.transform)
         {
             TextMesh childText = child.GetComponent<TextMesh>();
             if (childText != null)
+            {
                 childText.text = shown;
+            }
         }
     }
 
@@ -88,12 +102,16 @@ public static class Utilities
     public static void SpriteLanguageSetting(tk2dSprite[] sprites)
     {
         if (sprites == null)
+        {
             return;
+        }
 
         for (int i = 0; i < sprites.Length; i++)
         {
             if (sprites[i] != null)
+            {
                 sprites[i].SetSprite(sprites[i].transform.name + GameVariables.Language);
+            }
         }
     }
 
@@ -136,14 +154,18 @@ public static class Utilities
     public static void ReturnToMenu()
     {
         if (Menu.Self_Obj != null)
+        {
             Menu.Self_Obj.SendMessage("Initialization", "Returning To Menu");
+        }
     }
 
     /// <summary>Closes the setting panel opened over gameplay.</summary>
     public static void CloseSetting()
     {
         if (Setting.Self_Obj != null)
+        {
             Setting.Self_Obj.SendMessage("DeactivateSetting");
+        }
     }
 
     /// <summary>
@@ -154,10 +176,14 @@ public static class Utilities
     public static void BackButton()
     {
         if (!Input.GetKeyDown(KeyCode.Escape))
+        {
             return;
+        }
 
         if (PopUp.PopUp_Obj != null && PopUp.PopUp_Obj.activeSelf)
+        {
             return;
+        }
 
         switch (GameVariables.CurrentScene)
         {
@@ -186,7 +212,9 @@ public static class Utilities
     public static void CheckTouch()
     {
         if (Input.touchCount <= 0)
+        {
             return;
+        }
 
         Touch touch = Input.GetTouch(0);
         if (touch.phase == TouchPhase.Began)
@@ -199,7 +227,9 @@ public static class Utilities
             float dx = touch.position.x - TouchStart.x;
             float dy = touch.position.y - TouchStart.y;
             if (dx * dx + dy * dy > SWIPE_THRESHOLD * SWIPE_THRESHOLD)
+            {
                 GameVariables.IsFingerMoving = true;
+            }
         }
     }
     #endregion
@@ -232,7 +262,9 @@ public static class Utilities
         for (int i = 0; i < screens.Length; i++)
         {
             if (screens[i] != null && screens[i] != PopUp.Self_Obj)
+            {
                 screens[i].SendMessage("SetButtons", value, SendMessageOptions.DontRequireReceiver);
+            }
         }
     }
     #endregion
@@ -267,7 +299,9 @@ public static class Utilities
     public static double NumberLimit(double value)
     {
         if (double.IsNaN(value))
+        {
             return 0;
+        }
         return Math.Max(-GameVariables.LIMIT, Math.Min(GameVariables.LIMIT, value));
     }
 
@@ -287,7 +321,9 @@ public static class Utilities
     static void Pulse(string receiver)
     {
         if (Menu.Self_Obj == null)
+        {
             return;
+        }
 
         CocosAction.RunAction(Menu.Self_Obj, CCSequence.Create(
             CCActionTween.Create(0.15f, Menu.Self_Obj, receiver, Menu.Self_Obj, 1f, 1.2f),
@@ -297,9 +333,13 @@ public static class Utilities
     static void UpdateCurrencyText()
     {
         if (Menu.Currency_Text != null)
+        {
             Menu.Currency_Text.text = CurrencyType((double)GameVariables.gameSave.Currency);
+        }
         if (Menu.Gem_Text != null)
+        {
             Menu.Gem_Text.text = CurrencyType((double)GameVariables.gameSave.Diamond);
+        }
     }
 
     /// <summary>Purchase reports the pack as 1 (pile) to 5 (crate); the save keeps 0 to 4.</summary>
@@ -317,14 +357,18 @@ public static class Utilities
     {
         string[] item = items[index];
         if (price != null && item.Length > 1 && !string.IsNullOrEmpty(item[1]))
+        {
             price.text = item[1];
+        }
 
         if (currencySign != null && item.Length > 2 && !string.IsNullOrEmpty(item[2]))
         {
             for (int i = 0; i < currencySign.Length; i++)
             {
                 if (currencySign[i] != null)
+                {
                     currencySign[i].text = item[2];
+                }
             }
         }
     }
@@ -336,7 +380,9 @@ public static class Utilities
     {
         GameSave save = GameVariables.gameSave;
         if (save == null)
+        {
             return;
+        }
 
         Hashtable data = new Hashtable();
         data["Currency"] = (double)save.Currency;
@@ -449,7 +495,9 @@ public static class Utilities
         Hashtable data = decoded as Hashtable;
         GameSave save = GameVariables.gameSave;
         if (data == null || save == null)
+        {
             return;
+        }
 
         save.Currency = LoadDouble(data["Currency"], (double)save.Currency);
         save.Diamond = LoadDouble(data["Diamond"], (double)save.Diamond);
@@ -468,7 +516,9 @@ public static class Utilities
             {
                 Hashtable f = entry as Hashtable;
                 if (f == null)
+                {
                     continue;
+                }
                 string id = LoadString(f["id"], null);
                 foreach (AvatarFrame frame in save.avatarFrames)
                 {
@@ -489,7 +539,9 @@ public static class Utilities
             foreach (object id in avatarList)
             {
                 if (id != null)
+                {
                     save.avatarList.Add(id.ToString());
+                }
             }
         }
 
@@ -497,7 +549,9 @@ public static class Utilities
         if (history != null)
         {
             for (int i = 0; i < save.gameHistory.Length; i++)
+            {
                 save.gameHistory[i] = i < history.Count && history[i] != null ? history[i].ToString() : null;
+            }
         }
         save.historyCounts = LoadInt(data["historyCounts"], save.historyCounts);
         save.historyIndex = LoadInt(data["historyIndex"], save.historyIndex);
@@ -509,7 +563,9 @@ public static class Utilities
             {
                 Hashtable q = quests[i] as Hashtable;
                 if (q == null)
+                {
                     continue;
+                }
                 save.questList[i] = new Quest(LoadInt(q["id"], 0), LoadDouble(q["currentEXP"]), LoadDouble(q["destEXP"]),
                     LoadInt(q["questLevel"], 0), LoadDouble(q["rewards"]), LoadBool(q["shouldRenew"], true));
             }
@@ -524,12 +580,16 @@ public static class Utilities
             {
                 Hashtable b = entry as Hashtable;
                 if (b == null)
+                {
                     continue;
+                }
                 string name = LoadString(b["name"], null);
                 foreach (BuildingInfo building in save.buildingList)
                 {
                     if (building.name != name)
+                    {
                         continue;
+                    }
                     building.currentLevel = LoadInt(b["currentLevel"], building.currentLevel);
                     building.minLevel = LoadInt(b["minLevel"], building.minLevel);
                     building.maxLevel = LoadInt(b["maxLevel"], building.maxLevel);
@@ -590,9 +650,13 @@ public static class Utilities
     {
         result = 0;
         if (value == null)
+        {
             return false;
+        }
         if (value is bool)
+        {
             return false;
+        }
         if (value is IConvertible && !(value is string))
         {
             try
@@ -612,15 +676,21 @@ public static class Utilities
     public static bool LoadBool(object value, bool def = false)
     {
         if (value is bool)
+        {
             return (bool)value;
+        }
 
         bool result;
         if (value != null && bool.TryParse(value.ToString().Trim(), out result))
+        {
             return result;
+        }
 
         double number;
         if (TryDouble(value, out number))
+        {
             return number != 0;
+        }
         return def;
     }
 
@@ -645,11 +715,15 @@ public static class Utilities
     public static long LoadLong(object value, long def = 0L)
     {
         if (value is long)
+        {
             return (long)value;
+        }
 
         long whole;
         if (value != null && long.TryParse(value.ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out whole))
+        {
             return whole;
+        }
 
         double result;
         return TryDouble(value, out result) ? (long)Math.Round(result) : def;
@@ -707,14 +781,18 @@ public static class Utilities
     {
         Hashtable levels = GameVariables.SaveTable == null ? null : GameVariables.SaveTable[GameVariables.LEVEL] as Hashtable;
         if (levels == null)
+        {
             return new LevelInfo[0];
+        }
 
         List<LevelInfo> infos = new List<LevelInfo>();
         for (int id = 1; levels.ContainsKey("Level_" + id); id++)
         {
             Hashtable fields = levels["Level_" + id] as Hashtable;
             if (fields == null)
+            {
                 break;
+            }
             infos.Add(new LevelInfo(id, LoadDouble(fields["Price"]), LoadDouble(fields["Condition"])));
         }
         return infos.ToArray();
@@ -726,12 +804,16 @@ public static class Utilities
         LevelInfo[] infos = GameVariables.LevelInfos;
         int level = 1;
         if (infos == null)
+        {
             return level;
+        }
 
         for (int i = 0; i < infos.Length; i++)
         {
             if ((double)GameVariables.gameSave.Currency >= (double)infos[i].condition)
+            {
                 level = i + 1;
+            }
         }
         return level;
     }
@@ -745,7 +827,9 @@ public static class Utilities
         float position = 0f;
         Transform[] buildings = Building.Building_Transforms;
         if (buildings != null && index >= 0 && index < buildings.Length && buildings[index] != null)
+        {
             position = -buildings[index].localPosition.x;
+        }
 
         // The strip scrolls from 0 to 36 units, so the start position lies between -36 and 0.
         Building.StartingPosition = Math.Max(-36f, Math.Min(0f, position));
@@ -756,7 +840,9 @@ public static class Utilities
         foreach (BuildingInfo building in GameVariables.gameSave.buildingList)
         {
             if (building.name == name)
+            {
                 return building.currentLevel.ToString();
+            }
         }
         return "0";
     }
@@ -766,7 +852,9 @@ public static class Utilities
     {
         int total = 0;
         foreach (BuildingInfo building in GameVariables.gameSave.buildingList)
+        {
             total += building.currentLevel;
+        }
         return total.ToString();
     }
 
@@ -796,10 +884,14 @@ public static class Utilities
             foreach (Hashtable game in GameVariables.HistoryData)
             {
                 if (game == null || game["DidWin"] == null)
+                {
                     continue;
+                }
                 played++;
                 if (LoadBool(game["DidWin"]))
+                {
                     won++;
+                }
             }
         }
         WinRate = played == 0 ? 0f : won * 100f / played;
@@ -817,7 +909,9 @@ public static class Utilities
     public static void SetMusicVolume(float volume)
     {
         if (Manager.Music_AudioSource != null)
+        {
             Manager.Music_AudioSource.volume = volume;
+        }
     }
     #endregion
 
@@ -838,21 +932,29 @@ public static class Utilities
         {
             Material[] materials = groups[g];
             if (materials == null)
+            {
                 continue;
+            }
 
             for (int i = 0; i < materials.Length; i++)
             {
                 if (materials[i] == null || materials[i].mainTexture != null)
+                {
                     continue;
+                }
 
                 Texture2D texture = LoadTexture(names[g] + "_" + (i + 1) + "_" + GameVariables.TextureType);
                 if (texture != null)
+                {
                     materials[i].mainTexture = texture;
+                }
             }
         }
 
         if (listener != null && !string.IsNullOrEmpty(callBack))
+        {
             listener.SendMessage(callBack);
+        }
     }
 
     /// <summary>The image stored as bytes at a Resources path, or null when there is none.</summary>
@@ -892,7 +994,9 @@ public static class Utilities
     public static void DestroyBulkTextures(Material[] materials)
     {
         if (materials == null)
+        {
             return;
+        }
 
         for (int i = 0; i < materials.Length; i++)
         {
@@ -909,7 +1013,9 @@ public static class Utilities
     {
         Texture2D texture = LoadTexture(baseName + GameVariables.TextureType);
         if (renderer == null || texture == null)
+        {
             return;
+        }
 
         renderer.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), pixelsPerUnit);
     }
@@ -922,9 +1028,11 @@ public static class Utilities
     public static void ChangeAvatarFrame(SpriteRenderer avatar, string frameId)
     {
         if (avatar == null)
+        {
             return;
+        }
 
-        string id = frameId ?? string.Empty;
+        string id = frameId != null ? frameId : string.Empty;
         bool special = false;
         Sprite sprite = null;
         Color[] colors = null;
@@ -963,7 +1071,9 @@ public static class Utilities
             renderer.sprite = sprite;
             Material material = materials == null ? null : materials[special ? 2 : (front ? 0 : 1)];
             if (material != null)
+            {
                 renderer.material = material;
+            }
             renderer.color = special ? Color.white : colors[front ? 0 : 1];
         }
     }
@@ -977,19 +1087,27 @@ public static class Utilities
             foreach (AvatarFrameSprite entry in GameVariables.AvatarFrameSprites)
             {
                 if (entry != null && entry.id == id)
+                {
                     cached = entry;
+                }
             }
         }
         if (cached != null && cached.sprite != null)
+        {
             return cached.sprite;
+        }
 
         Texture2D texture = LoadTexture(path);
         if (texture == null)
+        {
             return null;
+        }
 
         Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
         if (cached != null)
+        {
             cached.sprite = sprite;
+        }
         return sprite;
     }
 
@@ -1000,7 +1118,9 @@ public static class Utilities
     public static void SceneResolution(Transform target, bool reposition)
     {
         if (target == null)
+        {
             return;
+        }
 
         if (reposition)
         {
