@@ -24,6 +24,8 @@ public sealed class Host : IDisposable
 
     static Host current;
     bool quit;
+    /// <summary>The last toast seen since the last show, as show prints it.</summary>
+    List<string> toast;
 
     /// <summary>A fresh start of the app with its data folder (prefs, save, server state) and random seed.</summary>
     public Host(string dataDir = "data", int seed = 0, TextWriter output = null)
@@ -66,10 +68,6 @@ public sealed class Host : IDisposable
             case "type": Type(rest); break;
             case "back": Back(); break;
             case "wait": if (args.Length == 1 && Number(args[0], out f1)) Wait(f1); else Usage("wait SECONDS"); break;
-            case "send":
-                string[] p = rest.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-                if (p.Length >= 2) Send(p[0], p[1], p.Length > 2 ? p[2] : null); else Usage("send PATH METHOD [ARG]");
-                break;
             case "network": if (rest == "on" || rest == "off") Network(rest == "on"); else Usage("network on|off"); break;
             case "focus": if (rest == "on" || rest == "off") Focus(rest == "on"); else Usage("focus off|on"); break;
             case "drag":
@@ -78,7 +76,7 @@ public sealed class Host : IDisposable
                 break;
             case "show": Show(rest.Length > 0 ? rest : null); break;
             case "quit": Quit(); break;
-            default: Out.WriteLine("unknown command: " + cmd + " (press, tap, type, back, wait, send, network, focus, drag, show, quit)"); break;
+            default: Out.WriteLine("unknown command: " + cmd + " (press, tap, type, back, wait, network, focus, drag, show, quit)"); break;
         }
     }
 
@@ -97,7 +95,7 @@ public sealed class Host : IDisposable
             if (w == null)
             {
                 button.Press();
-                Engine.Run(Settle);
+                Run(Settle);
                 return true;
             }
             if (why == null) why = w;
@@ -115,7 +113,7 @@ public sealed class Host : IDisposable
         Vector3 world = box != null ? box.transform.TransformPoint(box.center) : go.transform.position;
         Vector3 screen = Camera.main.WorldToScreenPoint(world);
         Engine.Touch(new Vector2(screen.x, screen.y));
-        Engine.Run(Settle);
+        Run(Settle);
         return true;
     }
 
@@ -124,7 +122,7 @@ public sealed class Host : IDisposable
     {
         if (!Engine.KeyboardOpen) { Out.WriteLine("type: no keyboard is open"); return false; }
         Engine.Type(text);
-        Engine.Run(Settle);
+        Run(Settle);
         return true;
     }
 
@@ -132,10 +130,21 @@ public sealed class Host : IDisposable
     public void Back()
     {
         Engine.Escape();
-        Engine.Run(Settle);
+        Run(Settle);
     }
 
-    public void Wait(float seconds) { Engine.Run(seconds); }
+    public void Wait(float seconds) { Run(seconds); }
+
+    /// <summary>Runs simulated time. A toast lives about a second, less than a command's settle time,
+    /// so the last one seen meanwhile is kept for the next show.</summary>
+    void Run(float seconds)
+    {
+        Engine.Run(seconds, () =>
+        {
+            Transform t = global::Toast.Toast_Transform;
+            if (t != null && t.gameObject.activeInHierarchy) toast = Lines(t, 0, null, true);
+        });
+    }
 
     /// <summary>Steps frames until cond holds or maxSeconds passed; whether it held.</summary>
     public bool WaitUntil(Func<bool> cond, float maxSeconds)
@@ -156,21 +165,21 @@ public sealed class Host : IDisposable
         if (go == null) { Out.WriteLine("send: no object " + path); return false; }
         if (arg == null) go.SendMessage(method);
         else go.SendMessage(method, Convert(go, method, arg));
-        Engine.Run(Settle);
+        Run(Settle);
         return true;
     }
 
     public void Network(bool on)
     {
         JalreTo.StandIn.Network = on;
-        Engine.Run(Settle);
+        Run(Settle);
     }
 
     /// <summary>The player leaves (false) or returns to (true) the app.</summary>
     public void Focus(bool on)
     {
         Engine.Focus(on);
-        Engine.Run(Settle);
+        Run(Settle);
     }
 
     /// <summary>A finger drag on the swipe list under that object, in the list's units.</summary>
@@ -180,7 +189,7 @@ public sealed class Host : IDisposable
         SwipeControlXY swipe = go == null ? null : Walk(go.transform).Select(t => Comp<SwipeControlXY>(t.gameObject)).FirstOrDefault(s => s != null);
         if (swipe == null) { Out.WriteLine("drag: no swipe list under " + path); return false; }
         swipe.Drag(new Vector2(dx, dy));
-        Engine.Run(Settle);
+        Run(Settle);
         return true;
     }
 
@@ -196,6 +205,7 @@ public sealed class Host : IDisposable
         var sb = new StringBuilder();
         sb.AppendLine(Header());
         var shown = new List<Transform>();
+        var extra = new StringBuilder();
         if (path != null)
         {
             List<GameObject> found = Candidates(path, g => true);
@@ -212,6 +222,8 @@ public sealed class Host : IDisposable
             if (Setting.Setting_Transform != null && Setting.Setting_Transform.gameObject.activeInHierarchy) shown.Add(Setting.Self_Obj.transform);
             if (PopUp.PopUp_Obj != null && PopUp.PopUp_Obj.activeInHierarchy) shown.Add(PopUp.PopUp_Obj.transform);
             if (global::Toast.Toast_Transform != null && global::Toast.Toast_Transform.gameObject.activeInHierarchy) shown.Add(global::Toast.Toast_Transform);
+            else if (toast != null) foreach (string l in toast) extra.AppendLine(l);
+            toast = null;
         }
         var done = new List<Transform>();
         foreach (Transform t in shown)
@@ -220,6 +232,7 @@ public sealed class Host : IDisposable
             done.Add(t);
             foreach (string l in Lines(t, 0, null, true)) sb.AppendLine(l);
         }
+        sb.Append(extra);
         Out.Write(sb.ToString());
         return sb.ToString();
     }

@@ -170,10 +170,11 @@ static class Scenes
         Leaderboard lb = Root<Leaderboard>("Leaderboard");
         lb.leaderboard_Obj = Page(lb, "leaderboard_Obj");
         // The opponent's quick info opens from a row (whose name is the rank); a touch outside
-        // Leaderboard_Info closes it. The tabs show "<name>_Press" and their "Back" when chosen.
+        // Leaderboard_Info closes it. The tabs and the player's own line sit above the rows, clear of
+        // them; the tabs show "<name>_Press" and their "Back" when chosen.
         Tree(lb.leaderboard_Obj.transform, "opponent_Obj:off(opponent_Transform(Leaderboard_Info:button@0,0,-1 Photo:avatar Name:text Level:text " +
-            "WinRate:text btn_Opponent:button+sprite@0,-0.7,-1)) leaderboard_Transform(btn_Coin:button+sprite(Coin:text Back) " +
-            "btn_All_Level:button+sprite(Level:text Back) SelfStat(Name:text+shader(Shadow:text) Rank:text+shader(Shadow:text) Value:text+shader(Shadow:text)) List)");
+            "WinRate:text btn_Opponent:button+sprite@0,-0.7,-1)) leaderboard_Transform(btn_Coin:button+sprite@2.5,2.6(Coin:text Back) " +
+            "btn_All_Level:button+sprite@4,2.6(Level:text Back) SelfStat@0,2(Name:text+shader(Shadow:text) Rank:text+shader(Shadow:text) Value:text+shader(Shadow:text)) List)");
         Transform o = At(lb.leaderboard_Obj.transform, "opponent_Obj/opponent_Transform"), p = At(lb.leaderboard_Obj.transform, "leaderboard_Transform");
         At<BoxCollider>(o, "Leaderboard_Info").size = new Vector3(3, 2, 1);
         lb.opponent_Obj = o.parent.gameObject; lb.opponent_Transform = o; lb.opponent_Sprite = At<SpriteRenderer>(o, "Photo");

@@ -71,7 +71,7 @@ public class AllianceTests : ScreenTests
         Assert.True(On(first, "Invited") && !On(first, "Invite"));
         Assert.Equal(Text("Alliance", "Sent"), Label(first, "Invited/Text"));
         Assert.True(game.Host.Press("btn_Send"));
-        Assert.Equal(Text("Alliance", "Input_Error"), Toast());
+        Assert.Contains("\"" + Text("Alliance", "Input_Error") + "\"", game.Host.Show());
         Assert.True(game.Host.Press("EnterID"));
         Assert.True(game.Host.Type(other));
         Assert.True(game.Host.Press("btn_Send"));
@@ -116,11 +116,7 @@ public class AllianceTests : ScreenTests
         Assert.Equal(Text("Message", "TEXT_NOTICE_REWARD_DIAMOND").Replace("%", "10"), Popup());
         Assert.Equal(gems + 10, Gems);
         game.Host.Press("btn_No");
-        Assert.True(game.Host.Press("Normal/btn_Open"));
-        Assert.Equal(Text("Message", "TEXT_NOTICE_REWARD_COIN").Replace("%", "1,000"), Popup());
-        Assert.Equal(11000, Coins);
-        Assert.Equal("cashbox_open", Hub.normalChest_Transform.Find("Icon").GetComponent<tk2dSprite>().CurrentSprite.name);
-        game.Host.Press("btn_No");
+        Assert.Equal("0/10", Label(Hub.vipChest_Transform, "Text"));
         Transform open = Hub.normalChest_Transform.Find("btn_Open");
         Assert.False(open.GetComponent<BoxCollider>().enabled);
         Assert.StartsWith("03:59:", open.Find("Counter").GetComponent<tk2dTextMesh>().text);
@@ -129,7 +125,9 @@ public class AllianceTests : ScreenTests
         game.Host.Wait(0.1f);
         Assert.Equal("400/1,000", Label(Hub.normalChest_Transform, "Text"));
         Assert.True(game.Host.Press("Normal/btn_Open"));
-        Assert.Equal(11400, Coins);
+        Assert.Equal(Text("Message", "TEXT_NOTICE_REWARD_COIN").Replace("%", "400"), Popup());
+        Assert.Equal(10400, Coins);
+        Assert.Equal("cashbox_open", Hub.normalChest_Transform.Find("Icon").GetComponent<tk2dSprite>().CurrentSprite.name);
     }
 
     [Fact]
@@ -141,8 +139,6 @@ public class AllianceTests : ScreenTests
         game.Host.Press("btn_No");
         game.Host.Press("VIP/btn_Open");
         game.Host.Press("btn_No");
-        game.Host.Press("Normal/btn_Open");
-        game.Host.Press("btn_No");
         JalreTo.StandIn.ClockOffset = TimeSpan.FromHours(4);
         game.Host.Wait(0.1f);
         Assert.True(game.Host.Press("Normal/btn_Open"));
@@ -150,7 +146,7 @@ public class AllianceTests : ScreenTests
         game.Host.Press("btn_No");
         Assert.True(game.Host.Press("VIP/btn_Open"));
         Assert.Equal(Text("Message", "TEXT_ALLIANCE_NOTREADYGEM"), Popup());
-        Assert.Equal(11000, Coins);
+        Assert.Equal(10000, Coins);
     }
 
     [Fact]

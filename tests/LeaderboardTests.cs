@@ -39,16 +39,16 @@ public class LeaderboardTests
         Assert.Same(Manager.Original_Texture, Picture(2));
         string self = game.Show("SelfStat");
         Assert.Contains("Name \"Player\"", self);
-        Assert.Contains("Rank \"121\"", self);
-        Assert.Contains("Value \"0\"", self);
+        Assert.Contains("Rank \"22\"", self);
+        Assert.Contains("Value \"10,000\"", self);
     }
 
     [Fact]
     public void TotalLevelTabRanksByLevelWithYourRowInRedAndCoinTabSwitchesBack()
     {
         // The player's total level is the sum of its eight buildings' levels: 8.
-        using var game = Lobby(new { uid = "a", name = "Ann", coin = 100, totalLevel = 20 },
-                               new { uid = "b", name = "Bob", coin = 900, totalLevel = 3 });
+        using var game = Lobby(new { uid = "a", name = "Ann", coin = 20000, totalLevel = 20 },
+                               new { uid = "b", name = "Bob", coin = 90000, totalLevel = 3 });
         game.Host.Press("btn_Leaderboard");
         game.Host.Press("btn_All_Level");
         Assert.Contains("btn_All_Level <btn_All_Level_Press>", game.Show());
@@ -69,8 +69,8 @@ public class LeaderboardTests
     [Fact]
     public void OpponentQuickInfoClosesOnATapElsewhereAndOpensTheFullDetails()
     {
-        using var game = Lobby(new { uid = "a", name = "Ann", coin = 5000, totalLevel = 12, playCount = 20, winCount = 7, headFrame = "2_3" },
-                               new { uid = "b", name = "Bob", coin = 3000, totalLevel = 4 });
+        using var game = Lobby(new { uid = "a", name = "Ann", coin = 50000, totalLevel = 12, playCount = 20, winCount = 7, headFrame = "2_3" },
+                               new { uid = "b", name = "Bob", coin = 30000, totalLevel = 4 });
         game.Host.Press("btn_Leaderboard");
         Leaderboard lb = Game.Root<Leaderboard>();
         game.Host.Press("2/btn_Opponent");
@@ -90,7 +90,7 @@ public class LeaderboardTests
         game.Host.Press("opponent_Transform/btn_Opponent");
         Assert.Equal(Scene.Opponent, GameVariables.CurrentScene);
         string details = game.Show();
-        foreach (string line in new[] { "\"Ann\"", "\"7 Wins\"", "\"13 Losses\"", "\"0 Draws\"", "\"35 % Win Rate\"", "\"5,000\"", "\"12\"" })
+        foreach (string line in new[] { "\"Ann\"", "\"7 Wins\"", "\"13 Losses\"", "\"0 Draws\"", "\"35 % Win Rate\"", "\"50,000\"", "\"12\"" })
             Assert.Contains(line, details);
         game.Host.Press("btn_Exit");
         Assert.Equal(Scene.Leaderboard, GameVariables.CurrentScene);

@@ -106,10 +106,10 @@ public static partial class JalreToGamble
     public static AllianceData[] GetRecommendAlliance() { return recommended; }
     public static int GetMaxAllianceCount() { return (int)Effect("alliance", S.Level("alliance")); }
     public static int GetMaxAllianceFriendshipLevel() { return MaxFriendship; }
-    public static double GetReceivableCoolDown() { return Cooldown(S.GoldAt); }
+    public static double GetReceivableCoolDown() { return Cooldown(S.ChestAt); }
     public static double TreasureCooldown { get { return GetReceivableCoolDown(); } }
-    public static double GetReceivableGold() { return Stored(S.GoldAt, GetGoldBoxMax()); }
-    public static double GetReceivableGem() { return Stored(S.GemAt, GetGemBoxMax()); }
+    public static double GetReceivableGold() { return Stored(S.ChestAt, GetGoldBoxMax()); }
+    public static double GetReceivableGem() { return Stored(S.ChestAt, GetGemBoxMax()); }
     public static double GetGoldBoxMax() { return Effect("gold_box", S.Level("gold_box")); }
     public static double GetGemBoxMax() { return Effect("gem_box", S.Level("gem_box")); }
     public static double GetGainedGold() { return S.GainedGold; }

@@ -54,12 +54,11 @@ public static partial class JalreToGamble
     class State
     {
         public string Name;
-        public double Coin;
         public int PlayCount, WinCount;
         public List<string> Seen = new List<string>();
         public Dictionary<string, int> Allies = new Dictionary<string, int>();
         public List<string> InvitesMe = new List<string>(), InvitesSent = new List<string>();
-        public DateTime GoldAt, GemAt;
+        public DateTime ChestAt;
         public double GainedGold, GainedGem;
         public Dictionary<string, int> Levels = new Dictionary<string, int>();
         public Dictionary<string, DateTime> Upgrades = new Dictionary<string, DateTime>(); // end times
@@ -215,8 +214,15 @@ public static partial class JalreToGamble
     static User Player()
     {
         return new User { uid = JalreTo.GetUID(), name = string.IsNullOrEmpty(S.Name) ? "Player" : S.Name, headFrame = string.Empty,
-            country = string.Empty, coin = S.Coin, playCount = S.PlayCount, winCount = S.WinCount,
+            country = string.Empty, coin = HeldCoins(), playCount = S.PlayCount, winCount = S.WinCount,
             totalLevel = BuildingTable.Keys.Sum(n => S.Level(n)) };
+    }
+
+    /// The coins the game holds: its last saved game data (SetGameData) carries them as "Currency".
+    static double HeldCoins()
+    {
+        var data = JsonConvert.DeserializeAnonymousType(JalreTo.GetGameData() ?? string.Empty, new { Currency = 0d });
+        return data == null ? 0 : data.Currency;
     }
 
     static User FindUser(string uid) { return users.FirstOrDefault(u => u.uid == uid); }
@@ -243,8 +249,7 @@ public static partial class JalreToGamble
         S.PlayCount++;
         wonForEvent01 = result == "win";
         wonForEvent02 = wonForEvent01 ? amount : 0;
-        if (result == "win") { S.WinCount++; S.Coin += amount; }
-        else if (result == "lose") S.Coin -= amount;
+        if (result == "win") S.WinCount++;
         Save();
     }
 
@@ -318,8 +323,9 @@ public static partial class JalreToGamble
 
     static string RemoveAlly(string uid) { return S.Allies.Remove(uid) ? null : "alliance_remove_1"; }
 
-    // ---- chests: full until first opened, then opened once per ChestSeconds; allies fill them, each
-    // ally 1/AlliesToFill of the capacity per ChestSeconds, one more share per FriendshipStep ----
+    // ---- chests: one time for both, full until either is first opened, then opened once per ChestSeconds
+    // from the last opening; allies fill them, each ally 1/AlliesToFill of the capacity per ChestSeconds,
+    // one more share per FriendshipStep ----
     static double Cooldown(DateTime at) { return Math.Max(0, Math.Ceiling((at.AddSeconds(ChestSeconds) - Now).TotalSeconds)); }
     static double Stored(DateTime at, double max)
     {
@@ -332,11 +338,12 @@ public static partial class JalreToGamble
     {
         bool gold = trade.Type == Trade.GainGold;
         string code = gold ? "alliance_collect_money_" : "alliance_collect_gem_";
-        if (Cooldown(gold ? S.GoldAt : S.GemAt) > 0) return code + "1";
+        if (Cooldown(S.ChestAt) > 0) return code + "1";
         double amount = gold ? GetReceivableGold() : GetReceivableGem();
         if (amount <= 0) return code + "2";
-        if (gold) { S.GoldAt = Now; S.GainedGold = trade.Gold = amount; }
-        else { S.GemAt = Now; S.GainedGem = trade.Gem = amount; }
+        S.ChestAt = Now;
+        if (gold) S.GainedGold = trade.Gold = amount;
+        else S.GainedGem = trade.Gem = amount;
         return null;
     }
 

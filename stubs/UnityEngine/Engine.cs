@@ -139,11 +139,15 @@ namespace UnityEngine
             escapeDown = false;
         }
 
-        public static void Run(float seconds)
+        public static void Run(float seconds, Action afterEachFrame = null)
         {
             int n = (int)Math.Round(seconds * FramesPerSecond);
             if (n < 1 && seconds > 0) n = 1;
-            for (int i = 0; i < n; i++) Step();
+            for (int i = 0; i < n; i++)
+            {
+                Step();
+                if (afterEachFrame != null) afterEachFrame();
+            }
         }
 
         /// <summary>Runs a at the start of the next frame.</summary>
