@@ -415,6 +415,7 @@ public class GameOver : MonoBehaviour
                     // loss.
                     GameVariables.gameSave.Daily_Share++;
                     GameVariables.gameSave.Achievement_Share++;
+                    Manager.ReportQuest(6, 1);
                     break;
             }
             #endregion

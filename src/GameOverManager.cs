@@ -521,6 +521,7 @@ public class GameOverManager : MonoBehaviour
         //玩幾局統計 與玩幾局統計歷史查詢
         Manager.ReportProgress(Achievement.Played, 1);
         Manager.ReportQuest(1, 1);
+        Manager.ReportQuest(5, currentPPC);
 
         double pointGain = 0;
         double pointLoss = 0;
@@ -970,6 +971,7 @@ public class GameOverManager : MonoBehaviour
                 // A loss is reported as a positive amount by negating the already-capped result.
                 JalreToGamble.ReportResult("win", score_Player_GameOver);
                 Manager.ReportQuest(2, 1);
+                Manager.ReportQuest(4, score_Player_GameOver);
                 break;
             case "lose":
                 Manager.ReportHistory(false, score_Player_GameOver * -1);
@@ -984,6 +986,8 @@ public class GameOverManager : MonoBehaviour
         Manager.ReportQuest(16, gameplayManager.highcard2);
         Manager.ReportQuest(17, gameplayManager.pair);
         Manager.ReportQuest(18, gameplayManager.threeofakind);
+        Manager.ReportQuest(8, gameplayManager.straight);
+        Manager.ReportQuest(9, gameplayManager.fullhouse);
 
         // The hand-type counters are cleared after reporting, so each round's quest progress is
         // counted only once.
@@ -992,6 +996,8 @@ public class GameOverManager : MonoBehaviour
         gameplayManager.highcard2 = 0;
         gameplayManager.pair = 0;
         gameplayManager.threeofakind = 0;
+        gameplayManager.straight = 0;
+        gameplayManager.fullhouse = 0;
 
         // This saves after every balance and counter change above, so the saved state matches the
         // panel.

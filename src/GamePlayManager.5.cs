@@ -28,6 +28,8 @@ public partial class GamePlayManager : MonoBehaviour
         highcard2 = 0;
         pair = 0;
         threeofakind = 0;
+        straight = 0;
+        fullhouse = 0;
         
         LanguageSetting();
 

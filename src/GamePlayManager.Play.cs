@@ -223,7 +223,7 @@ public partial class GamePlayManager : MonoBehaviour
             smart_Counter = "0";
             smart_Index = 0;
 
-            // Quest counters: single 2s, pairs and three of a kinds the player puts down.
+            // Quest counters: single 2s, pairs, three of a kinds, straights and full houses the player puts down.
             if (currentHands.x == HAND_SINGLE && cards[0].x == 13)
             {
                 highcard2++;
@@ -235,6 +235,14 @@ public partial class GamePlayManager : MonoBehaviour
             if (currentHands.x == HAND_TOAK)
             {
                 threeofakind++;
+            }
+            if (currentHands.x == HAND_STRAIGHT)
+            {
+                straight++;
+            }
+            if (currentHands.x == HAND_FULLHOUSE)
+            {
+                fullhouse++;
             }
 
             ArrangePlayerCards();

@@ -297,6 +297,8 @@ public partial class GamePlayManager : MonoBehaviour
 
     public int pair;
     public int threeofakind;
+    public int straight;
+    public int fullhouse;
     #endregion
 
     #region Rankings and Comparisons

@@ -410,6 +410,7 @@ public class PopUp : MonoBehaviour
             case Message.NextGameAdd:
                 GameOverManager.HasAddedBet = true;
                 GamePlayManager.currentBetCounts++;
+                Manager.ReportQuest(7, 1);
                 GameVariables.gameSave.Daily_Add++;
                 GameVariables.gameSave.Achievement_Add++;
                 Utilities.SaveGame();

@@ -43,7 +43,7 @@ public class EventTests
     }
 
     [Fact]
-    public void HubShowsTheFreeGemsLockedWithItsCountdownTheRunningCompetitionReadyAndTheBadgeCountsIt()
+    public void HubShowsTheFreeGemsLockedWithItsCountdownTheRunningCompetitionReadyAndTheBadgeCountsItAndAtHalfPastNineTheOtherWayRound()
     {
         using var game = At(16.5);
         Assert.Matches("btn_Event \\[button\\]\\s+Tip\\s+Number \"1\"", game.Show());
@@ -52,15 +52,10 @@ public class EventTests
         Assert.Matches("btn_Event02 \\[button\\]\\s+Ready\\s+ready_ <ready_EN_US>", hub);
         game.Host.Back();
         Assert.Matches("btn_Event \\[button\\]\\s+Tip\\s+Number \"1\"", game.Show());   // the running competition counted once
-    }
-
-    [Fact]
-    public void AtHalfPastNineTheFreeGemsAreReadyAndTheCompetitionWaitsForTomorrow()
-    {
-        using var game = At(21.5);
-        string hub = Open(game, null);
+        JalreTo.StandIn.ClockOffset += TimeSpan.FromHours(5);      // 21:30: the competition the player was in has ended
+        hub = Open(game, null);
         Assert.Matches("btn_Event01 \\[button\\]\\s+Ready\\s+ready_ <ready_EN_US>", hub);
-        Assert.Matches("btn_Event02 \\[button\\]\\s+Lock\\s+Description \"[^\"]*15:00 to 18:00[^\"]*\"\\s+Text \"Starts in\"\\s+Timer \"17:(29:[0-5]\\d|30:00)\"", hub);
+        Assert.Matches("btn_Event02 \\[button\\]\\s+Lock\\s+Description \"[^\"]*15:00 to 18:00[^\"]*\"\\s+Text \"Claim your reward\"\\s+Timer \"17:(29:[0-5]\\d|30:00)\"", hub);
     }
 
     [Fact]

@@ -21,6 +21,7 @@ public class GameOverTests
             game.Host.Press("btn_Play");
             game.Host.Press("1/btn_Level");
             GameVariables.gameSave.Currency = coins;
+            GameVariables.gameSave.questList[0] = new Quest(4, 0, 1e9, 1, 100, false);   // "Win % coins"
             game.PlayRound(win);
             if (tries == 8 || (GamePlayManager.didPlayerWin == win && (!stay || AllCanStay()))) return game;
             game.Dispose();
@@ -28,7 +29,7 @@ public class GameOverTests
     }
 
     [Fact]
-    public void WonAndLostRoundsShowTheResultPayTheCoinsAndWriteTheHistory()
+    public void WonAndLostRoundsShowTheResultPayTheCoinsAndWriteTheHistoryAndQuestProgress()
     {
         foreach (bool win in new[] { true, false })
         {
@@ -46,6 +47,7 @@ public class GameOverTests
             Assert.DoesNotContain("\"--", screen);
             Assert.Equal(1, GameVariables.gameSave.Achievement_Played);
             Assert.Equal(win ? 1 : 0, GameVariables.gameSave.Achievement_Win);
+            Assert.Equal(win ? paid : 0, GameVariables.gameSave.questList[0].currentEXP);
             Hashtable entry = (Hashtable)JSON.JsonDecode(GameVariables.gameSave.gameHistory[0]);
             Assert.Equal(win.ToString(), entry["DidWin"]);
             Assert.Equal(paid, (double)entry["Result"], 6);

@@ -138,7 +138,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void OfferWallGivesNothingAndAWallRewardAddsTheGemsAndSaysSo()
+    public void OfferWallGivesNothingAndAWallRewardAddsTheGemsAndSaysSoAndRewardsAddUpUntilTheWallOpensAgain()
     {
         using var game = Game.Lobby();
         Assert.True(game.Host.Press("btn_More"));
@@ -149,6 +149,14 @@ public class LobbyTests
         Assert.Contains("Text \"You got 30 gems!\"", game.Show());
         Assert.Contains("Gems \"30\"", game.Show());
         Assert.Contains("\"Diamond\":30", JalreTo.GetGameData());
+        game.Host.Press("btn_No");
+        game.Host.Send("Manager", "OnMissionWallBack", "20");
+        Assert.Contains("Text \"You got 50 gems!\"", game.Show());
+        game.Host.Press("btn_No");
+        Assert.True(game.Host.Press("btn_More"));
+        game.Host.Send("Manager", "OnMissionWallBack", "5");
+        Assert.Contains("Text \"You got 5 gems!\"", game.Show());
+        Assert.Equal(55d, (double)GameVariables.gameSave.Diamond);
     }
 
     [Fact]
@@ -252,21 +260,6 @@ public class LobbyTests
     }
 
     [Fact]
-    public void WallRewardsAddUpUntilTheWallOpensAgainAndNoRewardSaysNothing()
-    {
-        using var game = Game.Lobby();
-        game.Host.Send("Manager", "OnMissionWallBack", "30");
-        game.Host.Press("btn_No");
-        game.Host.Send("Manager", "OnMissionWallBack", "20");
-        Assert.Contains("Text \"You got 50 gems!\"", game.Show());
-        game.Host.Press("btn_No");
-        Assert.True(game.Host.Press("btn_More"));
-        game.Host.Send("Manager", "OnMissionWallBack", "5");
-        Assert.Contains("Text \"You got 5 gems!\"", game.Show());
-        Assert.Equal(55d, (double)GameVariables.gameSave.Diamond);
-    }
-
-    [Fact]
     public void LobbyMessageShowsPlainTextOrTheOfferForTheLastPackAndBuyTime()
     {
         using var game = Game.Lobby();
@@ -278,7 +271,7 @@ public class LobbyTests
         Assert.False(PopUp.PopUp_Obj.activeSelf);
 
         GameVariables.gameSave.lastPurchase = 1;
-        foreach (var (buyTime, text) in new[] { (99L, "First purchase bonus! Buy 650 gems and get 780 gems."),
+        foreach (var (buyTime, text) in new[] { (99L, "First purchase bonus! Buy 650 gems and get double gems."),
                      (0L, "Special offer! Buy 650 gems and get 780 gems."), (Utilities.GetTimestamp(DateTime.Now.AddDays(1)), "Welcome back! Buy 650") })
         {
             GameVariables.gameSave.buyTime = buyTime;

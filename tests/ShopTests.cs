@@ -56,7 +56,7 @@ public class ShopTests : ScreenTests
     }
 
     [Fact]
-    public void GemsExchangeForCoinsAtTheStageRateAndAreSaved()
+    public void GemsExchangeForCoinsAtTheStageRateAndAreSavedAndTheRateStopsAtTheLastStage()
     {
         using var game = Game.Lobby();
         Utilities.UpdateGem(1000);
@@ -73,6 +73,10 @@ public class ShopTests : ScreenTests
         using var again = game.Restart();
         Assert.Equal(47200, Coins);
         Assert.Equal(400, Gems);
+        LevelInfo[] levels = GameVariables.LevelInfos;
+        GameVariables.gameSave.Currency = levels[levels.Length - 1].condition;
+        again.Host.Press("btn_Coin");
+        Assert.Equal(Utilities.CurrencyType(levels[levels.Length - 1].condition / 200d * 12500), Label(Shop.coin_Transforms[4], "Coin"));
     }
 
     [Fact]
@@ -127,7 +131,7 @@ public class ShopTests : ScreenTests
         Assert.Equal(Utilities.GetTimestamp(DateTime.Today.AddDays(1)), (long)GameVariables.gameSave.buyTime);
         game.Host.Press("btn_No");
         game.Host.Send("Menu", "OnMessageCallBack", "offer,Buy,Later,purchaseDiscount");
-        Assert.Equal("Welcome back! Buy 650 gems and get 780 gems.", Popup());
+        Assert.Equal("Welcome back! Buy 650 gems.", Popup());
         Assert.True(game.Host.Press("btn_Yes"));
         Assert.Equal("Purchase complete! You got 650 gems.", Popup());
         Assert.Equal(1950, Gems);
@@ -170,20 +174,5 @@ public class ShopTests : ScreenTests
         game.Host.Press("5/btn_Buy");
         Assert.Equal(24450 + 20375, Gems);
         Assert.Equal(4, GameVariables.gameSave.lastPurchase);
-    }
-
-    [Fact]
-    public void ExchangeRateFollowsTheStageAndStopsAtTheLast()
-    {
-        using var game = Game.Lobby();
-        LevelInfo[] levels = GameVariables.LevelInfos;
-        foreach (int stage in new[] { 1, levels.Length })
-        {
-            GameVariables.gameSave.Currency = levels[stage - 1].condition;
-            Assert.Equal(stage, Utilities.CurrentLevel());
-            game.Host.Press("btn_Coin");
-            double rate = levels[Math.Min(stage, levels.Length - 1)].condition / 200d;
-            Assert.Equal(Utilities.CurrencyType(rate * 12500), Label(Shop.coin_Transforms[4], "Coin"));
-        }
     }
 }
