@@ -1583,10 +1583,10 @@ public class Alliance : MonoBehaviour
 
     private void OnAccomplishUpgradeAlliance(bool isSuccess)
     {
-        // userData is decoded before the success check, so a trade must always carry JSON userData
-        // when this callback runs.
+        // userData is decoded before the success check; it is a JSON object with "Price", or else
+        // a plain number (or nothing), which leaves hashtable null.
         object obj = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
-        Hashtable hashtable = (Hashtable)obj;
+        Hashtable hashtable = obj as Hashtable;
         Loading.LoadingAnimation(false);
         if (isSuccess)
         {
@@ -1606,13 +1606,13 @@ public class Alliance : MonoBehaviour
                 // comes from the "Price" key, or else from userData itself as a number.
                 string text2 = Utilities.TextString("Message", "TEXT_ALLIANCE_ERROR_UPGRADE", GameVariables.Language);
                 double num = 0.0;
-                if (hashtable["Price"] != null)
+                if (hashtable != null && hashtable["Price"] != null)
                 {
                     num = Utilities.LoadDouble(hashtable["Price"], num);
                 }
                 else
                 {
-                    num = double.Parse(latestAccomplishedTrade.userData);
+                    num = Utilities.LoadDouble(latestAccomplishedTrade.userData, num);
                 }
                 text2 = text2.Replace("%", Utilities.CurrencyType(num));
                 // The refund is truncated to a whole number of gems. For example, 12.9 gives 12.
@@ -1636,7 +1636,7 @@ public class Alliance : MonoBehaviour
     private void OnAccomplishRemoveAlliance(bool isSuccess)
     {
         object obj = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
-        Hashtable hashtable = (Hashtable)obj;
+        Hashtable hashtable = obj as Hashtable;
         Loading.LoadingAnimation(false);
         if (isSuccess)
         {
@@ -1654,13 +1654,13 @@ public class Alliance : MonoBehaviour
                 // Same refund rule as the upgrade case, with the removal message.
                 string text2 = Utilities.TextString("Message", "TEXT_ALLIANCE_ERROR_REMOVE", GameVariables.Language);
                 double num = 0.0;
-                if (hashtable["Price"] != null)
+                if (hashtable != null && hashtable["Price"] != null)
                 {
                     num = Utilities.LoadDouble(hashtable["Price"], num);
                 }
                 else
                 {
-                    num = double.Parse(latestAccomplishedTrade.userData);
+                    num = Utilities.LoadDouble(latestAccomplishedTrade.userData, num);
                 }
                 text2 = text2.Replace("%", Utilities.CurrencyType(num));
                 int num2 = (int)num;

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -203,6 +204,25 @@ public class AllianceTests : ScreenTests
         Assert.Equal(Text("Message", "TEXT_ALLIANCE_ERROR_REMOVE").Replace("%", "10"), Popup());
         Assert.Equal(50, Gems);
         Assert.NotNull(Row("Ann"));
+    }
+
+    [Fact]
+    public void PendingTradesWhoseUserDataIsABarePriceAreRefunded()
+    {
+        string data = Game.NewData("users.json", Users);
+        File.WriteAllText(Path.Combine(data, "jalreto_server.json"), "{\"Trades\":[{\"Type\":\"UpgradeAlliance\",\"Key\":\"1001\",\"UserData\":\"40\"}," +
+            "{\"Type\":\"RemoveAlliance\",\"Key\":\"1001\",\"UserData\":\"10\"}]}");
+        using var game = Game.Lobby(data);
+        game.Host.Press("btn_Alliance");
+        game.Host.Press("btn_Allies");
+        Assert.True(game.Host.Press("btn_Heart"));
+        Assert.Equal(Text("Message", "TEXT_ALLIANCE_ERROR_UPGRADE").Replace("%", "40"), Popup());
+        Assert.Equal(40, Gems);
+        game.Host.Press("btn_No");
+        game.Host.Press("btn_Unfriend");
+        Assert.True(game.Host.Press("btn_Yes"));
+        Assert.Equal(Text("Message", "TEXT_ALLIANCE_ERROR_REMOVE").Replace("%", "10"), Popup());
+        Assert.Equal(50, Gems);
     }
 
     [Fact]
