@@ -138,6 +138,9 @@ public class Alliance : MonoBehaviour
 
     private void Update()
     {
+        // Keyboards that leave the app its focus finish without OnApplicationFocus, so the result
+        // is also looked for every frame.
+        this.KeyBoardCheck();
         if (GameVariables.CurrentScene == Scene.Alliance && Alliance.Alliance_Page == Page.Allies)
         {
             // The list follows the swipe control's smoothed y value every frame, but only while
@@ -335,6 +338,8 @@ public class Alliance : MonoBehaviour
                 // IDs are upper-cased before sending, so lower-case input is sent upper-cased.
                 this.inviteCode_TextMesh.text = this.keyboard.text.ToUpper();
             }
+            // The result is taken once, so the field is not written over again afterwards.
+            this.keyboard = null;
         }
     }
 
@@ -1050,18 +1055,21 @@ public class Alliance : MonoBehaviour
                 // texture instead of a download.
                 if (array[num].avatarURL != null && array[num].avatarURL != string.Empty && array[num].avatarURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg")
                 {
-                    // loadingQueue counts downloads in flight. LoadUserImage decrements it, so
-                    // rows skipped here stay at z = -0.1 and are not retried.
+                    // loadingQueue counts downloads in flight. LoadUserImage decrements it, and
+                    // rows skipped here go back to z = 0 so that a later scan asks again.
                     if (this.loadingQueue <= 3)
                     {
                         this.loadingQueue++;
                         JalreTo.LoadAndCacheImage(array[num].avatarURL, base.gameObject, "LoadUserImage", 129, 129, transform.FindChild("Profile").GetComponent<SpriteRenderer>(), false);
                     }
+                    else
+                    {
+                        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, 0f);
+                    }
                 }
                 else
                 {
-                    Sprite sprite = Sprite.Create(Manager.Original_Texture, new Rect(0f, 0f, (float)Manager.Original_Texture.width, (float)Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100f);
-                    transform.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = sprite;
+                    transform.FindChild("Profile").GetComponent<SpriteRenderer>().sprite = this.default_Sprite;
                 }
             }
         }
@@ -1331,10 +1339,10 @@ public class Alliance : MonoBehaviour
 				{
 					"Submit"
 				}, Message.StorageGoldReturn, null);
-                // The gem check runs only after a completed gold trade. The loading indicator
-                // stays up until OnAccomplishGem closes it.
-                this.CheckChestStatus("VIP");
             }
+            // The gem check runs after any settled gold trade, done or not. The loading indicator
+            // stays up until the gem check closes it.
+            this.CheckChestStatus("VIP");
         }
         else
         {

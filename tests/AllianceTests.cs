@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
 
@@ -45,6 +46,16 @@ public class AllianceTests : ScreenTests
         Assert.Equal("30", Label(ann, "Friend/Value"));
         Assert.Equal("40", Label(ann, "Friend/Gem/Value"));
         Assert.False(Hub.allies_Transform.Find("None").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void EveryAvatarOnScreenLoadsThoughFourLoadAtATime()
+    {
+        using var game = Open("btn_Allies", 0, JsonConvert.SerializeObject(Enumerable.Range(0, 10).Select(i => new { uid = "10" + i, name = "A" + i, ally = true, imageURL = Game.Photo })));
+        Assert.True(game.Host.Drag("Alliance", 0, 6.9f));                 // rows 5 to 9 come on screen at once
+        var shown = Hub.alliesList_Transform.Cast<Transform>().Select(r => r.Find("Profile").GetComponent<SpriteRenderer>()).Where(p => p.isVisible).ToList();
+        Assert.Equal(5, shown.Count);
+        Assert.All(shown, p => Assert.Equal(129, p.sprite.texture.width));
     }
 
     [Fact]
