@@ -37,6 +37,8 @@ public class Leaderboard : MonoBehaviour {
 	private List<Transform> leaderboardList_Transforms = new List<Transform> ();
 
 	private int loadingQueue;
+	// The list rows' photo renderers whose load has not come back yet.
+	private List<SpriteRenderer> loading_Renderers = new List<SpriteRenderer> ();
 	private int leaderboard_Counts;
 
 	public TextMesh name_TextMesh;
@@ -464,8 +466,10 @@ public class Leaderboard : MonoBehaviour {
 	
 	void ResetButton (string name)
 	{
-		// Changing the selected tab always closes the opponent window first.
-		OpponentOutAnimation ();
+		// Changing the selected tab closes an open opponent window first.
+		if (opponent_Obj.activeSelf == true) {
+			OpponentOutAnimation ();
+		}
 
 		foreach (Transform child_Transform in button_Transforms)
 		{
@@ -734,8 +738,7 @@ public class Leaderboard : MonoBehaviour {
 						
 						child.GetComponent<tk2dSprite> ().SetSprite ("Rank_icon");
 						child.GetComponent<tk2dSprite> ().scale = new Vector3 (0.75f, 0.75f, 1f);
-						// On the level tab this runs once per row. It also starts the opponent-out
-						// animation every time.
+						// On the level tab this runs once per row.
 						ResetButton (LEVEL_BUTTON);
 						
 						break;
@@ -1005,8 +1008,9 @@ public class Leaderboard : MonoBehaviour {
 				
 				// Z doubles as a "photo already requested" flag. SpawnLeaderboard places every
 				// item at z 0, and it is set to -1 here, so each item starts at most one photo
-				// load per spawn even though this runs every frame.
-				if (child.localPosition.z == 0) {
+				// load per spawn even though this runs every frame. A renderer whose load from
+				// before a respawn is still out waits until that load comes back.
+				if (child.localPosition.z == 0 && !loading_Renderers.Contains (profilePic_Transform.GetComponent<SpriteRenderer> ())) {
 					
 					child.localPosition = new Vector3 (child.localPosition.x, child.localPosition.y, -1);
 					
@@ -1034,9 +1038,12 @@ public class Leaderboard : MonoBehaviour {
 					if (string.IsNullOrEmpty (myDatas.rankingDatas [index].imageURL) == false
 						&& myDatas.rankingDatas [index].imageURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg") {
 						// Checked before the increment, so up to four loads can be in flight at
-						// once. LoadUserImage decrements the count when a load comes back.
+						// once. LoadUserImage decrements the count when a load comes back; an
+						// item skipped here goes back to z 0 and is asked for again later.
 						if (loadingQueue <= 3) {
 							loadingQueue++;
+
+							loading_Renderers.Add (child.FindChild ("Profile").GetComponent<SpriteRenderer> ());
 
 							JalreTo.LoadAndCacheImage (myDatas.rankingDatas [index].imageURL,
 														gameObject, 
@@ -1044,6 +1051,8 @@ public class Leaderboard : MonoBehaviour {
 														129, 129, 
 														child.FindChild ("Profile").GetComponent<SpriteRenderer> (), 
 														false);
+						} else {
+							child.localPosition = new Vector3 (child.localPosition.x, child.localPosition.y, 0);
 						}
 					} else {
 						child.FindChild ("Profile").GetComponent<SpriteRenderer> ().sprite = default_Sprite;
@@ -1188,8 +1197,12 @@ public class Leaderboard : MonoBehaviour {
 
 	{
 		SpriteRenderer profilePic_SpriteRenderer = (SpriteRenderer)datas [1];
+
+		// An item respawned since its photo was asked for (back at z 0, as after a tab switch)
+		// now shows another rank, so the late photo is not put on it.
+		bool isStale = loading_Renderers.Remove (profilePic_SpriteRenderer) && profilePic_SpriteRenderer.transform.parent.localPosition.z == 0;
 		
-		if (datas [0] != null) {
+		if (datas [0] != null && !isStale) {
 			
 			// The texture is rescaled to 129 x 129 before the sprite is made, so every photo fills
 			// the frame the same way.

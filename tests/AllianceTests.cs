@@ -55,7 +55,7 @@ public class AllianceTests : ScreenTests
         Assert.True(game.Host.Drag("Alliance", 0, 6.9f));                 // rows 5 to 9 come on screen at once
         var shown = Hub.alliesList_Transform.Cast<Transform>().Select(r => r.Find("Profile").GetComponent<SpriteRenderer>()).Where(p => p.isVisible).ToList();
         Assert.Equal(5, shown.Count);
-        Assert.All(shown, p => Assert.Equal(129, p.sprite.texture.width));
+        Assert.All(shown, p => Assert.NotSame(Manager.Original_Texture, p.sprite.texture));
     }
 
     [Fact]

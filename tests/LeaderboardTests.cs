@@ -117,8 +117,9 @@ public class LeaderboardTests
         Assert.Equal(129, Picture(4).width);
         Assert.Same(Manager.Original_Texture, Picture(8));
         Assert.False(Row(8).Find("btn_Opponent").GetComponent<BoxCollider>().enabled);
-        game.Host.Drag("Leaderboard", 0, 5);
+        game.Host.Drag("Leaderboard", 0, 6.4f);                     // rows 5 to 9 come on screen at once; four load at a time
         Assert.Equal(129, Picture(8).width);
+        Assert.All(Enumerable.Range(5, 5), r => Assert.NotSame(Manager.Original_Texture, Picture(r)));
         Assert.True(Row(8).Find("btn_Opponent").GetComponent<BoxCollider>().enabled);
         Assert.False(Row(1).Find("btn_Opponent").GetComponent<BoxCollider>().enabled);
     }
