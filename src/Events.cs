@@ -895,14 +895,17 @@ public class Events : MonoBehaviour
                         {
                             // No new download starts while more than three are in flight;
                             // LoadUserImage lowers the count when each one finishes. A row skipped
-                            // here has already had its z set to -1, so it is not asked for again
-                            // later.
+                            // here goes back to z 0, so it is asked for again later.
                             if (loadingQueue <= 3)
                             {
                                 JalreTo.LoadAndCacheImage(Ranking.rankingDatas[leaderboardNumber].imageURL,
                                                           gameObject, "LoadUserImage", 129, 129,
                                                           child.FindChild("Profile").GetComponent<SpriteRenderer>(), false);
                                 loadingQueue++;
+                            }
+                            else
+                            {
+                                child.localPosition = new Vector3(child.localPosition.x, child.localPosition.y, 0f);
                             }
                         }
                         else

@@ -187,8 +187,8 @@ public class History : MonoBehaviour
         int showIdx = 1;
         for (int i = 0; i < GameVariables.HistoryData.Count; i++)
         {
-            // Entries with Date 0 or no DidWin value are skipped.
-            if (long.Parse(GameVariables.HistoryData[i]["Date"].ToString()) != 0&& GameVariables.HistoryData[i]["DidWin"]!=null)
+            // Entries with Date 0 (or none) or no DidWin value are skipped.
+            if (Utilities.LoadLong(GameVariables.HistoryData[i]["Date"]) != 0&& GameVariables.HistoryData[i]["DidWin"]!=null)
             {
                 string sign = string.Empty;
                 Transform historyList = PathologicalGames.PoolManager.Pools["CardSpawner"].Spawn("History", historyListParent_Transforms);

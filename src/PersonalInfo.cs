@@ -41,6 +41,7 @@ public class PersonalInfo : MonoBehaviour {
 
 	private void Start() {
 		SetStaticVariable();
+		SetDelegate();
 		ResolutionCheck();
 	}
 	
@@ -50,9 +51,6 @@ public class PersonalInfo : MonoBehaviour {
 		UpdateText();
 		CheckVIP();
 		SetProfileSprite();
-		// The handler is added on every Initialization. Each opening adds another subscription to
-		// the same buttons.
-		SetDelegate();
 		// Swaps language-specific sprites before the panel becomes visible.
 		Utilities.SpriteLanguageSetting(localization_Sprites);
 
@@ -241,8 +239,10 @@ public class PersonalInfo : MonoBehaviour {
 		afterSubtractionNumber = Mathf.Round((float)afterSubtractionNumber);
 		
 		// The clip rect is shifted left by the unfilled fraction. With 40 of 80 gained, x is -(1 -
-		// 0.5) = -0.5, so half the bar shows.
-		exp_Transform.GetComponent<tk2dClippedSprite>().ClipRect = new Rect(-1 * (1 - ((float)originalExpNumber / (float)afterSubtractionNumber)), 0, 1, 1);
+		// 0.5) = -0.5, so half the bar shows. At the capped level the span is zero and the bar
+		// shows full.
+		float filled = afterSubtractionNumber > 0 ? (float)originalExpNumber / (float)afterSubtractionNumber : 1;
+		exp_Transform.GetComponent<tk2dClippedSprite>().ClipRect = new Rect(-1 * (1 - filled), 0, 1, 1);
 		// == End
 		
 		// Update progress bar number

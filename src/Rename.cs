@@ -221,13 +221,14 @@ public class Rename : MonoBehaviour
     {
         ResetText();
 
+        // Enable box collider
+        rename_Obj.transform.FindChild(RENAME_BUTTON).GetComponent<BoxCollider>().enabled = true;
+
         // If name has been used, Error Code will be -1000
         if (errorCode == -1000)
             Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_SAMENAME", GameVariables.Language), new string[] { "Submit" }, Message.NoAction);
         else
         {
-            // Enable box collider
-            rename_Obj.transform.FindChild(RENAME_BUTTON).GetComponent<BoxCollider>().enabled = true;
             Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_NAMECHANGEFAILED", GameVariables.Language), new string[] { "Submit" }, Message.NoAction);
         }
     }

@@ -155,6 +155,22 @@ public class ProfileTests : ScreenTests
         Assert.Equal(0, PathologicalGames.PoolManager.Pools["CardSpawner"].Count);
     }
 
+    [Fact]
+    public void HistoryLeavesOutAGameWithoutADate()
+    {
+        using var game = Game.Lobby();
+        GameSave save = GameVariables.gameSave;
+        save.gameHistory[0] = "{\"DidWin\":\"True\",\"Result\":100}";
+        save.gameHistory[1] = "{\"Date\":" + Utilities.GetTimestamp(DateTime.Now) + ",\"DidWin\":\"False\",\"Result\":-120}";
+        (save.historyCounts, save.historyIndex) = (2, 2);
+        Utilities.SaveGame();
+        using var again = game.Restart();
+        again.Host.Press("btn_setting");
+        again.Host.Press("btn_History");
+        Assert.Equal(Scene.History, GameVariables.CurrentScene);
+        Assert.Equal(1, Game.Root<History>().historyListParent_Transforms.childCount);
+    }
+
     // ---- rules the jobs rest on ----
 
     [Fact]
