@@ -1099,9 +1099,11 @@ public class Building : MonoBehaviour
 					,-501});
 				break;
 			// Sync runs no request of its own. The recovery work is done by
-			// CheckUnaccomplishedBuilding before this point.
+			// CheckUnaccomplishedBuilding before this point, so with no trade pending the pop
+			// only gets its buttons back.
 			case BuildingAction.Sync:
 				Loading.LoadingAnimation(false);
+				ReturnToBuildingPop();
 				break;
 			}
 		}

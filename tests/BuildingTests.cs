@@ -126,6 +126,11 @@ public class BuildingTests : ScreenTests
         Assert.Equal(7000, Coins);
         Assert.Equal("btn_Speed", Action());
         Assert.False(JalreToGamble.HasUnaccomplishedTrade(JalreToGamble.Trade.UpgradeBuilding, "scroll"));
+        // A sync asked for when no trade is pending leaves the details usable.
+        GameVariables.gameSave.buildingList[1].needSync = true;
+        Assert.True(game.Host.Press("btn_Exit") && game.Host.Press("scroll/btn_BuildingInfo"));
+        Assert.True(game.Host.Press("btn_Sync_Building"));
+        Assert.True(game.Host.Press("btn_Exit"));
         game.Host.Back();
         game.Host.Network(false);
         Assert.True(game.Host.Press("btn_Building"));
