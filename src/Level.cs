@@ -263,9 +263,9 @@ public class Level : MonoBehaviour {
 		if (GameVariables.CurrentScene != Scene.Transition) {
 			switch (inputButton.name) {
             case LEVEL_BUTTON:
-                // The entry check is a fixed 5000 against the saved currency, not the displayed
-                // price of the chosen stage.
-                if ((double)GameVariables.gameSave.Currency < 5000d) {
+                // The saved currency is checked against the chosen stage's displayed entry
+                // condition.
+                if ((double)GameVariables.gameSave.Currency < (double)GameVariables.LevelInfos[int.Parse(inputButton.transform.parent.name) - 1].condition) {
                     Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_COIN", GameVariables.Language), new string[] {
                         "Close", "GoLook"
                     }, Message.GoToCoin, null);

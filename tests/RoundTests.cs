@@ -47,7 +47,11 @@ public class RoundTests
         string level = game.Show();
         Assert.Contains("Stage 1", level);
         Assert.Contains("Stage 2", level);
-        GameVariables.gameSave.Currency = 5000d;
+        GameVariables.gameSave.Currency = 12399d;                       // stage 2 asks for 12,400
+        Assert.True(game.Host.Press("2/btn_Level"));
+        Assert.Equal(Scene.Level, GameVariables.CurrentScene);
+        Assert.True(game.Host.Press("btn_No"));
+        GameVariables.gameSave.Currency = 12400d;
         Assert.True(game.Host.Press("2/btn_Level"));
         Assert.True(game.Host.WaitUntil(() => Gpm.hasFinishedDrawing, 20));
         Assert.Equal(2, GameVariables.CurrentLevel);
