@@ -289,9 +289,10 @@ public class Purchase : MonoBehaviour
                         tempTransform, 1f, 0f)),
                 CCCallFunc.Create(Self_Obj, "SetPurchaseObject", "false"),
                 CCDelayTime.Create(0.5f),
+                // Before the callback, which may show the frame page with new textures.
+                CCCallFunc.Create(Self_Obj, "DestroyAvatarFrame", "Destroying Avatar Frames"),
                 CCCallFunc.Create(target_Obj, callBack, "Entering Target Scene : "),
-                CCCallFunc.Create(Self_Obj, "SetButtons", "true"),
-                CCCallFunc.Create(Self_Obj, "DestroyAvatarFrame", "Destroying Avatar Frames")
+                CCCallFunc.Create(Self_Obj, "SetButtons", "true")
                 ));
     }
 
@@ -1061,7 +1062,11 @@ public class Purchase : MonoBehaviour
                 Transform TempTrans = avatarFrameList_Transforms[i].FindChild("Profile");
                 foreach (Transform trans in TempTrans)
                 {
-                    Destroy(trans.GetComponent<SpriteRenderer>().material.mainTexture);
+                    Sprite frame = trans.GetComponent<SpriteRenderer>().sprite;
+                    if (frame != null)
+                    {
+                        Destroy(frame.texture);
+                    }
                 }
             }
         }

@@ -27,6 +27,12 @@ public class ShopTests : ScreenTests
         Assert.False(Shop.coin_Obj.activeSelf);
         Assert.Equal(60, Shop.avatarFrameParent_Transform.childCount);
         Assert.Contains("Price \"2000\"", game.Show());
+        // Leaving the page frees the frames' own textures; coming back loads them again.
+        Texture2D frame = Shop.avatarFrameParent_Transform.Find("1_1/Profile/front_Frame").GetComponent<SpriteRenderer>().sprite.texture;
+        Assert.True(game.Host.Press("Currency_Anchor/btn_Purchase"));
+        Assert.True(frame == null);
+        Assert.True(game.Host.Press("main_Transform/btn_AvatarFrame"));
+        Assert.True(Shop.avatarFrameParent_Transform.Find("1_1/Profile/front_Frame").GetComponent<SpriteRenderer>().sprite.texture != null);
     }
 
     [Fact]
