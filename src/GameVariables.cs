@@ -282,7 +282,7 @@ public static class GameVariables
 
             }
 
-            AvatarFrameSprites[i].sprite = null;
+            AvatarFrameSprites[u].sprite = null;
             
             u++;
         }

@@ -137,7 +137,7 @@ public class SignIn : MonoBehaviour {
         GameVariables.LevelInfos = Utilities.GetLevelInfo();
 
         if (currentLevel >= GameVariables.LevelInfos.Length) {
-            currentLevel = GameVariables.LevelInfos.Length - 1;
+            currentLevel = GameVariables.LevelInfos.Length;
         }
         if (currentLevel <= 0) {
             currentLevel = 0;

@@ -92,7 +92,8 @@ public class Tutorial : MonoBehaviour {
         for(int i = 0;i < buttons.Length;i++) {
             buttons[i].enabled = isActive;
         }
-        swipe_Control.controlEnabled = isActive;
+        // The main page has no scrolling content, so its swipe stays off.
+        swipe_Control.controlEnabled = isActive && Tutorial_Page != Page.Main;
     }
     // Object
     private void SetStaticVariable() {
