@@ -90,7 +90,7 @@ public class EventTests
         GameVariables.gameSave.Currency = 4999;
         Open(game, "btn_Event01");
         Assert.True(game.Host.Press("btn_Enter_Event01"));
-        Assert.Contains("Text \"You need at least 5,000 coins to play.", game.Show());
+        Assert.Contains("Text \"You need more coins to play.", game.Show());
         Assert.True(game.Host.Press("btn_Yes"));
         Assert.Contains("btn_GoToExchange", game.Show());
         game.Host.Back();
