@@ -905,7 +905,7 @@ public partial class GamePlayManager : MonoBehaviour
 
             // On the first round, whoever holds rank 1 of suit 1 leads. After that the last winner
             // leads. On the first round the Pass button turns black for the leader, presumably
-            // because they can't pass.
+            // because they can't pass, and the cards after that one leave it black.
             if (lastWinner == "None")
             {
                 if (own_Deck_List[i].x == 1)
@@ -921,14 +921,14 @@ public partial class GamePlayManager : MonoBehaviour
                         upper_Player.gameObject.SetActive(true);
                         upper_Player.SetSprite("GameUI_Diamond3");
                     }
-                    else
+                    else if (currentUpperHandOrder != HandOrder.South)
                     {
                         btn_Pass_Sprite.FindChild("Left").GetComponent<tk2dSprite>().SetSprite("btn_bg_green");
                         btn_Pass_Sprite.FindChild("Right").GetComponent<tk2dSprite>().SetSprite("btn_bg_green");
                         btn_Pass_Sprite.FindChild("btn_word_pass").GetComponent<tk2dSprite>().SetSprite("btn_word_pass");
                     }
                 }
-                else
+                else if (currentUpperHandOrder != HandOrder.South)
                 {
                     btn_Pass_Sprite.FindChild("Left").GetComponent<tk2dSprite>().SetSprite("btn_bg_green");
                     btn_Pass_Sprite.FindChild("Right").GetComponent<tk2dSprite>().SetSprite("btn_bg_green");

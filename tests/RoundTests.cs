@@ -146,6 +146,23 @@ public class RoundTests
     }
 
     [Fact]
+    public void ThePlayerWhoLeadsTheFirstRoundSeesTheDealEndWithABlackPass()
+    {
+        using var game = Start();
+        for (int tries = 1; F<object>("currentUpperHandOrder").ToString() != "South"; tries++)
+        {
+            Assert.True(tries < 50, "the diamond 3 never came to the player");
+            game.Host.Settle = 2f;
+            Assert.True(game.Host.Tap("btn_Setting") && game.Host.Press("btn_Home") && game.Host.Press("btn_Yes"));
+            Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.Menu, 10));
+            Assert.True(game.Host.Press("btn_Play") && game.Host.Press("1/btn_Level"));
+            Assert.True(game.Host.WaitUntil(() => Gpm.hasFinishedDrawing, 20));
+        }
+        Assert.Equal(("btn_bg_black", "btn_word_pass2"), (Gpm.btn_Pass_Sprite.Find("Left").GetComponent<tk2dSprite>().CurrentSprite.name,
+            Gpm.btn_Pass_Sprite.Find("btn_word_pass").GetComponent<tk2dSprite>().CurrentSprite.name));
+    }
+
+    [Fact]
     public void TheSettingsOverlayPausesTheGameAndLeaveGoesBackToTheLobby()
     {
         using var game = Start();
