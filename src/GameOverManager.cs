@@ -138,6 +138,12 @@ public class GameOverManager : MonoBehaviour
                 commission = 0.1 - 0.1 * (tempValue);
             }
         }
+        // While the commission removal runs, the player pays no commission, as the result's
+        // "-0%" row tells.
+        if (GameVariables.gameSave.removeCommision != 0)
+        {
+            commission = 0;
+        }
 
         // The gem alert panel is hidden at the start of each round. CheckInGameAlert is the only
         // place that shows it.
@@ -1116,9 +1122,8 @@ public class GameOverManager : MonoBehaviour
                     tempTransform.gameObject.SetActive(true);
                     tempTransform.localScale = new Vector3(1, 1, 1);
 
-                    // A nonzero removeCommision shows 0% only on the player's own win. The label
-                    // is display-only, and the settlement above still subtracts the commission
-                    // value.
+                    // A nonzero removeCommision shows 0% on the player's own win, and
+                    // Initialization has set the commission to 0 for the settlement.
                     if (gameplayManager.currentWinner == "Player" && GameVariables.gameSave.removeCommision != 0)
                     {
                         tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().text = Utilities.TextString("Others", "Commision", GameVariables.Language);
@@ -1128,8 +1133,8 @@ public class GameOverManager : MonoBehaviour
                     {
                         tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().text = Utilities.TextString("Others", "Commision", GameVariables.Language);
                         // The commission is shown to one decimal place. For example, 0.08 is shown
-                        // as "-8.0%".
-                        tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "-" + (commission * 100).ToString("N1") + "%";
+                        // as "-8.0%". A CPU winner pays the flat 10%.
+                        tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "-" + ((gameplayManager.currentWinner == "Player" ? commission : 0.1) * 100).ToString("N1") + "%";
                     }
                     if (GameVariables.Language == "EN_US")
                     {
@@ -1232,7 +1237,7 @@ public class GameOverManager : MonoBehaviour
                         else
                         {
                             tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().text = Utilities.TextString("Others", "Commision", GameVariables.Language);
-                            tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "-" + (commission * 100).ToString("N1") + "%";
+                            tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "-" + ((subject == "Player" ? commission : 0.1) * 100).ToString("N1") + "%";
                         }
                         tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().fontSize = 30;
                         tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().color = coffeeColor;

@@ -47,15 +47,24 @@ public class ScoringTests
             Assert.Equal(s.Value, manager.GameOverCalculation(s.Key, (LoserMultiplier)multiplier.Invoke(null, new object[] { s.Key }), new WinnerMultiplier()));
     }
 
-    [Fact]
-    public void PlayersWinTakesTheLosersPointsWithBadgeLessCommissionAndEachLoserSettlesWithTheOthers()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void PlayersWinTakesTheLosersPointsWithBadgeLessCommissionAndEachLoserSettlesWithTheOthers(bool removal)
     {
         using var game = Game.Lobby();
         Effect("badge", 25);
         Effect("golden_member", 20);
-        // Losers' points 4 + 8x2 + 13x24 = 332, at 25 = 8,300; +25% = 10,375; less 8% = 9,545.
+        if (removal)
+        {
+            GameVariables.gameSave.removeCommision = System.DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeSeconds();
+            GameVariables.RemoveCommision = Utilities.ReturnTimestamp(GameVariables.gameSave.removeCommision);
+        }
+        // Losers' points 4 + 8x2 + 13x24 = 332, at 25 = 8,300; +25% = 10,375; less 8% = 9,545,
+        // or nothing while the commission removal runs.
         Settle("Player", new[] { 0, 4, 8, 13 }, new double[] { 10000, 7000, 7000, 8000 });
-        Assert.Equal(19545, (double)GameVariables.gameSave.Currency);
+        double won = removal ? 10375 : 9545;
+        Assert.Equal(10000 + won, (double)GameVariables.gameSave.Currency);
         // A loser's net is (the other losers' points - 3 x its own) x 25, less 10% when it gains;
         // a loss stops at the balance.
         Assert.Equal(7000 + (328 - 12) * 25 * 0.9, (double)GamePlayManager.cpu_1_Currency, 2);
@@ -64,11 +73,11 @@ public class ScoringTests
         Assert.True(game.Host.WaitUntil(() => GameVariables.CurrentScene == Scene.GameOver, 10));
         game.Host.Press("btn_End");
         string screen = game.Show();
-        Assert.Contains("playerCurrency \"+9,545\"", screen);
+        Assert.Contains("playerCurrency \"+" + Utilities.CurrencyType(won) + "\"", screen);
         Assert.Contains("cpu_3_Currency \"-8,000\"", screen);
-        Assert.Contains("Number \"-8.0%\"", screen);
+        Assert.Contains(removal ? "Number \"-0%\"" : "Number \"-8.0%\"", screen);
         Assert.Contains("Number \"+25%\"", screen);
-        Assert.Equal(9545, (double)((Hashtable)JSON.JsonDecode(GameVariables.gameSave.gameHistory[0]))["Result"]);
+        Assert.Equal(won, (double)((Hashtable)JSON.JsonDecode(GameVariables.gameSave.gameHistory[0]))["Result"]);
     }
 
     [Fact]
