@@ -18,20 +18,24 @@ public partial class GamePlayManager : MonoBehaviour
 		yield return www;
 		
 		// This url is matched exactly. It skips the downloaded image and always uses
-		// Manager.Original_Texture, even when sprite is null.
+		// Manager.Original_Texture, if the renderer is still there.
 		if(url=="https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg")
 		{
-			Sprite TempSprite = Sprite.Create(Manager.Original_Texture, new Rect (0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2 (0.5f, 0.5f), 100);
-			sprite.sprite = TempSprite;
+			if(sprite!=null)
+			{
+				Sprite TempSprite = Sprite.Create(Manager.Original_Texture, new Rect (0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2 (0.5f, 0.5f), 100);
+				sprite.sprite = TempSprite;
+			}
 		}
 		
 		else if(www.isDone)
 		{
 			// Both sides must differ from 8. An image that is 8 in only one dimension also falls
-			// through to Manager.Original_Texture.
-			if(www.texture.width!=8 && www.texture.height!=8)
+			// through to Manager.Original_Texture. Each read of www.texture makes a new texture,
+			// so it is read once.
+			Texture2D selfTexture=www.texture;
+			if(selfTexture.width!=8 && selfTexture.height!=8)
 			{
-				Texture2D selfTexture=www.texture;
 				// Resizes to 129 by 129 before the sprite is built, so the Rect below covers the
 				// scaled size, not the downloaded one.
 				TextureScale.Bilinear(selfTexture,129,129);	
@@ -48,6 +52,7 @@ public partial class GamePlayManager : MonoBehaviour
 			}
 			else
 			{
+				Destroy(selfTexture);
 				if(sprite!=null)
 				{
 					// Same pivot and pixels-per-unit as the downloaded case, so the default
