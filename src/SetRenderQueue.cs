@@ -35,9 +35,12 @@ public class SetRenderQueue : MonoBehaviour
     {        
         foreach (Transform child in root)
         {
-            // Every child, at any depth, must carry a Renderer, otherwise GetComponent returns
-            // null and this line throws.
-            child.GetComponent<Renderer>().material.renderQueue = order;
+            // A child without a Renderer (a grouping node, say) is passed over, and the
+            // children below it still take the queue.
+            if (child.GetComponent<Renderer>() != null)
+            {
+                child.GetComponent<Renderer>().material.renderQueue = order;
+            }
             ChildOrder(child, order);
         }
     }
