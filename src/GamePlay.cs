@@ -99,8 +99,8 @@ public class GamePlay : MonoBehaviour
                         {
                         CCActionTween.Create(0.5f,Self_Obj,"TransparencyAnimation",Self_Obj,0,1),//漸層動畫(Alpha 0->1)
                         CCActionTween.Create(0.5f,Self_Obj,"MenuMusic",Self_Obj,GameVariables.MusicVolume,0),            //原本場景音樂淡出
-                        CCCallFunc.Create(Self_Obj, "SetMenuMusicActive","false"),          //原本場景音樂關閉
                     }),
+                    CCCallFunc.Create(Self_Obj, "SetMenuMusicActive","false"),          //原本場景音樂關閉
 
                     CCDelayTime.Create(1f),
                     CCCallFunc.Create(Self_Obj,"SetGameplayObject","true"),
