@@ -410,6 +410,9 @@ public class GameOver : MonoBehaviour
                         body = body.Replace("\\n", "\n");
                         JalreTo.Share("《" + Utilities.TextString("Others", "Game", GameVariables.Language) + "》", GameVariables.gameSave.PlayerName + body, screenTexture);
                     }
+                    // Share is done with the capture when it returns, so it is destroyed here
+                    // rather than left behind on every press.
+                    Destroy(screenTexture);
 
                     // Both share counters go up once per press, whether the round was a win or a
                     // loss.
