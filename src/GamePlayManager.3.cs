@@ -19,6 +19,8 @@ using Sfs2X;
 
 public partial class GamePlayManager : MonoBehaviour
 {
+	private Sprite default_Sprite;
+
 	/// <summary>
 	/// Resets the table for a new round: three opponents get a name, avatar, frame and stake, then
 	/// the scene takes the colours and trophies of the current level. Ends by calling SetSpeed, so
@@ -41,6 +43,13 @@ public partial class GamePlayManager : MonoBehaviour
 		else
 		{
 			bottom_Transform.FindChild("Bottom").localPosition = new Vector3(0f, 0f, 0f);
+		}
+
+		// Local opponents all show the same avatar, built once from Manager.Original_Texture
+		// with a centred pivot and 100 pixels per unit, and shared by every seat and round.
+		if (default_Sprite == null)
+		{
+			default_Sprite = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
 		}
 
 		lastWinner = "None";
@@ -110,10 +119,7 @@ public partial class GamePlayManager : MonoBehaviour
 				// twice. Removing by value drops only the first match.
 				cpu_1Names.Remove(cpu_1_Name_Text.text);
 
-				// Local opponents all show the same avatar, built from Manager.Original_Texture
-				// with a centred pivot and 100 pixels per unit.
-				Sprite spr = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = spr;
+				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				// The frame key has two forms: a third of the time "S" plus 1 to 10, e.g. "S7";
 				// otherwise a number 1 to 10, an underscore and 1 to 5, e.g. "4_2".
@@ -136,8 +142,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_1_Name_Text.text = cpu_2Names[number];
 				cpu_2Names.Remove(cpu_1_Name_Text.text);
 
-				Sprite spr2 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = spr2;
+				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num2 = UnityEngine.Random.Range(1, 11);
 				int type2 = UnityEngine.Random.Range(0, 3);
@@ -158,8 +163,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_1_Name_Text.text = cpu_3Names[number];
 				cpu_3Names.Remove(cpu_1_Name_Text.text);
 
-				Sprite spr3 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = spr3;
+				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num3 = UnityEngine.Random.Range(1, 11);
 				int type3 = UnityEngine.Random.Range(0, 3);
@@ -180,8 +184,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_1_Name_Text.text = cpu_4Names[number];
 				cpu_4Names.Remove(cpu_1_Name_Text.text);
 
-				Sprite spr4 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = spr4;
+				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num4 = UnityEngine.Random.Range(1, 11);
 				int type4 = UnityEngine.Random.Range(0, 3);
@@ -247,8 +250,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_2_Name_Text.text = cpu_1Names[number];
 				cpu_1Names.Remove(cpu_2_Name_Text.text);
 
-				Sprite spr5 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = spr5;
+				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num5 = UnityEngine.Random.Range(1, 11);
 				int type5 = UnityEngine.Random.Range(0, 3);
@@ -269,8 +271,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_2_Name_Text.text = cpu_2Names[number];
 				cpu_2Names.Remove(cpu_2_Name_Text.text);
 
-				Sprite spr6 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = spr6;
+				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num6 = UnityEngine.Random.Range(1, 11);
 				int type6 = UnityEngine.Random.Range(0, 3);
@@ -291,8 +292,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_2_Name_Text.text = cpu_3Names[number];
 				cpu_3Names.Remove(cpu_2_Name_Text.text);
 
-				Sprite spr7 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = spr7;
+				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num7 = UnityEngine.Random.Range(1, 11);
 				int type7 = UnityEngine.Random.Range(0, 3);
@@ -313,8 +313,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_2_Name_Text.text = cpu_4Names[number];
 				cpu_4Names.Remove(cpu_2_Name_Text.text);
 
-				Sprite spr8 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = spr8;
+				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num8 = UnityEngine.Random.Range(1, 11);
 				int type8 = UnityEngine.Random.Range(0, 3);
@@ -368,8 +367,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_3_Name_Text.text = cpu_1Names[number];
 				cpu_1Names.Remove(cpu_3_Name_Text.text);
 
-				Sprite spr9 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = spr9;
+				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num9 = UnityEngine.Random.Range(1, 11);
 				int type9 = UnityEngine.Random.Range(0, 3);
@@ -390,8 +388,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_3_Name_Text.text = cpu_2Names[number];
 				cpu_2Names.Remove(cpu_3_Name_Text.text);
 
-				Sprite spr10 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = spr10;
+				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num10 = UnityEngine.Random.Range(1, 11);
 				int type10 = UnityEngine.Random.Range(0, 3);
@@ -412,8 +409,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_3_Name_Text.text = cpu_3Names[number];
 				cpu_3Names.Remove(cpu_3_Name_Text.text);
 
-				Sprite spr11 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = spr11;
+				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				int num11 = UnityEngine.Random.Range(1, 11);
 				int type11 = UnityEngine.Random.Range(0, 3);
@@ -434,8 +430,7 @@ public partial class GamePlayManager : MonoBehaviour
 				cpu_3_Name_Text.text = cpu_4Names[number];
 				cpu_4Names.Remove(cpu_3_Name_Text.text);
 
-				Sprite spr12 = Sprite.Create(Manager.Original_Texture, new Rect(0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2(0.5f, 0.5f), 100);
-				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = spr12;
+				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
 				// The steps are the same as in the other seats, but num12 is only drawn in the
 				// branch that uses it.
