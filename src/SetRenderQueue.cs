@@ -26,6 +26,16 @@ public class SetRenderQueue : MonoBehaviour
         ChildOrder(transform, m_queues);
     }
 
+    protected void OnDestroy()
+    {
+        // The copies that Renderer.material made for this object and its children are not freed
+        // with them, so they are destroyed here.
+        foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
+        {
+            Destroy(renderer.material);
+        }
+    }
+
     protected void OnSpawned()
     {
         GetComponent<Renderer>().material.renderQueue = m_queues;

@@ -103,6 +103,12 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+        /// <summary>This object's and every descendant's, depth first; inactive ones only when asked.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            IEnumerable<T> Below(Transform t) => (includeInactive || t.gameObject.activeInHierarchy ? t.gameObject.GetComponents<T>() : new T[0]).Concat(t.children.SelectMany(Below));
+            return Below(transform).ToArray();
+        }
     }
 
     public class Behaviour : Component
