@@ -729,7 +729,7 @@ public class Alliance : MonoBehaviour
                 {
                     if (!(name == "Icon"))
                     {
-                        if (!(name == "btn_Open"))
+                        if (!(name == OPENCHEST_BUTTON))
                         {
                             continue;
                         }
@@ -1841,37 +1841,37 @@ public class Alliance : MonoBehaviour
             string name = inputButton.name;
             switch (name)
             {
-                case "btn_Allies":
+                case ALLIES_BUTTON:
                     Alliance.Destination_Page = Page.Allies;
                     Utilities.ChangeScene(Alliance.Self_Obj, "Initialization");
                     break;
-                case "btn_Storage":
+                case STORAGE_BUTTON:
                     Alliance.Destination_Page = Page.Storage;
                     Utilities.ChangeScene(Alliance.Self_Obj, "Initialization");
                     break;
-                case "btn_Add":
+                case ADD_BUTTON:
                     Alliance.Destination_Page = Page.Add;
                     Utilities.ChangeScene(Alliance.Self_Obj, "Initialization");
                     break;
-                case "btn_Upgrade_Coin":
+                case UPGRADECOIN_BUTTON:
                     // The number picks which building the building scene focuses on: 0 for the
                     // coin chest, 6 for the gem chest, 4 for the allies capacity.
                     Utilities.GetBuildingPosition(0);
                     Utilities.ChangeScene(Building.Self_Obj, "Initialization");
                     break;
-                case "btn_Upgrade_Gem":
+                case UPGRADEGEM_BUTTON:
                     Utilities.GetBuildingPosition(6);
                     Utilities.ChangeScene(Building.Self_Obj, "Initialization");
                     break;
-                case "btn_Upgrade_Allies":
+                case UPGRADEALLIES_BUTTON:
                     Utilities.GetBuildingPosition(4);
                     Utilities.ChangeScene(Building.Self_Obj, "Initialization");
                     break;
-                case "btn_Refresh":
+                case REFRESH_BUTTON:
                     this.RefreshAnimation();
                     this.QueryAdd(null);
                     break;
-                case "btn_Share":
+                case SHARE_BUTTON:
                     {
                         string message = Utilities.TextString("Others", "Share_Title", GameVariables.Language);
                         string message2 = Utilities.TextString("Alliance", "Share", GameVariables.Language);
@@ -1880,13 +1880,13 @@ public class Alliance : MonoBehaviour
                         JalreTo.Share(message, message2, null);
                         break;
                     }
-                case "EnterID":
+                case ENTERID_BUTTON:
                     // The keyboard's text is collected later in KeyBoardCheck, and the field is
                     // cleared while typing.
                     this.keyboard = new TouchScreenKeyboard(string.Empty, TouchScreenKeyboardType.Default, true, false, false, false, string.Empty);
                     this.inviteCode_TextMesh.text = string.Empty;
                     break;
-                case "btn_Send":
+                case SEND_BUTTON:
                     // Sending needs a non-empty entry that is not the localized placeholder.
                     // Otherwise an input error toast is shown.
                     if (this.inviteCode_TextMesh.text.Length > 0 && this.inviteCode_TextMesh.text != Utilities.TextString("Alliance", "EnterID", GameVariables.Language))
@@ -1905,7 +1905,7 @@ public class Alliance : MonoBehaviour
                         Utilities.ToastMessage(this.alliance_Transform, new Vector3(-5.15f, -2.1f, -10f), Utilities.TextString("Alliance", "Input_Error", GameVariables.Language));
                     }
                     break;
-                case "btn_Open":
+                case OPENCHEST_BUTTON:
                     {
                         // The parent's name ("Normal" or "VIP") picks the chest, matching the
                         // names used in ChestUpdate.
