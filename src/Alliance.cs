@@ -170,19 +170,18 @@ public class Alliance : MonoBehaviour
 
     private void SetButtons(string value)
     {
-        object value2 = value;
         // SetButtons is called from CCCallFunc with "true" or "false" strings, so the value is
         // parsed here. It defaults to enabled when parsing fails.
-        bool flag = Utilities.LoadBool(value2, true);
+        bool isEnabled = Utilities.LoadBool(value, true);
         for (int i = 0; i < this.buttons.Length; i++)
         {
-            this.buttons[i].enabled = flag;
+            this.buttons[i].enabled = isEnabled;
         }
         // Row buttons register themselves through AddAlliesButtons, so they are locked together
         // with the screen's own buttons during animations.
         for (int j = 0; j < Alliance.Allies_Buttons.Count; j++)
         {
-            Alliance.Allies_Buttons[j].enabled = flag;
+            Alliance.Allies_Buttons[j].enabled = isEnabled;
         }
     }
 
@@ -1784,41 +1783,36 @@ public class Alliance : MonoBehaviour
 
     private void SetMainObject(string value)
     {
-        object value2 = value;
-        bool active = Utilities.LoadBool(value2, false);
+        bool active = Utilities.LoadBool(value, false);
         this.main_Obj.SetActive(active);
     }
 
     private void SetAlliesObject(string value)
     {
-        object value2 = value;
-        bool flag = Utilities.LoadBool(value2, false);
-        this.allies_Obj.SetActive(flag);
+        bool active = Utilities.LoadBool(value, false);
+        this.allies_Obj.SetActive(active);
         // The shared background follows whichever subpage is shown. The Main page does not use it.
-        this.background_Obj.SetActive(flag);
+        this.background_Obj.SetActive(active);
     }
 
     private void SetStorageObject(string value)
     {
-        object value2 = value;
-        bool flag = Utilities.LoadBool(value2, false);
-        this.storage_Obj.SetActive(flag);
-        this.background_Obj.SetActive(flag);
+        bool active = Utilities.LoadBool(value, false);
+        this.storage_Obj.SetActive(active);
+        this.background_Obj.SetActive(active);
     }
 
     private void SetRefreshObject(string value)
     {
-        object value2 = value;
-        bool active = Utilities.LoadBool(value2, false);
+        bool active = Utilities.LoadBool(value, false);
         this.refresh_Obj.SetActive(active);
     }
 
     private void SetAddObject(string value)
     {
-        object value2 = value;
-        bool flag = Utilities.LoadBool(value2, false);
-        this.add_Obj.SetActive(flag);
-        this.background_Obj.SetActive(flag);
+        bool active = Utilities.LoadBool(value, false);
+        this.add_Obj.SetActive(active);
+        this.background_Obj.SetActive(active);
     }
 
     /// <summary>
