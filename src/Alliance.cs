@@ -352,12 +352,12 @@ public class Alliance : MonoBehaviour
     {
         for (int i = 0; i < this.description_TextMeshes.Length; i++)
         {
-            string text = this.description_TextMeshes[i].name;
-            string text2 = Utilities.TextString("Alliance", text, GameVariables.Language);
+            string key = this.description_TextMeshes[i].name;
+            string description = Utilities.TextString("Alliance", key, GameVariables.Language);
             // Localized strings store line breaks as a literal backslash-n, which is turned into a
             // real newline here.
-            text2 = text2.Replace("\\n", "\n");
-            this.description_TextMeshes[i].text = text2;
+            description = description.Replace("\\n", "\n");
+            this.description_TextMeshes[i].text = description;
         }
         foreach (Transform transform in this.add_Transform)
         {
@@ -885,8 +885,8 @@ public class Alliance : MonoBehaviour
 
     private void UpdateAdd()
     {
-        float num = 2f;
-        float num2 = 0f;
+        float yPosition = 2f;
+        float xPosition = 0f;
         if (this.add_Data.Length > 0)
         {
             for (int i = 0; i < this.add_Data.Length; i++)
@@ -895,17 +895,17 @@ public class Alliance : MonoBehaviour
                 // ignored.
                 if (i < 7)
                 {
-                    this.GenerateAdd(this.add_Data[i], num2, num);
+                    this.GenerateAdd(this.add_Data[i], xPosition, yPosition);
                     // Cards go in two columns at x = 0 and x = 5. After each second card the row
                     // drops by 1.5, so the y values run 2, 2, 0.5, 0.5, -1, -1, -2.5.
-                    if (num2 == 0f)
+                    if (xPosition == 0f)
                     {
-                        num2 = 5f;
+                        xPosition = 5f;
                     }
                     else
                     {
-                        num2 = 0f;
-                        num -= 1.5f;
+                        xPosition = 0f;
+                        yPosition -= 1.5f;
                     }
                 }
             }
@@ -949,26 +949,26 @@ public class Alliance : MonoBehaviour
     {
         if (isSprite)
         {
-            tk2dSprite component = temp.GetComponent<tk2dSprite>();
+            tk2dSprite sprite = temp.GetComponent<tk2dSprite>();
             if (!isVIP)
             {
-                component.color = Color.grey;
+                sprite.color = Color.grey;
             }
             else
             {
-                component.color = Color.white;
+                sprite.color = Color.white;
             }
         }
         else
         {
-            tk2dTextMesh component2 = temp.GetComponent<tk2dTextMesh>();
+            tk2dTextMesh textMesh = temp.GetComponent<tk2dTextMesh>();
             if (!isVIP)
             {
-                component2.color = Color.grey;
+                textMesh.color = Color.grey;
             }
             else
             {
-                component2.color = Color.white;
+                textMesh.color = Color.white;
             }
         }
     }
@@ -1027,39 +1027,39 @@ public class Alliance : MonoBehaviour
                         tempUid = transform.FindChild("Friend").FindChild("btn_Unfriend").FindChild("uid").GetComponent<TextMesh>().text;
                     }
                 }
-                int num = -1;
-                JalreToGamble.AllianceData[] array = data_1;
+                int matchIndex = -1;
+                JalreToGamble.AllianceData[] matchData = data_1;
                 for (int i = 0; i < data_1.Length; i++)
                 {
                     if (data_1[i].uid == tempUid)
                     {
-                        num = i;
-                        array = data_1;
+                        matchIndex = i;
+                        matchData = data_1;
                     }
                 }
                 // Allies rows may belong to either the friend list or the invitation list, so the
                 // second array is searched only when the first has no match.
-                if (data_2 != null && data_2.Length > 0 && num == -1)
+                if (data_2 != null && data_2.Length > 0 && matchIndex == -1)
                 {
                     for (int j = 0; j < data_2.Length; j++)
                     {
                         if (data_2[j].uid == tempUid)
                         {
-                            num = j;
-                            array = data_2;
+                            matchIndex = j;
+                            matchData = data_2;
                         }
                     }
                 }
                 // An empty or missing avatar URL, or the one listed URL, gets the shared default
                 // texture instead of a download.
-                if (array[num].avatarURL != null && array[num].avatarURL != string.Empty && array[num].avatarURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg")
+                if (matchData[matchIndex].avatarURL != null && matchData[matchIndex].avatarURL != string.Empty && matchData[matchIndex].avatarURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg")
                 {
                     // loadingQueue counts downloads in flight. LoadUserImage decrements it, and
                     // rows skipped here go back to z = 0 so that a later scan asks again.
                     if (this.loadingQueue <= 3)
                     {
                         this.loadingQueue++;
-                        JalreTo.LoadAndCacheImage(array[num].avatarURL, base.gameObject, "LoadUserImage", 129, 129, transform.FindChild("Profile").GetComponent<SpriteRenderer>(), false);
+                        JalreTo.LoadAndCacheImage(matchData[matchIndex].avatarURL, base.gameObject, "LoadUserImage", 129, 129, transform.FindChild("Profile").GetComponent<SpriteRenderer>(), false);
                     }
                     else
                     {
@@ -1186,8 +1186,8 @@ public class Alliance : MonoBehaviour
             GameVariables.Allies_Counts = inviteMeAlliance.Length;
             // The same cooldown rule as ChestUpdate. One ready chest shows as "!" on the storage
             // icon rather than a count.
-            DateTime d = DateTime.Now.AddSeconds((double)JalreToGamble.GetReceivableCoolDown());
-            TimeSpan timeSpan = d.Subtract(DateTime.Now);
+            DateTime readyTime = DateTime.Now.AddSeconds((double)JalreToGamble.GetReceivableCoolDown());
+            TimeSpan timeSpan = readyTime.Subtract(DateTime.Now);
             if (timeSpan.TotalSeconds <= 0.0)
             {
                 GameVariables.Chest_Counts = 1;
@@ -1219,26 +1219,26 @@ public class Alliance : MonoBehaviour
             // The invitation and friend lists share one column and one running counter. Row names
             // are therefore unique across both lists.
             this.allies_Transforms = new Transform[this.invitation_Data.Length + this.allies_Data.Length];
-            int num = 0;
-            float num2 = 2f;
+            int rowIndex = 0;
+            float yPosition = 2f;
             if (this.invitation_Data.Length > 0)
             {
                 for (int i = 0; i < this.invitation_Data.Length; i++)
                 {
-                    this.Generate(this.invitation_Data[i], "BG_S1", true, num2, num);
-                    num++;
+                    this.Generate(this.invitation_Data[i], "BG_S1", true, yPosition, rowIndex);
+                    rowIndex++;
                     // Each row sits 1.5 units below the previous one, starting at y = 2.
                     // Invitations come first, then friends continue the same downward run.
-                    num2 -= 1.5f;
+                    yPosition -= 1.5f;
                 }
             }
             if (this.allies_Data.Length > 0)
             {
                 for (int j = 0; j < this.allies_Data.Length; j++)
                 {
-                    this.Generate(this.allies_Data[j], "BG_S2", false, num2, num);
-                    num++;
-                    num2 -= 1.5f;
+                    this.Generate(this.allies_Data[j], "BG_S2", false, yPosition, rowIndex);
+                    rowIndex++;
+                    yPosition -= 1.5f;
                 }
             }
             // allies_Transforms is sized to the total row count but never filled, so only its
@@ -1254,15 +1254,15 @@ public class Alliance : MonoBehaviour
                 this.maxBoundary = 0f;
             }
             this.allies_Transform.gameObject.SetActive(true);
-            double num3 = 0.0;
+            double allyCount = 0.0;
             double maxAllianceCount = JalreToGamble.GetMaxAllianceCount();
             if (this.allies_Transforms != null && this.allies_Transforms.Length > 0)
             {
                 // Friend count is the total rows minus the invitation rows. With 3 invitations and
                 // 5 friends this shows 8 - 3 = 5 against the alliance maximum.
-                num3 = (double)(this.allies_Transforms.Length - this.invitation_Data.Length);
+                allyCount = (double)(this.allies_Transforms.Length - this.invitation_Data.Length);
             }
-            this.allies_Transform.FindChild("Total").FindChild("Value").GetComponent<TextMesh>().text = Utilities.CurrencyType(num3) + "/" + Utilities.CurrencyType(maxAllianceCount);
+            this.allies_Transform.FindChild("Total").FindChild("Value").GetComponent<TextMesh>().text = Utilities.CurrencyType(allyCount) + "/" + Utilities.CurrencyType(maxAllianceCount);
             Transform transform = this.allies_Transform.FindChild("None");
             // The "None" notice appears only when there are neither invitations nor friends.
             if (this.invitation_Data.Length == 0 && this.allies_Data.Length == 0)
@@ -1330,10 +1330,10 @@ public class Alliance : MonoBehaviour
             JalreToGamble.TradeInfo latestAccomplishedTrade = JalreToGamble.GetLatestAccomplishedTrade();
             if (latestAccomplishedTrade.isDone)
             {
-                double num = latestAccomplishedTrade.gainGoldValue;
-                Utilities.UpdateCoin(num);
+                double gainedGold = latestAccomplishedTrade.gainGoldValue;
+                Utilities.UpdateCoin(gainedGold);
                 string text = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_COIN", GameVariables.Language);
-                text = text.Replace("%", Utilities.CurrencyType(num));
+                text = text.Replace("%", Utilities.CurrencyType(gainedGold));
                 Utilities.Message(text, new string[]
 				{
 					"Submit"
@@ -1363,10 +1363,10 @@ public class Alliance : MonoBehaviour
             JalreToGamble.TradeInfo latestAccomplishedTrade = JalreToGamble.GetLatestAccomplishedTrade();
             if (latestAccomplishedTrade.isDone)
             {
-                double num = latestAccomplishedTrade.gainGemValue;
-                Utilities.UpdateGem(num);
+                double gainedGem = latestAccomplishedTrade.gainGemValue;
+                Utilities.UpdateGem(gainedGem);
                 string text = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND", GameVariables.Language);
-                text = text.Replace("%", Utilities.CurrencyType(num));
+                text = text.Replace("%", Utilities.CurrencyType(gainedGem));
                 Utilities.Message(text, new string[]
 				{
 					"Submit"
@@ -1611,21 +1611,21 @@ public class Alliance : MonoBehaviour
             {
                 // An upgrade trade that did not complete returns its price in gems. The price
                 // comes from the "Price" key, or else from userData itself as a number.
-                string text2 = Utilities.TextString("Message", "TEXT_ALLIANCE_ERROR_UPGRADE", GameVariables.Language);
-                double num = 0.0;
+                string refundMessage = Utilities.TextString("Message", "TEXT_ALLIANCE_ERROR_UPGRADE", GameVariables.Language);
+                double price = 0.0;
                 if (hashtable != null && hashtable["Price"] != null)
                 {
-                    num = Utilities.LoadDouble(hashtable["Price"], num);
+                    price = Utilities.LoadDouble(hashtable["Price"], price);
                 }
                 else
                 {
-                    num = Utilities.LoadDouble(latestAccomplishedTrade.userData, num);
+                    price = Utilities.LoadDouble(latestAccomplishedTrade.userData, price);
                 }
-                text2 = text2.Replace("%", Utilities.CurrencyType(num));
+                refundMessage = refundMessage.Replace("%", Utilities.CurrencyType(price));
                 // The refund is truncated to a whole number of gems. For example, 12.9 gives 12.
-                int num2 = (int)num;
+                int num2 = (int)price;
                 Utilities.UpdateGem(num2);
-                Utilities.Message(text2, new string[]
+                Utilities.Message(refundMessage, new string[]
 				{
 					"Submit"
 				}, Message.NoAction, null);
@@ -1659,20 +1659,20 @@ public class Alliance : MonoBehaviour
             else
             {
                 // Same refund rule as the upgrade case, with the removal message.
-                string text2 = Utilities.TextString("Message", "TEXT_ALLIANCE_ERROR_REMOVE", GameVariables.Language);
-                double num = 0.0;
+                string refundMessage = Utilities.TextString("Message", "TEXT_ALLIANCE_ERROR_REMOVE", GameVariables.Language);
+                double price = 0.0;
                 if (hashtable != null && hashtable["Price"] != null)
                 {
-                    num = Utilities.LoadDouble(hashtable["Price"], num);
+                    price = Utilities.LoadDouble(hashtable["Price"], price);
                 }
                 else
                 {
-                    num = Utilities.LoadDouble(latestAccomplishedTrade.userData, num);
+                    price = Utilities.LoadDouble(latestAccomplishedTrade.userData, price);
                 }
-                text2 = text2.Replace("%", Utilities.CurrencyType(num));
-                int num2 = (int)num;
+                refundMessage = refundMessage.Replace("%", Utilities.CurrencyType(price));
+                int num2 = (int)price;
                 Utilities.UpdateGem(num2);
-                Utilities.Message(text2, new string[]
+                Utilities.Message(refundMessage, new string[]
 				{
 					"Submit"
 				}, Message.NoAction, null);
@@ -1821,9 +1821,9 @@ public class Alliance : MonoBehaviour
     /// </summary>
     private void ScaleAnimation(object[] paras)
     {
-        float num = Utilities.LoadFloat(paras[0], 0f);
-        Transform transform = (Transform)paras[1];
-        transform.localScale = new Vector3(num, num, num);
+        float scale = Utilities.LoadFloat(paras[0], 0f);
+        Transform target = (Transform)paras[1];
+        target.localScale = new Vector3(scale, scale, scale);
     }
 
     private void OnButtonReleased(tk2dButton inputButton)
@@ -1867,11 +1867,11 @@ public class Alliance : MonoBehaviour
                     break;
                 case SHARE_BUTTON:
                     {
-                        string message = Utilities.TextString("Others", "Share_Title", GameVariables.Language);
-                        string message2 = Utilities.TextString("Alliance", "Share", GameVariables.Language);
+                        string shareTitle = Utilities.TextString("Others", "Share_Title", GameVariables.Language);
+                        string shareText = Utilities.TextString("Alliance", "Share", GameVariables.Language);
                         // The player's UID replaces the % in the localized share text.
-                        message2 = message2.Replace("%", JalreTo.GetUID().ToString());
-                        JalreTo.Share(message, message2, null);
+                        shareText = shareText.Replace("%", JalreTo.GetUID().ToString());
+                        JalreTo.Share(shareTitle, shareText, null);
                         break;
                     }
                 case ENTERID_BUTTON:
@@ -1885,9 +1885,9 @@ public class Alliance : MonoBehaviour
                     // Otherwise an input error toast is shown.
                     if (this.inviteCode_TextMesh.text.Length > 0 && this.inviteCode_TextMesh.text != Utilities.TextString("Alliance", "EnterID", GameVariables.Language))
                     {
-                        string text = this.inviteCode_TextMesh.text;
+                        string inviteCode = this.inviteCode_TextMesh.text;
                         Loading.LoadingAnimation(true);
-                        JalreToGamble.InviteAlliance(Manager.Manager_Static, Alliance.Self_Obj, "OnInviteAlliance", text, new int[]
+                        JalreToGamble.InviteAlliance(Manager.Manager_Static, Alliance.Self_Obj, "OnInviteAlliance", inviteCode, new int[]
 						{
 							-200,
 							-500,
