@@ -156,8 +156,7 @@ public class Alliance : MonoBehaviour
         Utilities.SpriteLanguageSetting(this.localization_Sprites);
         // Textures load asynchronously, and OnAllianceTextureLoaded continues the page flow once
         // they are ready.
-        object[] value = new object[] { new Material[][] { GameMaterials.Alliance_Materials }, new string[] { "Alliance" }, Alliance.Self_Obj, "OnAllianceTextureLoaded" };
-        Utilities.StartLoadingTextures(value);
+        Utilities.StartLoadingTextures(new object[] { new Material[][] { GameMaterials.Alliance_Materials }, new string[] { "Alliance" }, Alliance.Self_Obj, "OnAllianceTextureLoaded" });
     }
 
     private void SetDelegate()
@@ -735,8 +734,7 @@ public class Alliance : MonoBehaviour
                         // The remaining cooldown comes from adding the server cooldown to the
                         // current time and subtracting the current time again. The result is the
                         // cooldown in seconds. Zero or less means the chest can be opened.
-                        DateTime d = DateTime.Now;
-                        DateTime dateTime = d.AddSeconds((double)JalreToGamble.GetReceivableCoolDown());
+                        DateTime dateTime = DateTime.Now.AddSeconds(JalreToGamble.GetReceivableCoolDown());
                         TimeSpan timeSpan = dateTime.Subtract(DateTime.Now);
                         bool flag = false;
                         // flag decides whether the chest is shown as available. The VIP chest
@@ -1247,7 +1245,7 @@ public class Alliance : MonoBehaviour
             {
                 // Scroll range is one row height (1.5) per row beyond four. For example, 9 rows
                 // give 1.5 * (9 - 4) = 7.5. Lists of five rows or fewer get no scrolling.
-                this.maxBoundary = 1.5f * (float)(this.allies_Transforms.Length - 4);
+                this.maxBoundary = 1.5f * (this.allies_Transforms.Length - 4);
             }
             else
             {
@@ -1488,8 +1486,7 @@ public class Alliance : MonoBehaviour
                     }
                 }
             }
-            string text = Utilities.TextString("Message", "TEXT_ALLIANCE_INVITESUCCESS", GameVariables.Language);
-            Utilities.ToastMessage(this.alliance_Transform, new Vector3(-5.15f, -2.1f, -10f), text);
+            Utilities.ToastMessage(this.alliance_Transform, new Vector3(-5.15f, -2.1f, -10f), Utilities.TextString("Message", "TEXT_ALLIANCE_INVITESUCCESS", GameVariables.Language));
             Manager.ReportQuest(10, 1.0);
             this.inviteCode_TextMesh.text = Utilities.TextString("Alliance", "EnterID", GameVariables.Language);
         }
@@ -1592,8 +1589,7 @@ public class Alliance : MonoBehaviour
     {
         // userData is decoded before the success check; it is a JSON object with "Price", or else
         // a plain number (or nothing), which leaves hashtable null.
-        object obj = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
-        Hashtable hashtable = obj as Hashtable;
+        Hashtable hashtable = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData) as Hashtable;
         Loading.LoadingAnimation(false);
         if (isSuccess)
         {
@@ -1623,8 +1619,7 @@ public class Alliance : MonoBehaviour
                 }
                 refundMessage = refundMessage.Replace("%", Utilities.CurrencyType(price));
                 // The refund is truncated to a whole number of gems. For example, 12.9 gives 12.
-                int num2 = (int)price;
-                Utilities.UpdateGem(num2);
+                Utilities.UpdateGem((int)price);
                 Utilities.Message(refundMessage, new string[]
 				{
 					"Submit"
@@ -1642,8 +1637,7 @@ public class Alliance : MonoBehaviour
 
     private void OnAccomplishRemoveAlliance(bool isSuccess)
     {
-        object obj = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
-        Hashtable hashtable = obj as Hashtable;
+        Hashtable hashtable = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData) as Hashtable;
         Loading.LoadingAnimation(false);
         if (isSuccess)
         {
@@ -1670,8 +1664,7 @@ public class Alliance : MonoBehaviour
                     price = Utilities.LoadDouble(latestAccomplishedTrade.userData, price);
                 }
                 refundMessage = refundMessage.Replace("%", Utilities.CurrencyType(price));
-                int num2 = (int)price;
-                Utilities.UpdateGem(num2);
+                Utilities.UpdateGem((int)price);
                 Utilities.Message(refundMessage, new string[]
 				{
 					"Submit"
@@ -1696,8 +1689,7 @@ public class Alliance : MonoBehaviour
             // Downloaded avatars are rescaled to the same 129x129 size that was requested, so all
             // profile sprites share one size.
             TextureScale.Bilinear(texture2D, 129, 129);
-            Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f), 100f);
-            spriteRenderer.sprite = sprite;
+            spriteRenderer.sprite = Sprite.Create(texture2D, new Rect(0f, 0f, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f), 100f);
         }
         else
         {
@@ -1832,8 +1824,7 @@ public class Alliance : MonoBehaviour
         // the list does not trigger buttons.
         if (GameVariables.CurrentScene != Scene.Transition && !GameVariables.IsFingerMoving)
         {
-            string name = inputButton.name;
-            switch (name)
+            switch (inputButton.name)
             {
                 case ALLIES_BUTTON:
                     Alliance.Destination_Page = Page.Allies;
