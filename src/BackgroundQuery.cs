@@ -136,9 +136,9 @@ public class BackgroundQuery : MonoBehaviour {
 			GameVariables.Allies_Counts = JalreToGamble.GetInviteMeAlliance().Length;
 			// Now plus the cooldown, minus Now, is about the cooldown itself. A cooldown of 0 sets
 			// one chest, while 30 leaves Chest_Counts unchanged.
-			System.DateTime temp = System.DateTime.Now.AddSeconds((double)JalreToGamble.GetReceivableCoolDown());				
-			System.TimeSpan sp = temp.Subtract(System.DateTime.Now);
-			if(sp.TotalSeconds <= 0){
+			System.DateTime readyTime = System.DateTime.Now.AddSeconds(JalreToGamble.GetReceivableCoolDown());				
+			System.TimeSpan remaining = readyTime.Subtract(System.DateTime.Now);
+			if(remaining.TotalSeconds <= 0){
 				GameVariables.Chest_Counts = 1;
 			}
 			Utilities.CheckTips();
@@ -242,26 +242,26 @@ public class BackgroundQuery : MonoBehaviour {
 	/// they sit at -1.5 and 1.5.
 	/// </summary>
 	public void FreeGemCheck(bool isActive){
-		Transform cash = GameOverManager.Reward_Transform;
+		Transform rewardPanel = GameOverManager.Reward_Transform;
 		if(isActive){
-			cash.gameObject.SetActive(true);
-			foreach (Transform trans in cash) {
-				switch(trans.name){
+			rewardPanel.gameObject.SetActive(true);
+			foreach (Transform child in rewardPanel) {
+				switch(child.name){
 					case "Text":
-						trans.GetComponent<TextMesh>().text = Utilities.TextString("Events", "Event01_Reward_Title", GameVariables.Language);
+						child.GetComponent<TextMesh>().text = Utilities.TextString("Events", "Event01_Reward_Title", GameVariables.Language);
 						break;
 					case "Congrat":
-						trans.GetComponent<TextMesh>().text = Utilities.TextString("Events", "Event01_Reward", GameVariables.Language);
+						child.GetComponent<TextMesh>().text = Utilities.TextString("Events", "Event01_Reward", GameVariables.Language);
 						break;
 					case "Value":
-						trans.GetComponent<TextMesh>().text = "X " + Utilities.CurrencyType((double)JalreToGamble.GetEvent01BonusGem());
+						child.GetComponent<TextMesh>().text = "X " + Utilities.CurrencyType(JalreToGamble.GetEvent01BonusGem());
 						break;
 				} // switch
 			} // foreach
 			GameOverManager.Next_Transform.localPosition = new Vector3(2.0f, -3.4f, 0f);
 			GameOverManager.ScreenShot_Transform.localPosition = new Vector3(5.0f, -3.4f, 0f);
 		} else {
-			cash.gameObject.SetActive(false);
+			rewardPanel.gameObject.SetActive(false);
 			GameOverManager.Next_Transform.localPosition = new Vector3(-1.5f, -3.4f, 0f);
 			GameOverManager.ScreenShot_Transform.localPosition = new Vector3(1.5f, -3.4f, 0f);
 		} // if
@@ -283,7 +283,7 @@ public class BackgroundQuery : MonoBehaviour {
 			Utilities.UpdateGem(JalreToGamble.GetEvent02RewardGem());					
 			string notice = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND", GameVariables.Language);
 			// "%" in the localized text becomes the formatted gem amount.
-			notice = notice.Replace("%", Utilities.CurrencyType((double)JalreToGamble.GetEvent02RewardGem()));
+			notice = notice.Replace("%", Utilities.CurrencyType(JalreToGamble.GetEvent02RewardGem()));
 			Utilities.Message(notice, new string[] {"Submit"}, Message.NoAction, null);
 			// Marks the reward claimed locally until the next event query overwrites these values.
 			Events.HasEvent02RewardReceived = true;
