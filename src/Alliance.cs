@@ -916,14 +916,14 @@ public class Alliance : MonoBehaviour
         // next tick.
         this.hasOpened = true;
         string id = string.Empty;
-        string text = string.Empty;
+        string message = string.Empty;
         if (main.name == "Normal")
         {
             id = "cashbox_open";
             double gainedGold = JalreToGamble.GetGainedGold();
-            text = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_COIN", GameVariables.Language);
-            text = text.Replace("%", Utilities.CurrencyType(gainedGold));
-            Utilities.Message(text, new string[]
+            message = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_COIN", GameVariables.Language);
+            message = message.Replace("%", Utilities.CurrencyType(gainedGold));
+            Utilities.Message(message, new string[]
 			{
 				"Submit"
 			}, Message.NoAction, null);
@@ -932,9 +932,9 @@ public class Alliance : MonoBehaviour
         {
             id = "gembox_open";
             double gainedGem = JalreToGamble.GetGainedGem();
-            text = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND", GameVariables.Language);
-            text = text.Replace("%", Utilities.CurrencyType(gainedGem));
-            Utilities.Message(text, new string[]
+            message = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND", GameVariables.Language);
+            message = message.Replace("%", Utilities.CurrencyType(gainedGem));
+            Utilities.Message(message, new string[]
 			{
 				"Submit"
 			}, Message.NoAction, null);
@@ -1330,9 +1330,9 @@ public class Alliance : MonoBehaviour
             {
                 double gainedGold = latestAccomplishedTrade.gainGoldValue;
                 Utilities.UpdateCoin(gainedGold);
-                string text = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_COIN", GameVariables.Language);
-                text = text.Replace("%", Utilities.CurrencyType(gainedGold));
-                Utilities.Message(text, new string[]
+                string message = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_COIN", GameVariables.Language);
+                message = message.Replace("%", Utilities.CurrencyType(gainedGold));
+                Utilities.Message(message, new string[]
 				{
 					"Submit"
 				}, Message.StorageGoldReturn, null);
@@ -1363,9 +1363,9 @@ public class Alliance : MonoBehaviour
             {
                 double gainedGem = latestAccomplishedTrade.gainGemValue;
                 Utilities.UpdateGem(gainedGem);
-                string text = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND", GameVariables.Language);
-                text = text.Replace("%", Utilities.CurrencyType(gainedGem));
-                Utilities.Message(text, new string[]
+                string message = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND", GameVariables.Language);
+                message = message.Replace("%", Utilities.CurrencyType(gainedGem));
+                Utilities.Message(message, new string[]
 				{
 					"Submit"
 				}, Message.StorageGoldReturn, null);
@@ -1740,18 +1740,18 @@ public class Alliance : MonoBehaviour
                 // The row is moved under the spawner before despawning, so it leaves the list and
                 // childCount drops.
                 transform.parent = this.spawner_Transform;
-                Transform transform2 = transform.FindChild("Profile");
+                Transform profile = transform.FindChild("Profile");
                 PoolManager.Pools["CardSpawner"].Despawn(transform);
                 // Only textures created per avatar are destroyed. The shared default texture is
                 // kept because every default row uses it.
-                if (!(transform2 == null) && !(transform2.GetComponent<SpriteRenderer>() == null) && !(transform2.GetComponent<SpriteRenderer>().material.mainTexture == null) && !(transform2.GetComponent<SpriteRenderer>().material.mainTexture == Manager.Original_Texture))
+                if (!(profile == null) && !(profile.GetComponent<SpriteRenderer>() == null) && !(profile.GetComponent<SpriteRenderer>().material.mainTexture == null) && !(profile.GetComponent<SpriteRenderer>().material.mainTexture == Manager.Original_Texture))
                 {
                     // The texture and sprite are destroyed here because pooled rows are reused,
                     // and a downloaded avatar would otherwise stay loaded.
-                    UnityEngine.Object.Destroy(transform2.GetComponent<SpriteRenderer>().material.mainTexture);
-                    transform2.GetComponent<SpriteRenderer>().material.mainTexture = null;
-                    UnityEngine.Object.Destroy(transform2.GetComponent<SpriteRenderer>().sprite);
-                    transform2.GetComponent<SpriteRenderer>().sprite = null;
+                    UnityEngine.Object.Destroy(profile.GetComponent<SpriteRenderer>().material.mainTexture);
+                    profile.GetComponent<SpriteRenderer>().material.mainTexture = null;
+                    UnityEngine.Object.Destroy(profile.GetComponent<SpriteRenderer>().sprite);
+                    profile.GetComponent<SpriteRenderer>().sprite = null;
                 }
             }
         }
@@ -1760,14 +1760,14 @@ public class Alliance : MonoBehaviour
             foreach (Transform transform3 in this.addList_Transform)
             {
                 transform3.parent = this.spawner_Transform;
-                Transform transform4 = transform3.FindChild("Profile");
+                Transform profile = transform3.FindChild("Profile");
                 PoolManager.Pools["CardSpawner"].Despawn(transform3);
-                if (!(transform4 == null) && !(transform4.GetComponent<SpriteRenderer>() == null) && !(transform4.GetComponent<SpriteRenderer>().material.mainTexture == null) && !(transform4.GetComponent<SpriteRenderer>().material.mainTexture == Manager.Original_Texture))
+                if (!(profile == null) && !(profile.GetComponent<SpriteRenderer>() == null) && !(profile.GetComponent<SpriteRenderer>().material.mainTexture == null) && !(profile.GetComponent<SpriteRenderer>().material.mainTexture == Manager.Original_Texture))
                 {
-                    UnityEngine.Object.Destroy(transform4.GetComponent<SpriteRenderer>().material.mainTexture);
-                    transform4.GetComponent<SpriteRenderer>().material.mainTexture = null;
-                    UnityEngine.Object.Destroy(transform4.GetComponent<SpriteRenderer>().sprite);
-                    transform4.GetComponent<SpriteRenderer>().sprite = null;
+                    UnityEngine.Object.Destroy(profile.GetComponent<SpriteRenderer>().material.mainTexture);
+                    profile.GetComponent<SpriteRenderer>().material.mainTexture = null;
+                    UnityEngine.Object.Destroy(profile.GetComponent<SpriteRenderer>().sprite);
+                    profile.GetComponent<SpriteRenderer>().sprite = null;
                 }
             }
         }
