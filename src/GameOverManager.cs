@@ -1068,13 +1068,13 @@ public class GameOverManager : MonoBehaviour
     /// <summary>
     /// 設定相關贏家字體
     /// </summary>
-    /// <param name="obj"></param>
+    /// <param name="lineObj"></param>
     /// <param name="parent"></param>
-    void WinnerTextCheck(GameObject obj, Transform parent)
+    void WinnerTextCheck(GameObject lineObj, Transform parent)
     {
         // Only the "Line_5" child of the winner's line object stays visible. Every other child is
         // hidden.
-        foreach (Transform tempTransform in obj.transform)
+        foreach (Transform tempTransform in lineObj.transform)
         {
             if (tempTransform.name == "Line_5")
             {
@@ -1159,22 +1159,22 @@ public class GameOverManager : MonoBehaviour
                     tempTransform.localScale = new Vector3(1, 1, 1);
                     string tempBadgeLevel = string.Empty;
 
-                    BuildingInfo bb = new BuildingInfo();
+                    BuildingInfo badge = new BuildingInfo();
                     // If several "badge" entries exist, the last one wins. If none exist, the row
                     // shows "LV" with an empty level and the effect of a new BuildingInfo.
                     for (int i = 0; i < GameVariables.gameSave.buildingList.Length; i++)
                     {
                         if (GameVariables.gameSave.buildingList[i].name == "badge")
                         {
-                            bb = GameVariables.gameSave.buildingList[i];
-                            ObscuredInt tempBadgeLevelData = bb.currentLevel;
+                            badge = GameVariables.gameSave.buildingList[i];
+                            ObscuredInt tempBadgeLevelData = badge.currentLevel;
                             tempBadgeLevel = tempBadgeLevelData.ToString("N0");
                         }
                     }
                     tempTransform.localScale = new Vector3(1, 1, 1);
                     tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().text = "LV" + tempBadgeLevel;
                     tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().fontSize = 25;
-                    tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "+" + Utilities.CurrencyType(bb.currentEffect) + "%";
+                    tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "+" + Utilities.CurrencyType(badge.currentEffect) + "%";
                     tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().color = coffeeColor;
                     tempTransform.FindChild(tempTransform.name).FindChild("Number").localScale = new Vector3(1, 1, 1);
                     tempTransform.FindChild(tempTransform.name).FindChild("Number").localPosition = new Vector3(2.18f, 0, 0);
@@ -1188,10 +1188,10 @@ public class GameOverManager : MonoBehaviour
     /// </summary>
     /// <param name="loser"></param>
     /// <param name="parent"></param>
-    /// <param name="obj"></param>
+    /// <param name="lineObj"></param>
     /// <param name="detail"></param>
     /// <param name="subject"></param>
-    void TextCheck(LoserMultiplier loser, Transform parent, GameObject obj, Vector4 detail, string subject)
+    void TextCheck(LoserMultiplier loser, Transform parent, GameObject lineObj, Vector4 detail, string subject)
     {
         //前置
         foreach (Transform tempTransform in parent)
@@ -1260,19 +1260,19 @@ public class GameOverManager : MonoBehaviour
                             tempTransform.localScale = new Vector3(1, 1, 1);
                             string tempBadgeLevel = string.Empty;
 
-                            BuildingInfo bb = new BuildingInfo();
+                            BuildingInfo badge = new BuildingInfo();
                             for (int i = 0; i < GameVariables.gameSave.buildingList.Length; i++)
                             {
                                 if (GameVariables.gameSave.buildingList[i].name == "badge")
                                 {
-                                    bb = GameVariables.gameSave.buildingList[i];
-                                    ObscuredInt tempBadgeLevelData = bb.currentLevel;
+                                    badge = GameVariables.gameSave.buildingList[i];
+                                    ObscuredInt tempBadgeLevelData = badge.currentLevel;
                                     tempBadgeLevel = tempBadgeLevelData.ToString("N0");
                                 }
                             }
                             tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().text = "LV" + tempBadgeLevel;
                             tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().fontSize = 25;
-                            tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "+" + Utilities.CurrencyType(bb.currentEffect) + "%";
+                            tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "+" + Utilities.CurrencyType(badge.currentEffect) + "%";
                             tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().color = coffeeColor;
                             tempTransform.FindChild(tempTransform.name).FindChild("Number").localScale = new Vector3(1, 1, 1);
                             tempTransform.FindChild(tempTransform.name).FindChild("Number").localPosition = new Vector3(2.18f, 0, 0);
@@ -1298,7 +1298,7 @@ public class GameOverManager : MonoBehaviour
             }
         }
 
-        foreach (Transform tempTransform in obj.transform)
+        foreach (Transform tempTransform in lineObj.transform)
         {
             tempTransform.gameObject.SetActive(true);
         }
@@ -1517,7 +1517,7 @@ public class GameOverManager : MonoBehaviour
         // overlapping cards layer correctly from left to right.
         int order = 58;
 
-        float num = 0;
+        float cardX = 0;
         int tempNum = 0;
 
         tempNum = 2;
@@ -1529,36 +1529,36 @@ public class GameOverManager : MonoBehaviour
         string tempLayerName = "GamePlay";
         for (int i = 0; i < deckList.Count; i++)
         {
-            Transform d = PoolManager.Pools["CardSpawner"].Spawn("Card", parent);
-            ChangeLayerName(d, tempLayerName);
-            d.localScale = new Vector3(.2f, .2f, 1);
-            d.localPosition = new Vector3(num, 1.94f, 0);
-            d.FindChild("Card").GetComponent<BoxCollider>().enabled = false;
-            d.FindChild("Card").tag = "Card";
-            d.FindChild("Card").GetComponent<tk2dSprite>().SetSprite("card");
-            d.FindChild("Card").GetComponent<tk2dSprite>().SortingOrder = order + 2;
+            Transform card = PoolManager.Pools["CardSpawner"].Spawn("Card", parent);
+            ChangeLayerName(card, tempLayerName);
+            card.localScale = new Vector3(.2f, .2f, 1);
+            card.localPosition = new Vector3(cardX, 1.94f, 0);
+            card.FindChild("Card").GetComponent<BoxCollider>().enabled = false;
+            card.FindChild("Card").tag = "Card";
+            card.FindChild("Card").GetComponent<tk2dSprite>().SetSprite("card");
+            card.FindChild("Card").GetComponent<tk2dSprite>().SortingOrder = order + 2;
 
             int order_card = order + 3;
             order += 2;
 
-            foreach (Transform d1 in d.FindChild("Card"))
+            foreach (Transform cardPart in card.FindChild("Card"))
             {
-                switch (d1.name)
+                switch (cardPart.name)
                 {
                     case "Number":
-                        string tempString_0 = string.Empty;
+                        string numberPrefix = string.Empty;
                         // Suit values equal to 2 or 4 get the "b_" number art. All other suit
                         // values get "r_".
                         if (deckList[i].y == tempNum || deckList[i].y == 4)
                         {
-                            tempString_0 = "b_";
+                            numberPrefix = "b_";
                         }
                         else
                         {
-                            tempString_0 = "r_";
+                            numberPrefix = "r_";
                         }
-                        d1.gameObject.GetComponent<tk2dSprite>().SetSprite(tempString_0 + deckList[i].x);
-                        d1.gameObject.GetComponent<tk2dSprite>().SortingOrder = order_card;
+                        cardPart.gameObject.GetComponent<tk2dSprite>().SetSprite(numberPrefix + deckList[i].x);
+                        cardPart.gameObject.GetComponent<tk2dSprite>().SortingOrder = order_card;
                         break;
                     case "Suit":
                         // Ranks 9, 10 and 11 use the "s" variant of the suit sprite and switch on
@@ -1566,46 +1566,46 @@ public class GameOverManager : MonoBehaviour
                         switch (deckList[i].x.ToString())
                         {
                             case "9":
-                                d1.gameObject.GetComponent<tk2dSprite>().SetSprite("suit_" + deckList[i].y + "s");
+                                cardPart.gameObject.GetComponent<tk2dSprite>().SetSprite("suit_" + deckList[i].y + "s");
                                 break;
                             case "10":
-                                d1.gameObject.GetComponent<tk2dSprite>().SetSprite("suit_" + deckList[i].y + "s");
+                                cardPart.gameObject.GetComponent<tk2dSprite>().SetSprite("suit_" + deckList[i].y + "s");
                                 break;
                             case "11":
-                                d1.gameObject.GetComponent<tk2dSprite>().SetSprite("suit_" + deckList[i].y + "s");
+                                cardPart.gameObject.GetComponent<tk2dSprite>().SetSprite("suit_" + deckList[i].y + "s");
                                 break;
                             default:
-                                d1.gameObject.GetComponent<tk2dSprite>().SetSprite("suit_" + deckList[i].y);
+                                cardPart.gameObject.GetComponent<tk2dSprite>().SetSprite("suit_" + deckList[i].y);
                                 break;
                         }
 
-                        d1.gameObject.GetComponent<tk2dSprite>().SortingOrder = order_card;
+                        cardPart.gameObject.GetComponent<tk2dSprite>().SortingOrder = order_card;
                         break;
                     default:
                         switch (deckList[i].x.ToString())
                         {
                             case "9":
-                                d1.gameObject.SetActive(true);
-                                d1.gameObject.GetComponent<tk2dSprite>().SetSprite("j");
+                                cardPart.gameObject.SetActive(true);
+                                cardPart.gameObject.GetComponent<tk2dSprite>().SetSprite("j");
                                 break;
                             case "10":
-                                d1.gameObject.SetActive(true);
-                                d1.gameObject.GetComponent<tk2dSprite>().SetSprite("q");
+                                cardPart.gameObject.SetActive(true);
+                                cardPart.gameObject.GetComponent<tk2dSprite>().SetSprite("q");
                                 break;
                             case "11":
-                                d1.gameObject.SetActive(true);
-                                d1.gameObject.GetComponent<tk2dSprite>().SetSprite("k");
+                                cardPart.gameObject.SetActive(true);
+                                cardPart.gameObject.GetComponent<tk2dSprite>().SetSprite("k");
                                 break;
                             default:
-                                d1.gameObject.SetActive(false);
+                                cardPart.gameObject.SetActive(false);
                                 break;
                         }
-                        d1.gameObject.GetComponent<tk2dSprite>().SortingOrder = order_card;
+                        cardPart.gameObject.GetComponent<tk2dSprite>().SortingOrder = order_card;
                         break;
                 }
             }
 
-            num = num + 0.15f;
+            cardX = cardX + 0.15f;
         }
     }
 
@@ -1629,31 +1629,31 @@ public class GameOverManager : MonoBehaviour
         // The tween passes the current value first and the caller's three-item array second. That
         // array holds the balance text, the round-amount text and a mode tag, in that order.
         double number = (System.Double)parameter[0];
-        object[] number2 = (object[])parameter[1];
+        object[] tweenTargets = (object[])parameter[1];
 
-        TextMesh text = (TextMesh)number2[0];
-        TextMesh text2 = (TextMesh)number2[1];
-        string tempString = (string)number2[2];
+        TextMesh balanceText = (TextMesh)tweenTargets[0];
+        TextMesh amountText = (TextMesh)tweenTargets[1];
+        string mode = (string)tweenTargets[2];
 
-        switch (tempString)
+        switch (mode)
         {
             case "1"://更新遊戲內幣值
-                text.text = Utilities.CurrencyType(number);
+                balanceText.text = Utilities.CurrencyType(number);
                 break;
             case "2"://額外獎勵金額
-                text2.text = Utilities.CurrencyType(number);
+                amountText.text = Utilities.CurrencyType(number);
                 // A value of exactly zero is shown as "+", in yellow.
                 if (number >= 0)
                 {
-                    text2.text = "+" + text2.text;
-                    text2.color = yellowColor;
+                    amountText.text = "+" + amountText.text;
+                    amountText.color = yellowColor;
                 }
                 else
                 {
                     // A minus sign is prefixed here. This relies on CurrencyType leaving out any
                     // sign for a negative value.
-                    text2.text = "-" + text2.text;
-                    text2.color = redColor;
+                    amountText.text = "-" + amountText.text;
+                    amountText.color = redColor;
                 }
                 break;
         }
@@ -1719,7 +1719,7 @@ public class GameOverManager : MonoBehaviour
         string returnString = string.Empty;
         // This is where we make a temporary string that will hold each
         // line temporarily as we build them up.
-        string tempString = string.Empty;
+        string currentLine = string.Empty;
 
         // Go through each word in our array.
         foreach (string word in wordArray)
@@ -1728,37 +1728,37 @@ public class GameOverManager : MonoBehaviour
             // what we currently have in our temporary line string
             // and the current word from the array. Separated by a space.
 
-            string tempLength = string.Empty;
+            string candidateLine = string.Empty;
 
             switch (GameVariables.Language)
             {
                 case "ZH_TW":
-                    tempLength = tempString + string.Empty + word;
+                    candidateLine = currentLine + string.Empty + word;
                     break;
                 case "EN_US":
-                    tempLength = tempString + " " + word;
+                    candidateLine = currentLine + " " + word;
                     break;
             }
             // If this new string is longer than our line length
             // then we need to add our line to the return string.
-            if (tempLength.Length > lineLength)
+            if (candidateLine.Length > lineLength)
             {
                 // To our return string we add our temporary string
                 // that is holding the line. As well as a new line character.
-                returnString = returnString + tempString + "\n";
+                returnString = returnString + currentLine + "\n";
                 // Clear our the line by setting it equal to the next word.
-                tempString = word;
+                currentLine = word;
             }
             else // Else we haven't gotten a full line. So keep building on it.
             {
-                tempString = tempLength;
+                currentLine = candidateLine;
             }
         }
 
         // This will add any remaning words that didn't get added in our
         // foreach loop.
         //We use the += so we keep the newlines we built in earlier.
-        returnString += tempString;
+        returnString += currentLine;
 
         // English lines are built with a leading space, so the first line begins with one and it
         // is removed here. Later lines start with the word itself.
@@ -1807,19 +1807,19 @@ public class GameOverManager : MonoBehaviour
     /// <summary>
     /// This sets the sorting layer on the root and on every descendant, recursing into each child.
     /// </summary>
-    void ChangeLayerName(Transform tempTransform, string name)
+    void ChangeLayerName(Transform root, string name)
     {
-        if (tempTransform.GetComponent<MeshRenderer>() != null)
+        if (root.GetComponent<MeshRenderer>() != null)
         {
-            tempTransform.GetComponent<MeshRenderer>().sortingLayerName = name;
+            root.GetComponent<MeshRenderer>().sortingLayerName = name;
         }
-        foreach (Transform tempT in tempTransform)
+        foreach (Transform child in root)
         {
-            if (tempT.GetComponent<MeshRenderer>() != null)
+            if (child.GetComponent<MeshRenderer>() != null)
             {
-                tempT.GetComponent<MeshRenderer>().sortingLayerName = name;
+                child.GetComponent<MeshRenderer>().sortingLayerName = name;
             }
-            ChangeLayerName(tempT, name);
+            ChangeLayerName(child, name);
         }
     }
 }
