@@ -368,7 +368,7 @@ public class GameOverManager : MonoBehaviour
 
             priceText.text = Utilities.CurrencyType(currentPPC);
 
-            if ((currentPPC / (double)1000) >= 1)
+            if ((currentPPC / 1000) >= 1)
             {
                 if (priceText.text.Length > 2)
                 {
@@ -437,7 +437,7 @@ public class GameOverManager : MonoBehaviour
 
             priceText.text = Utilities.CurrencyType(currentPPC);
 
-            if ((currentPPC / (double)1000) >= 1)
+            if ((currentPPC / 1000) >= 1)
             {
                 if (priceText.text.Length > 2)
                 {
@@ -594,7 +594,7 @@ public class GameOverManager : MonoBehaviour
                     {
                         if (GameVariables.gameSave.buildingList[i].name == "badge" && GameVariables.gameSave.buildingList[i].currentEffect > 0)
                         {
-                            score_Player_GameOver = score_Player_GameOver + (score_Player_GameOver * (GameVariables.gameSave.buildingList[i].currentEffect / (double)100));
+                            score_Player_GameOver = score_Player_GameOver + (score_Player_GameOver * (GameVariables.gameSave.buildingList[i].currentEffect / 100));
                         }
                     }
                     // Only the commission part is rounded. The result stays whole only if the
@@ -657,7 +657,7 @@ public class GameOverManager : MonoBehaviour
                 // without any cap, so the coins paid out do not have to equal the coins taken in.
                 GamePlayManager.cpu_2_Currency = Utilities.AddCoin(GamePlayManager.cpu_2_Currency, score_CPU_2_GameOver);
                 GamePlayManager.cpu_3_Currency = Utilities.AddCoin(GamePlayManager.cpu_3_Currency, score_CPU_3_GameOver);
-                Utilities.UpdateCoin((double)score_Player_GameOver);
+                Utilities.UpdateCoin(score_Player_GameOver);
 
                 // This floor guards the saved balance after UpdateCoin. It works together with the
                 // cap above.
@@ -708,7 +708,7 @@ public class GameOverManager : MonoBehaviour
                     {
                         if (GameVariables.gameSave.buildingList[i].name == "badge" && GameVariables.gameSave.buildingList[i].currentEffect > 0)
                         {
-                            score_Player_GameOver = score_Player_GameOver + (score_Player_GameOver * (GameVariables.gameSave.buildingList[i].currentEffect / (double)100));
+                            score_Player_GameOver = score_Player_GameOver + (score_Player_GameOver * (GameVariables.gameSave.buildingList[i].currentEffect / 100));
                         }
                     }
                     score_Player_GameOver = score_Player_GameOver - System.Math.Round(score_Player_GameOver * commission);
@@ -762,7 +762,7 @@ public class GameOverManager : MonoBehaviour
 
                 GamePlayManager.cpu_1_Currency = Utilities.AddCoin(GamePlayManager.cpu_1_Currency, score_CPU_1_GameOver);
                 GamePlayManager.cpu_3_Currency = Utilities.AddCoin(GamePlayManager.cpu_3_Currency, score_CPU_3_GameOver);
-                Utilities.UpdateCoin((double)score_Player_GameOver);
+                Utilities.UpdateCoin(score_Player_GameOver);
 
                 if (GameVariables.gameSave.Currency <= 0)
                 {
@@ -811,7 +811,7 @@ public class GameOverManager : MonoBehaviour
                     {
                         if (GameVariables.gameSave.buildingList[i].name == "badge" && GameVariables.gameSave.buildingList[i].currentEffect > 0)
                         {
-                            score_Player_GameOver = score_Player_GameOver + (score_Player_GameOver * (GameVariables.gameSave.buildingList[i].currentEffect / (double)100));
+                            score_Player_GameOver = score_Player_GameOver + (score_Player_GameOver * (GameVariables.gameSave.buildingList[i].currentEffect / 100));
                         }
                     }
                     score_Player_GameOver = score_Player_GameOver - System.Math.Round(score_Player_GameOver * commission);
@@ -865,7 +865,7 @@ public class GameOverManager : MonoBehaviour
 
                 GamePlayManager.cpu_1_Currency = Utilities.AddCoin(GamePlayManager.cpu_1_Currency, score_CPU_1_GameOver);
                 GamePlayManager.cpu_2_Currency = Utilities.AddCoin(GamePlayManager.cpu_2_Currency, score_CPU_2_GameOver);
-                Utilities.UpdateCoin((double)score_Player_GameOver);
+                Utilities.UpdateCoin(score_Player_GameOver);
 
                 if (GameVariables.gameSave.Currency <= 0)
                 {
@@ -936,7 +936,7 @@ public class GameOverManager : MonoBehaviour
                 {
                     if (GameVariables.gameSave.buildingList[i].name == "badge" && GameVariables.gameSave.buildingList[i].currentEffect > 0)
                     {
-                        score_Player_GameOver = score_Player_GameOver + (score_Player_GameOver * (GameVariables.gameSave.buildingList[i].currentEffect / (double)100));
+                        score_Player_GameOver = score_Player_GameOver + (score_Player_GameOver * (GameVariables.gameSave.buildingList[i].currentEffect / 100));
                     }
                 }
                 score_Player_GameOver = score_Player_GameOver - System.Math.Round(score_Player_GameOver * commission);
@@ -957,7 +957,7 @@ public class GameOverManager : MonoBehaviour
                 GamePlayManager.cpu_1_Currency = Utilities.AddCoin(GamePlayManager.cpu_1_Currency, score_CPU_1_GameOver);
                 GamePlayManager.cpu_2_Currency = Utilities.AddCoin(GamePlayManager.cpu_2_Currency, score_CPU_2_GameOver);
                 GamePlayManager.cpu_3_Currency = Utilities.AddCoin(GamePlayManager.cpu_3_Currency, score_CPU_3_GameOver);
-                Utilities.UpdateCoin((double)score_Player_GameOver);
+                Utilities.UpdateCoin(score_Player_GameOver);
 
                 //過關任務 贏取金額統計
                 Manager.ReportProgress(Achievement.Coins, score_Player_GameOver);
@@ -1167,8 +1167,7 @@ public class GameOverManager : MonoBehaviour
                         if (GameVariables.gameSave.buildingList[i].name == "badge")
                         {
                             badge = GameVariables.gameSave.buildingList[i];
-                            ObscuredInt tempBadgeLevelData = badge.currentLevel;
-                            tempBadgeLevel = tempBadgeLevelData.ToString("N0");
+                            tempBadgeLevel = badge.currentLevel.ToString("N0");
                         }
                     }
                     tempTransform.localScale = new Vector3(1, 1, 1);
@@ -1266,8 +1265,7 @@ public class GameOverManager : MonoBehaviour
                                 if (GameVariables.gameSave.buildingList[i].name == "badge")
                                 {
                                     badge = GameVariables.gameSave.buildingList[i];
-                                    ObscuredInt tempBadgeLevelData = badge.currentLevel;
-                                    tempBadgeLevel = tempBadgeLevelData.ToString("N0");
+                                    tempBadgeLevel = badge.currentLevel.ToString("N0");
                                 }
                             }
                             tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().text = "LV" + tempBadgeLevel;
@@ -1325,9 +1323,7 @@ public class GameOverManager : MonoBehaviour
                         tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().text = Utilities.TextString("Others", "GameOver_Point", GameVariables.Language);
                         tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().fontSize = 25;
 
-                        string tempPositiveOrNegative = string.Empty;
-                        tempPositiveOrNegative = "+ ";
-                        tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = tempPositiveOrNegative + detail.x;
+                        tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "+ " + detail.x;
                         tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().color = greenColor;
 
                         if (tempTransform.FindChild("Icon") != null)
@@ -1363,9 +1359,7 @@ public class GameOverManager : MonoBehaviour
                         tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().text = Utilities.TextString("Others", "GameOver_Penalty", GameVariables.Language);
                         tempTransform.FindChild(tempTransform.name).GetComponent<TextMesh>().fontSize = 25;
 
-                        string tempPositiveOrNegative = string.Empty;
-                        tempPositiveOrNegative = "- ";
-                        tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = tempPositiveOrNegative + detail.z;
+                        tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().text = "- " + detail.z;
                         tempTransform.FindChild(tempTransform.name).FindChild("Number").GetComponent<TextMesh>().color = redColor;
                         tempTransform.FindChild(tempTransform.name).FindChild("Number").localPosition = new Vector3(2.38f, 0, 0);
 
