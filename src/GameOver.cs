@@ -66,12 +66,10 @@ public class GameOver : MonoBehaviour
     /// </summary>
     void SetButtons(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param, true);
+        bool enable = Utilities.LoadBool(value, true);
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i].enabled = b;
+            buttons[i].enabled = enable;
         }
     }
     void SetStaticVariable()
@@ -286,16 +284,14 @@ public class GameOver : MonoBehaviour
     #region Main Methods
     void SetGameOverObject(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param);
-        gameOver_Obj.SetActive(b);
+        bool active = Utilities.LoadBool(value);
+        gameOver_Obj.SetActive(active);
     }
     void ScaleAnimation(object[] paras)
     {
-        float r = Utilities.LoadFloat(paras[0]);
-        Transform t = (Transform)paras[1];
-        t.localScale = new Vector3(r, r, r);
+        float scale = Utilities.LoadFloat(paras[0]);
+        Transform target = (Transform)paras[1];
+        target.localScale = new Vector3(scale, scale, scale);
     }
     void GameOverMusic(object[] paras)
     {
@@ -304,10 +300,8 @@ public class GameOver : MonoBehaviour
     }
     void SetGameOverMusicActive(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param);
-        if (b)
+        bool play = Utilities.LoadBool(value);
+        if (play)
         {
             gameOver_AudioSource.Play();
         }
@@ -354,11 +348,11 @@ public class GameOver : MonoBehaviour
                         }
                         else
                         {
-                            string tempString = Utilities.TextString("Message", "TEXT_GAMEPLAY_ADD", GameVariables.Language);
+                            string offerText = Utilities.TextString("Message", "TEXT_GAMEPLAY_ADD", GameVariables.Language);
                             // The "%" in the text becomes twice the current PPC. For example,
                             // currentPPC 500 shows "$ " followed by CurrencyType(1000).
-                            tempString = tempString.Replace("%", "$ " + Utilities.CurrencyType(gameOver_Manager.currentPPC * 2));
-                            Utilities.Message(tempString, new string[] { "No", "Yes" }, Message.NextGameAdd, null);
+                            offerText = offerText.Replace("%", "$ " + Utilities.CurrencyType(gameOver_Manager.currentPPC * 2));
+                            Utilities.Message(offerText, new string[] { "No", "Yes" }, Message.NextGameAdd, null);
                         }
                     }
                     else//輸了
@@ -387,7 +381,7 @@ public class GameOver : MonoBehaviour
                     // The capture is the full screen at native size, read from whatever is
                     // currently rendered.
                     Texture2D screenTexture = new Texture2D(Screen.width, Screen.height);
-                    screenTexture.ReadPixels(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0);
+                    screenTexture.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
                     screenTexture.Apply();
 
                     if (GamePlayManager.didPlayerWin)
