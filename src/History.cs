@@ -73,12 +73,10 @@ public class History : MonoBehaviour
     }
     void SetButtons(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param, true);
+        bool enable = Utilities.LoadBool(value, true);
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i].enabled = b;
+            buttons[i].enabled = enable;
         }
     }
     void SetStaticVariable()
@@ -146,7 +144,7 @@ public class History : MonoBehaviour
         {
             // Up to five entries fit without scrolling. Each extra entry adds one unit, matching
             // the 1-unit row spacing: 6 entries give 0.13, 10 give 4.13.
-            maxBoundary = 0.13f + ((int)GameVariables.gameSave.historyCounts - 6) * 1;
+            maxBoundary = 0.13f + (GameVariables.gameSave.historyCounts - 6) * 1;
         }
         else
         {
@@ -191,37 +189,37 @@ public class History : MonoBehaviour
             if (Utilities.LoadLong(GameVariables.HistoryData[i]["Date"]) != 0&& GameVariables.HistoryData[i]["DidWin"]!=null)
             {
                 string sign = string.Empty;
-                Transform historyList = PathologicalGames.PoolManager.Pools["CardSpawner"].Spawn("History", historyListParent_Transforms);
-                historyList.localScale = new Vector3(1, 1, 1);
+                Transform historyRow = PathologicalGames.PoolManager.Pools["CardSpawner"].Spawn("History", historyListParent_Transforms);
+                historyRow.localScale = new Vector3(1, 1, 1);
 
                 if (Utilities.LoadBool(GameVariables.HistoryData[i]["DidWin"]))
                 {
-                    UpdateFrames(true, false, "History_Win_Background", historyList);
+                    UpdateFrames(true, false, "History_Win_Background", historyRow);
                     sign = "+";
                 }
                 else
                 {
-                    UpdateFrames(false, true, "History_Lost_Background", historyList);
+                    UpdateFrames(false, true, "History_Lost_Background", historyRow);
                     // A loss gets no sign. It is unclear from this code whether the stored Result
                     // already carries its own minus.
                     sign = string.Empty;
                 }
 
                 DateTime time = Utilities.ReturnTimestamp(Utilities.LoadLong(GameVariables.HistoryData[i]["Date"]));
-                double Score = Utilities.LoadDouble(GameVariables.HistoryData[i]["Result"]);
-                string result = Utilities.CurrencyType(Score);
+                double score = Utilities.LoadDouble(GameVariables.HistoryData[i]["Result"]);
+                string result = Utilities.CurrencyType(score);
 
-                ChangeText(historyList.FindChild("Texts").FindChild("Date"), time.ToShortDateString(), date_Material, dateChild_Material);
-                ChangeText(historyList.FindChild("Texts").FindChild("Time"), time.ToLongTimeString(), time_Material, timeChild_Material);
-                ChangeText(historyList.FindChild("Texts").FindChild("Score"), sign + result, result_Material, resultChild_Material);
+                ChangeText(historyRow.FindChild("Texts").FindChild("Date"), time.ToShortDateString(), date_Material, dateChild_Material);
+                ChangeText(historyRow.FindChild("Texts").FindChild("Time"), time.ToLongTimeString(), time_Material, timeChild_Material);
+                ChangeText(historyRow.FindChild("Texts").FindChild("Score"), sign + result, result_Material, resultChild_Material);
 
                 // Row 1 sits at y 2.2 and each later row one unit lower: row 3 is at 0.2.
-                historyList.localPosition = new Vector3(0.07f, 2.2f - ((showIdx - 1) * 1), 0);
+                historyRow.localPosition = new Vector3(0.07f, 2.2f - ((showIdx - 1) * 1), 0);
                
                 // Rows are named with their 1-based display position.
-                historyList.name = showIdx.ToString();
+                historyRow.name = showIdx.ToString();
 
-                historyList_Transforms.Add(historyList);
+                historyList_Transforms.Add(historyRow);
 
                 showIdx += 1;
             }
@@ -235,39 +233,39 @@ public class History : MonoBehaviour
         // outer loop repeats until no child is left.
         while (historyListParent_Transforms.childCount > 0)
         {
-            foreach (Transform historyList in historyListParent_Transforms)
+            foreach (Transform historyRow in historyListParent_Transforms)
             {
-                historyList.parent = spawner_Transform;
-                PathologicalGames.PoolManager.Pools["CardSpawner"].Despawn(historyList);
+                historyRow.parent = spawner_Transform;
+                PathologicalGames.PoolManager.Pools["CardSpawner"].Despawn(historyRow);
             }
         }
     }
-    private void UpdateFrames(bool win, bool lost, string spriteName, Transform historyList)
+    private void UpdateFrames(bool win, bool lost, string spriteName, Transform historyRow)
     {
-        historyList.FindChild("Win").gameObject.SetActive(win);
-        historyList.FindChild("Lost").gameObject.SetActive(lost);
-        foreach (Transform child in historyList.FindChild("Frame"))
+        historyRow.FindChild("Win").gameObject.SetActive(win);
+        historyRow.FindChild("Lost").gameObject.SetActive(lost);
+        foreach (Transform child in historyRow.FindChild("Frame"))
         {
             // Every frame piece gets the same sprite, so win and loss rows differ only by this
             // name and the Win/Lost toggles.
             child.GetComponent<tk2dClippedSprite>().SetSprite(spriteName);
         }
     }
-    private void ChangeText(Transform root, string text, Material mat_1, Material mat_2)
+    private void ChangeText(Transform root, string text, Material rootMaterial, Material childMaterial)
     {
         // The material's color is taken from the TextMesh, then the material is applied as
         // sharedMaterial. These materials are shared by all rows, so the last row written decides
         // the color.
-        mat_1.color = root.GetComponent<TextMesh>().color;
+        rootMaterial.color = root.GetComponent<TextMesh>().color;
         root.GetComponent<TextMesh>().text = text;
-        root.GetComponent<MeshRenderer>().sharedMaterial = mat_1;
+        root.GetComponent<MeshRenderer>().sharedMaterial = rootMaterial;
 
         foreach (Transform child in root)
         {
-            mat_2.color = child.GetComponent<TextMesh>().color;
+            childMaterial.color = child.GetComponent<TextMesh>().color;
             // Each child gets the same text as its parent, with its own shared material.
             child.GetComponent<TextMesh>().text = text;
-            child.GetComponent<MeshRenderer>().sharedMaterial = mat_2;
+            child.GetComponent<MeshRenderer>().sharedMaterial = childMaterial;
         }
     }
     #endregion
@@ -285,16 +283,14 @@ public class History : MonoBehaviour
     #region Main Methods
     void SetHistoryObject(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param);
-        history_Obj.SetActive(b);
+        bool active = Utilities.LoadBool(value);
+        history_Obj.SetActive(active);
     }
     void ScaleAnimation(object[] paras)
     {
-        float r = Utilities.LoadFloat(paras[0]);
-        Transform t = (Transform)paras[1];
-        t.localScale = new Vector3(r, r, r);
+        float scale = Utilities.LoadFloat(paras[0]);
+        Transform target = (Transform)paras[1];
+        target.localScale = new Vector3(scale, scale, scale);
     }
     #endregion
     #region Button
