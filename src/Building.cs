@@ -102,25 +102,25 @@ public class Building : MonoBehaviour
 	private void SetButtons(string value)
 	{
 		object getValue = value;
-		bool flag = Utilities.LoadBool(getValue, true);
+		bool isEnabled = Utilities.LoadBool(getValue, true);
 		
 		for(int i = 0; i<buttons.Length; i++)
 		{
-			buttons[i].enabled = flag;
+			buttons[i].enabled = isEnabled;
 		}
 		
-		swipe_Control.controlEnabled = flag;
+		swipe_Control.controlEnabled = isEnabled;
 	}
 
 	//Set Buttons || Enable/Disable buttons to prevent multi-touch
 	private void SetPopButtons(string value)
 	{
 		object getValue = value;
-		bool flag = Utilities.LoadBool(getValue, true);
+		bool isEnabled = Utilities.LoadBool(getValue, true);
 		
 		for(int i = 0; i<pop_Buttons.Length; i++)
 		{
-			pop_Buttons[i].enabled = flag;
+			pop_Buttons[i].enabled = isEnabled;
 		}
 	}
 
@@ -148,10 +148,10 @@ public class Building : MonoBehaviour
 
 	private void Transition_Out(object[] paras)
 	{
-		GameObject obj = (GameObject)paras[0];
+		GameObject target_Obj = (GameObject)paras[0];
 		string callBack = paras[1].ToString();
 
-		OutAnimation(obj,callBack);
+		OutAnimation(target_Obj,callBack);
 	}
 	
 	///Animation
@@ -260,19 +260,19 @@ public class Building : MonoBehaviour
 
 	private void ChangeColor()
 	{
-		foreach(Transform temp in building_Transforms)
+		foreach(Transform building in building_Transforms)
 		{
 			for(int i = 0; i<GameVariables.gameSave.buildingList.Length; i++)
 			{
-				if(temp.name == GameVariables.gameSave.buildingList[i].name)
+				if(building.name == GameVariables.gameSave.buildingList[i].name)
 				{
 					if(GameVariables.gameSave.CurrentTitleLevel
 					   >= GameVariables.gameSave.buildingList[i].minLevel)
 					{
-						ChildColor(temp,Color.white);
+						ChildColor(building,Color.white);
 					}
 					else{
-						ChildColor(temp,Color.grey);
+						ChildColor(building,Color.grey);
 					}
 					
 					// Ends the inner search after the first list entry with a matching name.
@@ -661,9 +661,9 @@ public class Building : MonoBehaviour
 
 			exp_Transform.GetComponent<tk2dClippedSprite>().ClipRect = new Rect(-1f*(1f-(float)currentEXP/(float)totalEXP),0,1f,1f);
 			exp_Transform.FindChild("Percentage").GetComponent<TextMesh>().text = currentEXP.ToString("N0") + "/" + totalEXP.ToString("N0");
-			foreach(Transform temp in exp_Transform.FindChild("Percentage"))
+			foreach(Transform child in exp_Transform.FindChild("Percentage"))
 			{
-				temp.GetComponent<TextMesh>().text = currentEXP.ToString("N0") + "/" + totalEXP.ToString("N0");
+				child.GetComponent<TextMesh>().text = currentEXP.ToString("N0") + "/" + totalEXP.ToString("N0");
 			}
 
 			//Misc.
@@ -1158,22 +1158,22 @@ public class Building : MonoBehaviour
 	private void SetBuildingObject(string value)
 	{
 		object getValue = value;
-		bool flag = Utilities.LoadBool(getValue, false);
+		bool isActive = Utilities.LoadBool(getValue, false);
 		
-		building_Obj.SetActive(flag);
-		mainBackground_Obj.SetActive(flag);
+		building_Obj.SetActive(isActive);
+		mainBackground_Obj.SetActive(isActive);
 	}
 
 	private void SetPopObject(string value)
 	{
 		object getValue = value;
-		bool flag = Utilities.LoadBool(getValue, false);
+		bool isActive = Utilities.LoadBool(getValue, false);
 		
-		pop_Obj.SetActive(flag);
-		mask_Obj.SetActive(flag);
+		pop_Obj.SetActive(isActive);
+		mask_Obj.SetActive(isActive);
 		
 		// Closing the pop enables the global buttons again.
-		if(!flag)
+		if(!isActive)
 		{
 			Utilities.SetAllButtons("true");
 		}
@@ -1298,28 +1298,28 @@ public class Building : MonoBehaviour
 					{
 					case "Coin":
 						string messageCoin = Utilities.TextString("Message","TEXT_BUILDING_ERROR_COIN",GameVariables.Language);
-						double amount = 0;
+						double coinAmount = 0;
 						if(hashtable["Price"] != null)
 						{
-							amount = Utilities.LoadDouble(hashtable["Price"], amount);
+							coinAmount = Utilities.LoadDouble(hashtable["Price"], coinAmount);
 						}
 						
-						messageCoin = messageCoin.Replace("%",Utilities.CurrencyType(amount));
+						messageCoin = messageCoin.Replace("%",Utilities.CurrencyType(coinAmount));
 						
-						Utilities.UpdateCoin(amount);
+						Utilities.UpdateCoin(coinAmount);
 						Utilities.Message(messageCoin, new string[]{"Submit"}, Message.ReturnToBuildingPop);
 						break;
 					case "Gem":
 						string messageGem = Utilities.TextString("Message","TEXT_BUILDING_ERROR_GEM",GameVariables.Language);
-						double amount2 = 0;
+						double gemAmount = 0;
 						if(hashtable["Price"] != null)
 						{
-							amount2 = Utilities.LoadDouble(hashtable["Price"], amount2);
+							gemAmount = Utilities.LoadDouble(hashtable["Price"], gemAmount);
 						}
 						
-						messageGem = messageGem.Replace("%",Utilities.CurrencyType(amount2));
+						messageGem = messageGem.Replace("%",Utilities.CurrencyType(gemAmount));
 						
-						Utilities.UpdateGem(amount2);
+						Utilities.UpdateGem(gemAmount);
 						Utilities.Message(messageGem, new string[]{"Submit"}, Message.ReturnToBuildingPop);
 						break;
 					}
@@ -1370,28 +1370,28 @@ public class Building : MonoBehaviour
 					{
 					case "Coin":
 						string messageCoin = Utilities.TextString("Message","TEXT_BUILDING_ERROR_COIN",GameVariables.Language);
-						double amount = 0;
+						double coinAmount = 0;
 						if(hashtable["Price"] != null)
 						{
-							amount = Utilities.LoadDouble(hashtable["Price"], amount);
+							coinAmount = Utilities.LoadDouble(hashtable["Price"], coinAmount);
 						}
 						
-						messageCoin = messageCoin.Replace("%",Utilities.CurrencyType(amount));
+						messageCoin = messageCoin.Replace("%",Utilities.CurrencyType(coinAmount));
 						
-						Utilities.UpdateCoin(amount);
+						Utilities.UpdateCoin(coinAmount);
 						Utilities.Message(messageCoin, new string[]{"Submit"}, Message.ReturnToBuildingPop);
 						break;
 					case "Gem":
 						string messageGem = Utilities.TextString("Message","TEXT_BUILDING_ERROR_GEM",GameVariables.Language);
-						double amount2 = 0;
+						double gemAmount = 0;
 						if(hashtable["Price"] != null)
 						{
-							amount2 = Utilities.LoadDouble(hashtable["Price"], amount2);
+							gemAmount = Utilities.LoadDouble(hashtable["Price"], gemAmount);
 						}
 						
-						messageGem = messageGem.Replace("%",Utilities.CurrencyType(amount2));
+						messageGem = messageGem.Replace("%",Utilities.CurrencyType(gemAmount));
 						
-						Utilities.UpdateGem(amount2);
+						Utilities.UpdateGem(gemAmount);
 						Utilities.Message(messageGem, new string[]{"Submit"}, Message.ReturnToBuildingPop);
 						break;
 					}
