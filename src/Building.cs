@@ -101,8 +101,7 @@ public class Building : MonoBehaviour
 	//Set Buttons || Enable/Disable buttons to prevent multi-touch
 	private void SetButtons(string value)
 	{
-		object getValue = value;
-		bool isEnabled = Utilities.LoadBool(getValue, true);
+		bool isEnabled = Utilities.LoadBool(value, true);
 		
 		for(int i = 0; i<buttons.Length; i++)
 		{
@@ -115,8 +114,7 @@ public class Building : MonoBehaviour
 	//Set Buttons || Enable/Disable buttons to prevent multi-touch
 	private void SetPopButtons(string value)
 	{
-		object getValue = value;
-		bool isEnabled = Utilities.LoadBool(getValue, true);
+		bool isEnabled = Utilities.LoadBool(value, true);
 		
 		for(int i = 0; i<pop_Buttons.Length; i++)
 		{
@@ -449,7 +447,7 @@ public class Building : MonoBehaviour
 						tx.text = Utilities.TextString("Buildings",currentBuilding_Data.name,GameVariables.Language);
 						break;
 					case "Coin_Bot":
-						tx.text = Utilities.CurrencyType((double)currentBuilding_Data.upgradeCost);
+						tx.text = Utilities.CurrencyType(currentBuilding_Data.upgradeCost);
 						break;
 					case "Timer":
 						TimeSpan formatValue = TimeSpan.FromSeconds((float)currentBuilding_Data.upgradeTime);
@@ -461,19 +459,19 @@ public class Building : MonoBehaviour
 						switch(currentBuilding_Data.name)
 						{
 						default:
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.currentEffect);
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.currentEffect);
 							break;
 						case "lucky_star":
 							tx.text = currentBuilding_Data.currentEffect.ToString("N1") + "%";
 							break;
 						case "crown":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.currentEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.currentEffect) + "%";
 							break;
 						case "badge":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.currentEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.currentEffect) + "%";
 							break;
 						case "golden_member":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.currentEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.currentEffect) + "%";
 							break;
 						}
 						break;
@@ -481,19 +479,19 @@ public class Building : MonoBehaviour
 						switch(currentBuilding_Data.name)
 						{
 						default:
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.nextEffect);
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.nextEffect);
 							break;
 						case "lucky_star":
 							tx.text = currentBuilding_Data.nextEffect.ToString("N1") + "%";
 							break;
 						case "crown":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.nextEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.nextEffect) + "%";
 							break;
 						case "badge":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.nextEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.nextEffect) + "%";
 							break;
 						case "golden_member":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.nextEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.nextEffect) + "%";
 							break;
 						}
 						break;
@@ -523,7 +521,7 @@ public class Building : MonoBehaviour
 						else
 						{
 							tx.gameObject.SetActive(true);
-							tx.text = Utilities.CurrencyType((int)currentBuilding_Data.minLevel);
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.minLevel);
 							switch(GameVariables.Language)
 							{
 							case "ZH_TW":
@@ -568,7 +566,7 @@ public class Building : MonoBehaviour
 				else if(currentBuilding_Data.isUpgrading)
 				{
 					gem_Transform.gameObject.SetActive(true);
-					gem_Transform.FindChild("Gem").GetComponent<TextMesh>().text = Utilities.CurrencyType((double)currentBuilding_Data.immediateUpgradeCost);
+					gem_Transform.FindChild("Gem").GetComponent<TextMesh>().text = Utilities.CurrencyType(currentBuilding_Data.immediateUpgradeCost);
 					button_Transform.parent.name = SPEED_BUTTON;
 					button_Transform.name = SPEED_BUTTON;
 					//Speed Button
@@ -637,13 +635,13 @@ public class Building : MonoBehaviour
 			float minEXP = 11f;
 			if(GameVariables.gameSave.CurrentTitleLevel > 1)
 			{
-				minEXP = (float)Mathf.Round(float.Parse(Utilities.TextString("TitleLevel",
+				minEXP = Mathf.Round(float.Parse(Utilities.TextString("TitleLevel",
 				                                                            "TitleLevel_" + GameVariables.gameSave.CurrentTitleLevel, "EXP")));
 			}
 			
 			// Exp shown is progress inside the current title level, measured from that level's
 			// threshold. Level 1 uses a fixed floor of 11 instead of a table lookup.
-			currentEXP = GameVariables.gameSave.CurrentTitleLevelExp - (double)minEXP;
+			currentEXP = GameVariables.gameSave.CurrentTitleLevelExp - minEXP;
 						
 			float maxEXP = Mathf.Round(float.Parse(Utilities.TextString("TitleLevel",
 			                                                            "TitleLevel_" + (GameVariables.gameSave.CurrentTitleLevel 
@@ -904,10 +902,10 @@ public class Building : MonoBehaviour
 				switch(type)
 				{
 				case "Coin":
-					cost = (double)GameVariables.gameSave.buildingList[i].upgradeCost;
+					cost = GameVariables.gameSave.buildingList[i].upgradeCost;
 					break;
 				case "Gem":
-					cost = (double)GameVariables.gameSave.buildingList[i].immediateUpgradeCost;
+					cost = GameVariables.gameSave.buildingList[i].immediateUpgradeCost;
 					break;
 				}
 			}
@@ -1157,8 +1155,7 @@ public class Building : MonoBehaviour
 	
 	private void SetBuildingObject(string value)
 	{
-		object getValue = value;
-		bool isActive = Utilities.LoadBool(getValue, false);
+		bool isActive = Utilities.LoadBool(value, false);
 		
 		building_Obj.SetActive(isActive);
 		mainBackground_Obj.SetActive(isActive);
@@ -1166,8 +1163,7 @@ public class Building : MonoBehaviour
 
 	private void SetPopObject(string value)
 	{
-		object getValue = value;
-		bool isActive = Utilities.LoadBool(getValue, false);
+		bool isActive = Utilities.LoadBool(value, false);
 		
 		pop_Obj.SetActive(isActive);
 		mask_Obj.SetActive(isActive);
@@ -1278,8 +1274,7 @@ public class Building : MonoBehaviour
 			JalreToGamble.TradeInfo tradeInfo = JalreToGamble.GetLatestAccomplishedTrade();
 			// userData is expected to be the JSON that Actions stored. A cast to null or an empty
 			// table skips the refund.
-			object parseObj = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
-			Hashtable hashtable = (Hashtable)parseObj;
+			Hashtable hashtable = (Hashtable)JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
 			// A completed trade only needs a fresh query. An incomplete trade refunds the stored
 			// price in its own currency and tells the player how much.
 			if(tradeInfo.isDone)
@@ -1352,8 +1347,7 @@ public class Building : MonoBehaviour
 		if(isSuccess)
 		{
 			JalreToGamble.TradeInfo tradeInfo = JalreToGamble.GetLatestAccomplishedTrade();
-			object parseObj = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
-			Hashtable hashtable = (Hashtable)parseObj;
+			Hashtable hashtable = (Hashtable)JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
 			if(tradeInfo.isDone)
 			{
 				QueryNewInformation();
