@@ -110,11 +110,11 @@ public class Events : MonoBehaviour
     void SetButtons(string value)
     {
         object textOb = value;
-        bool tempbool = Utilities.LoadBool(textOb, true);
+        bool isEnabled = Utilities.LoadBool(textOb, true);
 
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i].enabled = tempbool;
+            buttons[i].enabled = isEnabled;
         }
     }
 
@@ -131,7 +131,7 @@ public class Events : MonoBehaviour
     #region Transition
     void Transition_In(string message = null)
     {
-        Transform tempTransform = null;
+        Transform page_Transform = null;
         string objectName = string.Empty, actionName = string.Empty;
         Events_Tab = Tab.Rank;
         // The page that Transition_In chooses must match the one OutAnimation later closes, so
@@ -142,14 +142,14 @@ public class Events : MonoBehaviour
             case Page.Main:
                 swipe_Control.controlEnabled = false;
                 MainPage();
-                tempTransform = main_Transform;
+                page_Transform = main_Transform;
                 objectName = "SetMainObject";
                 actionName = "MainUpdate";
                 break;
             case Page.Event01:
                 ChangeTab(Tab.Rank);
                 SpawnLeaderboard(JalreToGamble.GetEvent01Ranking(), event01_Transform, event01Text_Transform);
-                tempTransform = freeGem_Transform;
+                page_Transform = freeGem_Transform;
                 objectName = "SetFreeGemObject";
                 actionName = "EventUpdate";
                 // The timer and labels are filled once at once, so the page does not appear with
@@ -159,13 +159,13 @@ public class Events : MonoBehaviour
             case Page.Event02:
                 ChangeTab(Tab.Rank);
                 SpawnLeaderboard(JalreToGamble.GetEvent02Ranking(), event02_Transform, event02Text_Transform);
-                tempTransform = competition_Transform;
+                page_Transform = competition_Transform;
                 objectName = "SetCompetitionObject";
                 actionName = "EventUpdate";
                 EventUpdate(null);
                 break;
         }
-        InAnimation(tempTransform, objectName, actionName);
+        InAnimation(page_Transform, objectName, actionName);
     }
 
     void Transition_Out(object[] paras)
@@ -175,7 +175,7 @@ public class Events : MonoBehaviour
         OutAnimation(target_Obj, callBack);
     }
 
-    static void InAnimation(Transform tempTransform, string setObjectName, string setActionName)
+    static void InAnimation(Transform page_Transform, string setObjectName, string setActionName)
     {
         // Buttons are turned off for the whole scale-in and turned on again only after the scene
         // is marked as Events. The repeating update is started last, so it never runs against a
@@ -183,7 +183,7 @@ public class Events : MonoBehaviour
         CocosAction.RunAction(Self_Obj, CCSequence.Create(
             CCCallFunc.Create(Self_Obj, "SetButtons", "false"),
             CCCallFunc.Create(Self_Obj, setObjectName, "true"),
-            CCEaseBackOut.Create(CCActionTween.Create(0.5f, Self_Obj, "ScaleAnimation", tempTransform, 0.0f, 1.0f)),
+            CCEaseBackOut.Create(CCActionTween.Create(0.5f, Self_Obj, "ScaleAnimation", page_Transform, 0.0f, 1.0f)),
                 CCCallFunc.Create(Self_Obj, "OnEventsAnimationComplete", "Events Entered"),
                 CCCallFunc.Create(Self_Obj, "SetButtons", "true"),
                 CCCallFunc.Create(Self_Obj, "UpdatingEvent", setActionName)
@@ -197,20 +197,20 @@ public class Events : MonoBehaviour
     /// </summary>
     static void OutAnimation(GameObject target_Obj, string callBack)
     {
-        Transform tempTransform = null;
+        Transform page_Transform = null;
         string objectName = string.Empty;
         switch (Events_Page)
         {
             case Page.Main:
-                tempTransform = Main_Transform;
+                page_Transform = Main_Transform;
                 objectName = "SetMainObject";
                 break;
             case Page.Event01:
-                tempTransform = FreeGem_Transform;
+                page_Transform = FreeGem_Transform;
                 objectName = "SetFreeGemObject";
                 break;
             case Page.Event02:
-                tempTransform = Competition_Transform;
+                page_Transform = Competition_Transform;
                 objectName = "SetCompetitionObject";
                 break;
         }
@@ -219,7 +219,7 @@ public class Events : MonoBehaviour
         // last, so the repeating update and profile actions keep running until the page is gone.
         CocosAction.RunAction(Self_Obj, CCSequence.Create(
             CCCallFunc.Create(Self_Obj, "SetButtons", "false"),
-            CCEaseBackIn.Create(CCActionTween.Create(0.25f, Self_Obj, "ScaleAnimation", tempTransform, 1.0f, 0.0f)),
+            CCEaseBackIn.Create(CCActionTween.Create(0.25f, Self_Obj, "ScaleAnimation", page_Transform, 1.0f, 0.0f)),
                 CCCallFunc.Create(Self_Obj, objectName, "false"),
                 CCDelayTime.Create(0.5f),
                 CCCallFunc.Create(target_Obj, callBack, "Entering Target Scene : "),
@@ -251,11 +251,11 @@ public class Events : MonoBehaviour
     #endregion Resolution
 
     #region Ranking System
-    void SetSwipe(Transform tempTransform, float value)
+    void SetSwipe(Transform list_Transform, float boundary)
     {
         swipe_Control.controlEnabled = true;
-        swipe_Transform = tempTransform;
-        maxBoundary = value;
+        swipe_Transform = list_Transform;
+        maxBoundary = boundary;
         swipe_Transform.localPosition = new Vector3(0f, 0f, 0f);
         // The swipe area is given as fractions of the screen, so it covers the same region of the
         // list at any resolution.
@@ -278,23 +278,23 @@ public class Events : MonoBehaviour
     {
         float StartTime = 0f;
         float EndTime = 0f;
-        tk2dSprite tempSprite = null;
-        TextMesh tempTimer = null;
+        tk2dSprite button_Sprite = null;
+        TextMesh timer_TextMesh = null;
         string EventName = string.Empty;
         switch (Events_Page)
         {
             case Page.Event01:
                 StartTime = JalreToGamble.GetEvent01StartRemain();
                 EndTime = JalreToGamble.GetEvent01EndRemain();
-                tempSprite = event01_Sprite;
-                tempTimer = event01Timer_TextMesh;
+                button_Sprite = event01_Sprite;
+                timer_TextMesh = event01Timer_TextMesh;
                 EventName = "Event01";
                 break;
             case Page.Event02:
                 StartTime = JalreToGamble.GetEvent02StartRemain();
                 EndTime = JalreToGamble.GetEvent02EndRemain();
-                tempSprite = event02_Sprite;
-                tempTimer = event02Timer_TextMesh;
+                button_Sprite = event02_Sprite;
+                timer_TextMesh = event02Timer_TextMesh;
                 EventName = "Event02";
                 break;
         }
@@ -307,8 +307,8 @@ public class Events : MonoBehaviour
             // gives a TimeSpan of about the same length as the remaining seconds.
             DateTime countdownDate = DateTime.Now.AddSeconds(StartTime);
             duration = countdownDate.Subtract(DateTime.Now);
-            tempSprite.SetSprite("next_" + GameVariables.Language);
-            tempSprite.transform.parent.name = "btn_Next_" + EventName;
+            button_Sprite.SetSprite("next_" + GameVariables.Language);
+            button_Sprite.transform.parent.name = "btn_Next_" + EventName;
             // The tab is reset to Rank only the first time a pending start is seen; after that,
             // calls from the repeating update leave the player's chosen tab alone.
             if (!hasChecked)
@@ -322,18 +322,18 @@ public class Events : MonoBehaviour
         {
             DateTime countdownDate = DateTime.Now.AddSeconds(EndTime);
             duration = countdownDate.Subtract(DateTime.Now);
-            tempSprite.SetSprite("enter_" + GameVariables.Language);
-            tempSprite.transform.parent.name = "btn_Enter_" + EventName;
+            button_Sprite.SetSprite("enter_" + GameVariables.Language);
+            button_Sprite.transform.parent.name = "btn_Enter_" + EventName;
         }
 
         // This check always holds, since both branches above produce a duration of zero or more.
         if (duration.TotalSeconds >= 0f)
         {
-            tempTimer.text = TimeConversion(duration.TotalSeconds, "Hour") + ":" + TimeConversion(duration.TotalSeconds, "Minute") + ":" + TimeConversion(duration.TotalSeconds, "Second");
+            timer_TextMesh.text = TimeConversion(duration.TotalSeconds, "Hour") + ":" + TimeConversion(duration.TotalSeconds, "Minute") + ":" + TimeConversion(duration.TotalSeconds, "Second");
         }
 
-        TextMesh tempMesh = mainCompetition_Transform.FindChild("Banner").FindChild("Title").GetComponent<TextMesh>();
-        SetTextLanguage(tempMesh, "Competition_1");
+        TextMesh competitionTitle_TextMesh = mainCompetition_Transform.FindChild("Banner").FindChild("Title").GetComponent<TextMesh>();
+        SetTextLanguage(competitionTitle_TextMesh, "Competition_1");
         SetTextLanguage(event02Title_TextMesh, "Competition_1");
         // The reward badge, the claim button and the message with rank and gem amount show only
         // while the competition has not started, the reward has not been claimed and a reward
@@ -342,8 +342,8 @@ public class Events : MonoBehaviour
         {
             CheckIcons(eventIcon_Transform, 1, true);
 
-            tk2dSprite tempReward = rewardButton_Transform.FindChild("get_price_").GetComponent<tk2dSprite>();
-            tempReward.SetSprite(tempReward.name + GameVariables.Language);
+            tk2dSprite reward_Sprite = rewardButton_Transform.FindChild("get_price_").GetComponent<tk2dSprite>();
+            reward_Sprite.SetSprite(reward_Sprite.name + GameVariables.Language);
             rewardButton_Transform.gameObject.SetActive(true);
 
             SetTextLanguage(event02Message_TextMesh, "Competition_3");
@@ -484,17 +484,17 @@ public class Events : MonoBehaviour
 
             for (int i = 0; i < entryCounter; i++)
             {
-                Transform tempRow = PoolManager.Pools["CardSpawner"].Spawn("Comp_Rank", anchor);
+                Transform row = PoolManager.Pools["CardSpawner"].Spawn("Comp_Rank", anchor);
                 // The row name is its 1-based rank, and UpdateProfile parses it back to find the
                 // data index, so rows must keep these numeric names.
-                tempRow.name = (i + 1).ToString();
-                tempRow.localScale = new Vector3(1f, 1f, 1f);
+                row.name = (i + 1).ToString();
+                row.localScale = new Vector3(1f, 1f, 1f);
                 // Rows stack downward 0.95 units apart from y = 0.6, so row 1 sits at 0.6, row 2
                 // at -0.35 and row 10 at -7.95; this spacing must match the 0.95 step used for the
                 // swipe range.
-                tempRow.localPosition = new Vector3(2f, 0.6f - ((i + 1) - 1) * 0.95f, 0f);
-                leaderboardList_Transforms.Add(tempRow);
-                foreach (Transform child in tempRow)
+                row.localPosition = new Vector3(2f, 0.6f - ((i + 1) - 1) * 0.95f, 0f);
+                leaderboardList_Transforms.Add(row);
+                foreach (Transform child in row)
                 {
                     switch (child.name)
                     {
@@ -593,7 +593,7 @@ public class Events : MonoBehaviour
                                         {
                                             text.gameObject.SetActive(false);
                                         }
-                                        ChangeTextAndMat(text, tempRow.name, GameMaterials.Light_Material, GameMaterials.Dark_Material);
+                                        ChangeTextAndMat(text, row.name, GameMaterials.Light_Material, GameMaterials.Dark_Material);
                                         break;
                                     case "Name":
                                         // Top-three rows that are not the player's swap the two
@@ -698,8 +698,8 @@ public class Events : MonoBehaviour
             readyTransform.FindChild("ready_").GetComponent<tk2dSprite>().SetSprite("ready_" + GameVariables.Language);
         }
 
-        TextMesh tempMesh = mainFreeGem_Transform.FindChild("Banner").FindChild("Title").GetComponent<TextMesh>();
-        SetTextLanguage(tempMesh, "FreeGem_1");
+        TextMesh freeGemTitle_TextMesh = mainFreeGem_Transform.FindChild("Banner").FindChild("Title").GetComponent<TextMesh>();
+        SetTextLanguage(freeGemTitle_TextMesh, "FreeGem_1");
         SetTextLanguage(event01Title_TextMesh, "FreeGem_1");
         SetTextLanguage(event01Message_TextMesh, "FreeGem_2");
 
@@ -752,15 +752,15 @@ public class Events : MonoBehaviour
             readyTransform.FindChild("ready_").GetComponent<tk2dSprite>().SetSprite("ready_" + GameVariables.Language);
         }
 
-        TextMesh tempMesh2 = mainCompetition_Transform.FindChild("Banner").FindChild("Title").GetComponent<TextMesh>();
-        SetTextLanguage(tempMesh2, "Competition_1");
+        TextMesh competitionTitle_TextMesh = mainCompetition_Transform.FindChild("Banner").FindChild("Title").GetComponent<TextMesh>();
+        SetTextLanguage(competitionTitle_TextMesh, "Competition_1");
         SetTextLanguage(event02Title_TextMesh, "Competition_1");
         if (JalreToGamble.GetEvent02StartRemain() > 0f && !HasEvent02RewardReceived && Event02RewardGem > 0)
         {
             CheckIcons(eventIcon_Transform, 1, true);
 
-            tk2dSprite tempReward = rewardButton_Transform.FindChild("get_price_").GetComponent<tk2dSprite>();
-            tempReward.SetSprite(tempReward.name + GameVariables.Language);
+            tk2dSprite reward_Sprite = rewardButton_Transform.FindChild("get_price_").GetComponent<tk2dSprite>();
+            reward_Sprite.SetSprite(reward_Sprite.name + GameVariables.Language);
             rewardButton_Transform.gameObject.SetActive(true);
 
             SetTextLanguage(event02Message_TextMesh, "Competition_3");
@@ -793,14 +793,14 @@ public class Events : MonoBehaviour
         }
     }
 
-    void ChangeTab(Tab tempTab)
+    void ChangeTab(Tab tab)
     {
-        Events_Tab = tempTab;
+        Events_Tab = tab;
         Transform rankButton_Transform = competition_Transform.FindChild(RANK_BUTTON);
         Transform rankRewardButton_Transform = competition_Transform.FindChild(RANKREWARD_BUTTON);
         Transform rankList_Transform = competition_Transform.FindChild("List");
         Transform rankRewardList_Transform = competition_Transform.FindChild("Reward_List");
-        switch (tempTab)
+        switch (tab)
         {
             case Tab.Rank:
                 rankButton_Transform.GetComponent<tk2dSprite>().SetSprite("btn_red_press");
@@ -827,24 +827,24 @@ public class Events : MonoBehaviour
         ChangeText(rankRewardText, Utilities.TextString("Events", "Rewards", GameVariables.Language));
     }
 
-    void CheckIcons(Transform tempTransform, int count, bool exclaimation)
+    void CheckIcons(Transform icon_Transform, int count, bool exclaimation)
     {
         if (count > 0)
         {
-            tempTransform.gameObject.SetActive(true);
+            icon_Transform.gameObject.SetActive(true);
             if (exclaimation)
             {
                 // When the flag is set the badge shows "!" instead of the count.
-                tempTransform.FindChild("Number").GetComponent<TextMesh>().text = "!";
+                icon_Transform.FindChild("Number").GetComponent<TextMesh>().text = "!";
             }
             else
             {
-                tempTransform.FindChild("Number").GetComponent<TextMesh>().text = count.ToString();
+                icon_Transform.FindChild("Number").GetComponent<TextMesh>().text = count.ToString();
             }
         }
         else
         {
-            tempTransform.gameObject.SetActive(false);
+            icon_Transform.gameObject.SetActive(false);
         }
     }
 
@@ -918,12 +918,12 @@ public class Events : MonoBehaviour
         }
     }
 
-    void SetTextLanguage(TextMesh tempText, string type)
+    void SetTextLanguage(TextMesh textMesh, string type)
     {
-        tempText.text = Utilities.TextString("Events", type, GameVariables.Language);
+        textMesh.text = Utilities.TextString("Events", type, GameVariables.Language);
         // Text from the language table holds a literal backslash-n, which is turned into a real
         // line break here.
-        tempText.text = tempText.text.Replace(@"\n", "\n");
+        textMesh.text = textMesh.text.Replace(@"\n", "\n");
     }
     #endregion Events / Competition
 
@@ -1088,9 +1088,9 @@ public class Events : MonoBehaviour
     void SetMainObject(string value)
     {
         object textOb = value;
-        bool tempBool = Utilities.LoadBool(textOb, false);
+        bool isActive = Utilities.LoadBool(textOb, false);
 
-        main_Obj.SetActive(tempBool);
+        main_Obj.SetActive(isActive);
     }
 
     void UpdatingEvent(string message = null)
@@ -1125,33 +1125,33 @@ public class Events : MonoBehaviour
     void SetEventsObject(string value)
     {
         object textOb = value;
-        bool tempBool = Utilities.LoadBool(textOb, false);
+        bool isActive = Utilities.LoadBool(textOb, false);
 
-        events_Obj.SetActive(tempBool);
+        events_Obj.SetActive(isActive);
     }
 
     void SetFreeGemObject(string value)
     {
         object textOb = value;
-        bool tempBool = Utilities.LoadBool(textOb, false);
+        bool isActive = Utilities.LoadBool(textOb, false);
 
-        event01_Obj.SetActive(tempBool);
+        event01_Obj.SetActive(isActive);
     }
 
     void SetCompetitionObject(string value)
     {
         object textOb = value;
-        bool tempBool = Utilities.LoadBool(textOb, false);
+        bool isActive = Utilities.LoadBool(textOb, false);
 
-        event02_Obj.SetActive(tempBool);
+        event02_Obj.SetActive(isActive);
     }
 
     void ScaleAnimation(object[] paras)
     {
-        float floatNum = Utilities.LoadFloat(paras[0], 0f);
+        float scale = Utilities.LoadFloat(paras[0], 0f);
         Transform target_Transform = (Transform)paras[1];
 
-        target_Transform.localScale = new Vector3(floatNum, floatNum, floatNum);
+        target_Transform.localScale = new Vector3(scale, scale, scale);
     }
 
     /// <summary>
