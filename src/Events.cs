@@ -109,8 +109,7 @@ public class Events : MonoBehaviour
 
     void SetButtons(string value)
     {
-        object textOb = value;
-        bool isEnabled = Utilities.LoadBool(textOb, true);
+        bool isEnabled = Utilities.LoadBool(value, true);
 
         for (int i = 0; i < buttons.Length; i++)
         {
@@ -348,7 +347,7 @@ public class Events : MonoBehaviour
 
             SetTextLanguage(event02Message_TextMesh, "Competition_3");
             // In the message text, "%" is replaced by the player's rank and "$" by the gem reward.
-            event02Message_TextMesh.text = event02Message_TextMesh.text.Replace("%", Utilities.CurrencyType((double)Ranking.myRanking));
+            event02Message_TextMesh.text = event02Message_TextMesh.text.Replace("%", Utilities.CurrencyType(Ranking.myRanking));
             event02Message_TextMesh.text = event02Message_TextMesh.text.Replace("$", Utilities.CurrencyType((int)Event02RewardGem));
         }
         else if (JalreToGamble.GetEvent02StartRemain() > 0f && HasEvent02RewardReceived)
@@ -479,7 +478,7 @@ public class Events : MonoBehaviour
             {
                 ChangeTextAndColor(selfText.FindChild("Name"), GameVariables.gameSave.PlayerName, light_Color, dark_Color);
                 ChangeTextAndColor(selfText.FindChild("Rank"), Ranking.myRanking.ToString(), light_Color, dark_Color);
-                ChangeTextAndColor(selfText.FindChild("Value"), valuePrefix + Utilities.CurrencyType((double)Ranking.myValue), light_Color, dark_Color);
+                ChangeTextAndColor(selfText.FindChild("Value"), valuePrefix + Utilities.CurrencyType(Ranking.myValue), light_Color, dark_Color);
             }
 
             for (int i = 0; i < entryCounter; i++)
@@ -764,7 +763,7 @@ public class Events : MonoBehaviour
             rewardButton_Transform.gameObject.SetActive(true);
 
             SetTextLanguage(event02Message_TextMesh, "Competition_3");
-            event02Message_TextMesh.text = event02Message_TextMesh.text.Replace("%", Utilities.CurrencyType((double)Ranking.myRanking));
+            event02Message_TextMesh.text = event02Message_TextMesh.text.Replace("%", Utilities.CurrencyType(Ranking.myRanking));
             event02Message_TextMesh.text = event02Message_TextMesh.text.Replace("$", Utilities.CurrencyType((int)Event02RewardGem));
         }
         else if (JalreToGamble.GetEvent02StartRemain() > 0f && HasEvent02RewardReceived)
@@ -1087,8 +1086,7 @@ public class Events : MonoBehaviour
 
     void SetMainObject(string value)
     {
-        object textOb = value;
-        bool isActive = Utilities.LoadBool(textOb, false);
+        bool isActive = Utilities.LoadBool(value, false);
 
         main_Obj.SetActive(isActive);
     }
@@ -1124,24 +1122,21 @@ public class Events : MonoBehaviour
 
     void SetEventsObject(string value)
     {
-        object textOb = value;
-        bool isActive = Utilities.LoadBool(textOb, false);
+        bool isActive = Utilities.LoadBool(value, false);
 
         events_Obj.SetActive(isActive);
     }
 
     void SetFreeGemObject(string value)
     {
-        object textOb = value;
-        bool isActive = Utilities.LoadBool(textOb, false);
+        bool isActive = Utilities.LoadBool(value, false);
 
         event01_Obj.SetActive(isActive);
     }
 
     void SetCompetitionObject(string value)
     {
-        object textOb = value;
-        bool isActive = Utilities.LoadBool(textOb, false);
+        bool isActive = Utilities.LoadBool(value, false);
 
         event02_Obj.SetActive(isActive);
     }
