@@ -671,30 +671,30 @@ public class Building : MonoBehaviour
 	
 	private void LockBuilding(Transform building, int level)
 	{
-		foreach(Transform temp in building)
+		foreach(Transform child in building)
 		{
-			switch(temp.name)
+			switch(child.name)
 			{
 			case "Level":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case "Icon":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case "Lock":
-				temp.gameObject.SetActive(true);
+				child.gameObject.SetActive(true);
 				break;
 			case "Complete":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case "Timer":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case "State":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case BUILDINGINFO_BUTTON:
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			}
 		}
