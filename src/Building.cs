@@ -836,7 +836,7 @@ public class Building : MonoBehaviour
 					temp.gameObject.SetActive(false);
 				}
 				break;
-			case "btn_BuildingInfo":
+			case BUILDINGINFO_BUTTON:
 				temp.gameObject.SetActive(true);
 				break;
 			}
