@@ -101,26 +101,24 @@ public class Building : MonoBehaviour
 	//Set Buttons || Enable/Disable buttons to prevent multi-touch
 	private void SetButtons(string value)
 	{
-		object getValue = value;
-		bool flag = Utilities.LoadBool(getValue, true);
+		bool isEnabled = Utilities.LoadBool(value, true);
 		
 		for(int i = 0; i<buttons.Length; i++)
 		{
-			buttons[i].enabled = flag;
+			buttons[i].enabled = isEnabled;
 		}
 		
-		swipe_Control.controlEnabled = flag;
+		swipe_Control.controlEnabled = isEnabled;
 	}
 
 	//Set Buttons || Enable/Disable buttons to prevent multi-touch
 	private void SetPopButtons(string value)
 	{
-		object getValue = value;
-		bool flag = Utilities.LoadBool(getValue, true);
+		bool isEnabled = Utilities.LoadBool(value, true);
 		
 		for(int i = 0; i<pop_Buttons.Length; i++)
 		{
-			pop_Buttons[i].enabled = flag;
+			pop_Buttons[i].enabled = isEnabled;
 		}
 	}
 
@@ -148,10 +146,10 @@ public class Building : MonoBehaviour
 
 	private void Transition_Out(object[] paras)
 	{
-		GameObject obj = (GameObject)paras[0];
+		GameObject target_Obj = (GameObject)paras[0];
 		string callBack = paras[1].ToString();
 
-		OutAnimation(obj,callBack);
+		OutAnimation(target_Obj,callBack);
 	}
 	
 	///Animation
@@ -260,19 +258,19 @@ public class Building : MonoBehaviour
 
 	private void ChangeColor()
 	{
-		foreach(Transform temp in building_Transforms)
+		foreach(Transform building in building_Transforms)
 		{
 			for(int i = 0; i<GameVariables.gameSave.buildingList.Length; i++)
 			{
-				if(temp.name == GameVariables.gameSave.buildingList[i].name)
+				if(building.name == GameVariables.gameSave.buildingList[i].name)
 				{
 					if(GameVariables.gameSave.CurrentTitleLevel
 					   >= GameVariables.gameSave.buildingList[i].minLevel)
 					{
-						ChildColor(temp,Color.white);
+						ChildColor(building,Color.white);
 					}
 					else{
-						ChildColor(temp,Color.grey);
+						ChildColor(building,Color.grey);
 					}
 					
 					// Ends the inner search after the first list entry with a matching name.
@@ -449,7 +447,7 @@ public class Building : MonoBehaviour
 						tx.text = Utilities.TextString("Buildings",currentBuilding_Data.name,GameVariables.Language);
 						break;
 					case "Coin_Bot":
-						tx.text = Utilities.CurrencyType((double)currentBuilding_Data.upgradeCost);
+						tx.text = Utilities.CurrencyType(currentBuilding_Data.upgradeCost);
 						break;
 					case "Timer":
 						TimeSpan formatValue = TimeSpan.FromSeconds((float)currentBuilding_Data.upgradeTime);
@@ -461,19 +459,19 @@ public class Building : MonoBehaviour
 						switch(currentBuilding_Data.name)
 						{
 						default:
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.currentEffect);
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.currentEffect);
 							break;
 						case "lucky_star":
 							tx.text = currentBuilding_Data.currentEffect.ToString("N1") + "%";
 							break;
 						case "crown":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.currentEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.currentEffect) + "%";
 							break;
 						case "badge":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.currentEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.currentEffect) + "%";
 							break;
 						case "golden_member":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.currentEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.currentEffect) + "%";
 							break;
 						}
 						break;
@@ -481,19 +479,19 @@ public class Building : MonoBehaviour
 						switch(currentBuilding_Data.name)
 						{
 						default:
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.nextEffect);
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.nextEffect);
 							break;
 						case "lucky_star":
 							tx.text = currentBuilding_Data.nextEffect.ToString("N1") + "%";
 							break;
 						case "crown":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.nextEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.nextEffect) + "%";
 							break;
 						case "badge":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.nextEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.nextEffect) + "%";
 							break;
 						case "golden_member":
-							tx.text = Utilities.CurrencyType((double)currentBuilding_Data.nextEffect) + "%";
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.nextEffect) + "%";
 							break;
 						}
 						break;
@@ -523,7 +521,7 @@ public class Building : MonoBehaviour
 						else
 						{
 							tx.gameObject.SetActive(true);
-							tx.text = Utilities.CurrencyType((int)currentBuilding_Data.minLevel);
+							tx.text = Utilities.CurrencyType(currentBuilding_Data.minLevel);
 							switch(GameVariables.Language)
 							{
 							case "ZH_TW":
@@ -568,7 +566,7 @@ public class Building : MonoBehaviour
 				else if(currentBuilding_Data.isUpgrading)
 				{
 					gem_Transform.gameObject.SetActive(true);
-					gem_Transform.FindChild("Gem").GetComponent<TextMesh>().text = Utilities.CurrencyType((double)currentBuilding_Data.immediateUpgradeCost);
+					gem_Transform.FindChild("Gem").GetComponent<TextMesh>().text = Utilities.CurrencyType(currentBuilding_Data.immediateUpgradeCost);
 					button_Transform.parent.name = SPEED_BUTTON;
 					button_Transform.name = SPEED_BUTTON;
 					//Speed Button
@@ -637,13 +635,13 @@ public class Building : MonoBehaviour
 			float minEXP = 11f;
 			if(GameVariables.gameSave.CurrentTitleLevel > 1)
 			{
-				minEXP = (float)Mathf.Round(float.Parse(Utilities.TextString("TitleLevel",
+				minEXP = Mathf.Round(float.Parse(Utilities.TextString("TitleLevel",
 				                                                            "TitleLevel_" + GameVariables.gameSave.CurrentTitleLevel, "EXP")));
 			}
 			
 			// Exp shown is progress inside the current title level, measured from that level's
 			// threshold. Level 1 uses a fixed floor of 11 instead of a table lookup.
-			currentEXP = GameVariables.gameSave.CurrentTitleLevelExp - (double)minEXP;
+			currentEXP = GameVariables.gameSave.CurrentTitleLevelExp - minEXP;
 						
 			float maxEXP = Mathf.Round(float.Parse(Utilities.TextString("TitleLevel",
 			                                                            "TitleLevel_" + (GameVariables.gameSave.CurrentTitleLevel 
@@ -661,9 +659,9 @@ public class Building : MonoBehaviour
 
 			exp_Transform.GetComponent<tk2dClippedSprite>().ClipRect = new Rect(-1f*(1f-(float)currentEXP/(float)totalEXP),0,1f,1f);
 			exp_Transform.FindChild("Percentage").GetComponent<TextMesh>().text = currentEXP.ToString("N0") + "/" + totalEXP.ToString("N0");
-			foreach(Transform temp in exp_Transform.FindChild("Percentage"))
+			foreach(Transform child in exp_Transform.FindChild("Percentage"))
 			{
-				temp.GetComponent<TextMesh>().text = currentEXP.ToString("N0") + "/" + totalEXP.ToString("N0");
+				child.GetComponent<TextMesh>().text = currentEXP.ToString("N0") + "/" + totalEXP.ToString("N0");
 			}
 
 			//Misc.
@@ -673,30 +671,30 @@ public class Building : MonoBehaviour
 	
 	private void LockBuilding(Transform building, int level)
 	{
-		foreach(Transform temp in building)
+		foreach(Transform child in building)
 		{
-			switch(temp.name)
+			switch(child.name)
 			{
 			case "Level":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case "Icon":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case "Lock":
-				temp.gameObject.SetActive(true);
+				child.gameObject.SetActive(true);
 				break;
 			case "Complete":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case "Timer":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case "State":
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			case BUILDINGINFO_BUTTON:
-				temp.gameObject.SetActive(false);
+				child.gameObject.SetActive(false);
 				break;
 			}
 		}
@@ -838,7 +836,7 @@ public class Building : MonoBehaviour
 					temp.gameObject.SetActive(false);
 				}
 				break;
-			case "btn_BuildingInfo":
+			case BUILDINGINFO_BUTTON:
 				temp.gameObject.SetActive(true);
 				break;
 			}
@@ -904,10 +902,10 @@ public class Building : MonoBehaviour
 				switch(type)
 				{
 				case "Coin":
-					cost = (double)GameVariables.gameSave.buildingList[i].upgradeCost;
+					cost = GameVariables.gameSave.buildingList[i].upgradeCost;
 					break;
 				case "Gem":
-					cost = (double)GameVariables.gameSave.buildingList[i].immediateUpgradeCost;
+					cost = GameVariables.gameSave.buildingList[i].immediateUpgradeCost;
 					break;
 				}
 			}
@@ -1157,23 +1155,21 @@ public class Building : MonoBehaviour
 	
 	private void SetBuildingObject(string value)
 	{
-		object getValue = value;
-		bool flag = Utilities.LoadBool(getValue, false);
+		bool isActive = Utilities.LoadBool(value, false);
 		
-		building_Obj.SetActive(flag);
-		mainBackground_Obj.SetActive(flag);
+		building_Obj.SetActive(isActive);
+		mainBackground_Obj.SetActive(isActive);
 	}
 
 	private void SetPopObject(string value)
 	{
-		object getValue = value;
-		bool flag = Utilities.LoadBool(getValue, false);
+		bool isActive = Utilities.LoadBool(value, false);
 		
-		pop_Obj.SetActive(flag);
-		mask_Obj.SetActive(flag);
+		pop_Obj.SetActive(isActive);
+		mask_Obj.SetActive(isActive);
 		
 		// Closing the pop enables the global buttons again.
-		if(!flag)
+		if(!isActive)
 		{
 			Utilities.SetAllButtons("true");
 		}
@@ -1278,8 +1274,7 @@ public class Building : MonoBehaviour
 			JalreToGamble.TradeInfo tradeInfo = JalreToGamble.GetLatestAccomplishedTrade();
 			// userData is expected to be the JSON that Actions stored. A cast to null or an empty
 			// table skips the refund.
-			object parseObj = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
-			Hashtable hashtable = (Hashtable)parseObj;
+			Hashtable hashtable = (Hashtable)JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
 			// A completed trade only needs a fresh query. An incomplete trade refunds the stored
 			// price in its own currency and tells the player how much.
 			if(tradeInfo.isDone)
@@ -1298,28 +1293,28 @@ public class Building : MonoBehaviour
 					{
 					case "Coin":
 						string messageCoin = Utilities.TextString("Message","TEXT_BUILDING_ERROR_COIN",GameVariables.Language);
-						double amount = 0;
+						double coinAmount = 0;
 						if(hashtable["Price"] != null)
 						{
-							amount = Utilities.LoadDouble(hashtable["Price"], amount);
+							coinAmount = Utilities.LoadDouble(hashtable["Price"], coinAmount);
 						}
 						
-						messageCoin = messageCoin.Replace("%",Utilities.CurrencyType(amount));
+						messageCoin = messageCoin.Replace("%",Utilities.CurrencyType(coinAmount));
 						
-						Utilities.UpdateCoin(amount);
+						Utilities.UpdateCoin(coinAmount);
 						Utilities.Message(messageCoin, new string[]{"Submit"}, Message.ReturnToBuildingPop);
 						break;
 					case "Gem":
 						string messageGem = Utilities.TextString("Message","TEXT_BUILDING_ERROR_GEM",GameVariables.Language);
-						double amount2 = 0;
+						double gemAmount = 0;
 						if(hashtable["Price"] != null)
 						{
-							amount2 = Utilities.LoadDouble(hashtable["Price"], amount2);
+							gemAmount = Utilities.LoadDouble(hashtable["Price"], gemAmount);
 						}
 						
-						messageGem = messageGem.Replace("%",Utilities.CurrencyType(amount2));
+						messageGem = messageGem.Replace("%",Utilities.CurrencyType(gemAmount));
 						
-						Utilities.UpdateGem(amount2);
+						Utilities.UpdateGem(gemAmount);
 						Utilities.Message(messageGem, new string[]{"Submit"}, Message.ReturnToBuildingPop);
 						break;
 					}
@@ -1352,8 +1347,7 @@ public class Building : MonoBehaviour
 		if(isSuccess)
 		{
 			JalreToGamble.TradeInfo tradeInfo = JalreToGamble.GetLatestAccomplishedTrade();
-			object parseObj = JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
-			Hashtable hashtable = (Hashtable)parseObj;
+			Hashtable hashtable = (Hashtable)JSON.JsonDecode(JalreToGamble.GetLatestAccomplishedTrade().userData);
 			if(tradeInfo.isDone)
 			{
 				QueryNewInformation();
@@ -1370,28 +1364,28 @@ public class Building : MonoBehaviour
 					{
 					case "Coin":
 						string messageCoin = Utilities.TextString("Message","TEXT_BUILDING_ERROR_COIN",GameVariables.Language);
-						double amount = 0;
+						double coinAmount = 0;
 						if(hashtable["Price"] != null)
 						{
-							amount = Utilities.LoadDouble(hashtable["Price"], amount);
+							coinAmount = Utilities.LoadDouble(hashtable["Price"], coinAmount);
 						}
 						
-						messageCoin = messageCoin.Replace("%",Utilities.CurrencyType(amount));
+						messageCoin = messageCoin.Replace("%",Utilities.CurrencyType(coinAmount));
 						
-						Utilities.UpdateCoin(amount);
+						Utilities.UpdateCoin(coinAmount);
 						Utilities.Message(messageCoin, new string[]{"Submit"}, Message.ReturnToBuildingPop);
 						break;
 					case "Gem":
 						string messageGem = Utilities.TextString("Message","TEXT_BUILDING_ERROR_GEM",GameVariables.Language);
-						double amount2 = 0;
+						double gemAmount = 0;
 						if(hashtable["Price"] != null)
 						{
-							amount2 = Utilities.LoadDouble(hashtable["Price"], amount2);
+							gemAmount = Utilities.LoadDouble(hashtable["Price"], gemAmount);
 						}
 						
-						messageGem = messageGem.Replace("%",Utilities.CurrencyType(amount2));
+						messageGem = messageGem.Replace("%",Utilities.CurrencyType(gemAmount));
 						
-						Utilities.UpdateGem(amount2);
+						Utilities.UpdateGem(gemAmount);
 						Utilities.Message(messageGem, new string[]{"Submit"}, Message.ReturnToBuildingPop);
 						break;
 					}
