@@ -283,10 +283,10 @@ public partial class GamePlayManager : MonoBehaviour
         // Threshold in percent. It falls 5 points per level and rises 25 points every 5 levels,
         // minus 10 points per 5-level band, with that subtraction capped at 50. Examples: level 1
         // gives 100, level 5 gives 80, level 6 gives (1 - 0.25 + 0.25 - 0.1) * 100 = 90.
-        float cpuLavaMob = ((float)(1 - 0.05f * (GameVariables.CurrentLevel - 1) + (0.25 * (Math.Floor((double)(GameVariables.CurrentLevel - 1) / 5))) - (Math.Min(0.5, 0.10000000149011612*Math.Floor((double)(GameVariables.CurrentLevel - 1) / 5))))) * 100;
+        float cpuBiasThreshold = ((float)(1 - 0.05f * (GameVariables.CurrentLevel - 1) + (0.25 * (Math.Floor((double)(GameVariables.CurrentLevel - 1) / 5))) - (Math.Min(0.5, 0.10000000149011612*Math.Floor((double)(GameVariables.CurrentLevel - 1) / 5))))) * 100;
         // The player threshold sits 30 points below the CPU one and never goes under 0. At level 1
         // it is 70.
-        float playerLavaMob = (float)Math.Max(cpuLavaMob - 30, 0);
+        float playerBiasThreshold = Math.Max(cpuBiasThreshold - 30, 0);
 
         // Chance, in percent, that a CPU plays weakly. It drops from 50 at level 1 to 0 from level
         // 6 on.
@@ -313,12 +313,12 @@ public partial class GamePlayManager : MonoBehaviour
         }
 
         // Player bias is checked first. A CPU can only be biased when the win rate is above
-        // playerLavaMob, and then only if it also reaches cpuLavaMob.
-        if (winRate <= playerLavaMob)
+        // playerBiasThreshold, and then only if it also reaches cpuBiasThreshold.
+        if (winRate <= playerBiasThreshold)
         {
             isPlayerLavaMob = true;
         }
-        else if (winRate >= cpuLavaMob)
+        else if (winRate >= cpuBiasThreshold)
         {
             // Unity's integer Random.Range excludes the upper bound, so this picks CPU 1, 2 or 3.
             whichCPULavaMob = UnityEngine.Random.Range(1, 4);
