@@ -53,8 +53,8 @@ public partial class GamePlayManager : MonoBehaviour
 		}
 
 		lastWinner = "None";
-		int numberRandom = 0;
-		int number = 0;
+		int nameSource = 0;
+		int nameIndex = 0;
 		List<string> cpu_1Names = new List<string>();
 		List<string> cpu_2Names = new List<string>();
 		List<string> cpu_3Names = new List<string>();
@@ -101,20 +101,20 @@ public partial class GamePlayManager : MonoBehaviour
 		// yields 1 to 4.
 		if (cache_Cpu_Infos != null && cache_Cpu_Infos.Count > 3)
 		{
-			numberRandom = 5;
+			nameSource = 5;
 		}
 		else
 		{
-			numberRandom = UnityEngine.Random.Range(1, 5);
+			nameSource = UnityEngine.Random.Range(1, 5);
 		}
 
-		switch (numberRandom)
+		switch (nameSource)
 		{
 			case 1:
 				// If the chosen list is empty, Random.Range(0, 0) returns 0 and the index throws,
 				// so the "CPU" text table must hold at least one name.
-				number = UnityEngine.Random.Range(0, cpu_1Names.Count);
-				cpu_1_Name_Text.text = cpu_1Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_1Names.Count);
+				cpu_1_Name_Text.text = cpu_1Names[nameIndex];
 				// The name is removed so a later seat drawing from the same list can't show it
 				// twice. Removing by value drops only the first match.
 				cpu_1Names.Remove(cpu_1_Name_Text.text);
@@ -123,87 +123,87 @@ public partial class GamePlayManager : MonoBehaviour
 
 				// The frame key has two forms: a third of the time "S" plus 1 to 10, e.g. "S7";
 				// otherwise a number 1 to 10, an underscore and 1 to 5, e.g. "4_2".
-				int num = UnityEngine.Random.Range(1, 11);
-				int type = UnityEngine.Random.Range(0, 3);
-				string str = string.Empty;
+				int frameNumber1 = UnityEngine.Random.Range(1, 11);
+				int frameType1 = UnityEngine.Random.Range(0, 3);
+				string frameId1 = string.Empty;
 
-				if (type == 0)
+				if (frameType1 == 0)
 				{
-					str = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId1 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str = num.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId1 = frameNumber1.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), str);
+				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), frameId1);
 				break;
 			case 2:
-				number = UnityEngine.Random.Range(0, cpu_2Names.Count);
-				cpu_1_Name_Text.text = cpu_2Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_2Names.Count);
+				cpu_1_Name_Text.text = cpu_2Names[nameIndex];
 				cpu_2Names.Remove(cpu_1_Name_Text.text);
 
 				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num2 = UnityEngine.Random.Range(1, 11);
-				int type2 = UnityEngine.Random.Range(0, 3);
-				string str2 = string.Empty;
+				int frameNumber2 = UnityEngine.Random.Range(1, 11);
+				int frameType2 = UnityEngine.Random.Range(0, 3);
+				string frameId2 = string.Empty;
 
-				if (type2 == 0)
+				if (frameType2 == 0)
 				{
-					str2 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId2 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str2 = num2.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId2 = frameNumber2.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), str2);
+				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), frameId2);
 				break;
 			case 3:
-				number = UnityEngine.Random.Range(0, cpu_3Names.Count);
-				cpu_1_Name_Text.text = cpu_3Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_3Names.Count);
+				cpu_1_Name_Text.text = cpu_3Names[nameIndex];
 				cpu_3Names.Remove(cpu_1_Name_Text.text);
 
 				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num3 = UnityEngine.Random.Range(1, 11);
-				int type3 = UnityEngine.Random.Range(0, 3);
-				string str3 = string.Empty;
+				int frameNumber3 = UnityEngine.Random.Range(1, 11);
+				int frameType3 = UnityEngine.Random.Range(0, 3);
+				string frameId3 = string.Empty;
 
-				if (type3 == 0)
+				if (frameType3 == 0)
 				{
-					str3 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId3 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str3 = num3.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId3 = frameNumber3.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), str3);
+				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), frameId3);
 				break;
 			case 4:
-				number = UnityEngine.Random.Range(0, cpu_4Names.Count);
-				cpu_1_Name_Text.text = cpu_4Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_4Names.Count);
+				cpu_1_Name_Text.text = cpu_4Names[nameIndex];
 				cpu_4Names.Remove(cpu_1_Name_Text.text);
 
 				cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num4 = UnityEngine.Random.Range(1, 11);
-				int type4 = UnityEngine.Random.Range(0, 3);
-				string str4 = string.Empty;
+				int frameNumber4 = UnityEngine.Random.Range(1, 11);
+				int frameType4 = UnityEngine.Random.Range(0, 3);
+				string frameId4 = string.Empty;
 
-				if (type4 == 0)
+				if (frameType4 == 0)
 				{
-					str4 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId4 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str4 = num4.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId4 = frameNumber4.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), str4);
+				Utilities.ChangeAvatarFrame(cpu_1_Transform.FindChild("CPU_1_Avatar").GetComponent<SpriteRenderer>(), frameId4);
 				break;
 			case 5:
 				// The cached list has more than three entries here, so the draw can't be empty.
-				number = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
-				cpu_1_Name_Text.text = cache_Cpu_Infos[number];
+				nameIndex = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
+				cpu_1_Name_Text.text = cache_Cpu_Infos[nameIndex];
 
 				// The texture from the last real opponent's image is destroyed before a new one
 				// loads, so a texture isn't left behind each round.
@@ -236,102 +236,102 @@ public partial class GamePlayManager : MonoBehaviour
 		// Same pick as for seat one, now for seat two, against the shrunken cache.
 		if (cache_Cpu_Infos != null && cache_Cpu_Infos.Count > 3)
 		{
-			numberRandom = 5;
+			nameSource = 5;
 		}
 		else
 		{
-			numberRandom = UnityEngine.Random.Range(1, 5);
+			nameSource = UnityEngine.Random.Range(1, 5);
 		}
 
-		switch (numberRandom)
+		switch (nameSource)
 		{
 			case 1:
-				number = UnityEngine.Random.Range(0, cpu_1Names.Count);
-				cpu_2_Name_Text.text = cpu_1Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_1Names.Count);
+				cpu_2_Name_Text.text = cpu_1Names[nameIndex];
 				cpu_1Names.Remove(cpu_2_Name_Text.text);
 
 				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num5 = UnityEngine.Random.Range(1, 11);
-				int type5 = UnityEngine.Random.Range(0, 3);
-				string str5 = string.Empty;
+				int frameNumber1 = UnityEngine.Random.Range(1, 11);
+				int frameType1 = UnityEngine.Random.Range(0, 3);
+				string frameId1 = string.Empty;
 
-				if (type5 == 0)
+				if (frameType1 == 0)
 				{
-					str5 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId1 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str5 = num5.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId1 = frameNumber1.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), str5);
+				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), frameId1);
 				break;
 			case 2:
-				number = UnityEngine.Random.Range(0, cpu_2Names.Count);
-				cpu_2_Name_Text.text = cpu_2Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_2Names.Count);
+				cpu_2_Name_Text.text = cpu_2Names[nameIndex];
 				cpu_2Names.Remove(cpu_2_Name_Text.text);
 
 				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num6 = UnityEngine.Random.Range(1, 11);
-				int type6 = UnityEngine.Random.Range(0, 3);
-				string str6 = string.Empty;
+				int frameNumber2 = UnityEngine.Random.Range(1, 11);
+				int frameType2 = UnityEngine.Random.Range(0, 3);
+				string frameId2 = string.Empty;
 
-				if (type6 == 0)
+				if (frameType2 == 0)
 				{
-					str6 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId2 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str6 = num6.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId2 = frameNumber2.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), str6);
+				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), frameId2);
 				break;
 			case 3:
-				number = UnityEngine.Random.Range(0, cpu_3Names.Count);
-				cpu_2_Name_Text.text = cpu_3Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_3Names.Count);
+				cpu_2_Name_Text.text = cpu_3Names[nameIndex];
 				cpu_3Names.Remove(cpu_2_Name_Text.text);
 
 				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num7 = UnityEngine.Random.Range(1, 11);
-				int type7 = UnityEngine.Random.Range(0, 3);
-				string str7 = string.Empty;
+				int frameNumber3 = UnityEngine.Random.Range(1, 11);
+				int frameType3 = UnityEngine.Random.Range(0, 3);
+				string frameId3 = string.Empty;
 
-				if (type7 == 0)
+				if (frameType3 == 0)
 				{
-					str7 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId3 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str7 = num7.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId3 = frameNumber3.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), str7);
+				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), frameId3);
 				break;
 			case 4:
-				number = UnityEngine.Random.Range(0, cpu_4Names.Count);
-				cpu_2_Name_Text.text = cpu_4Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_4Names.Count);
+				cpu_2_Name_Text.text = cpu_4Names[nameIndex];
 				cpu_4Names.Remove(cpu_2_Name_Text.text);
 
 				cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num8 = UnityEngine.Random.Range(1, 11);
-				int type8 = UnityEngine.Random.Range(0, 3);
-				string str8 = string.Empty;
+				int frameNumber4 = UnityEngine.Random.Range(1, 11);
+				int frameType4 = UnityEngine.Random.Range(0, 3);
+				string frameId4 = string.Empty;
 
-				if (type8 == 0)
+				if (frameType4 == 0)
 				{
-					str8 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId4 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str8 = num8.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId4 = frameNumber4.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), str8);
+				Utilities.ChangeAvatarFrame(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>(), frameId4);
 				break;
 			case 5:
-				number = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
-				cpu_2_Name_Text.text = cache_Cpu_Infos[number];
+				nameIndex = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
+				cpu_2_Name_Text.text = cache_Cpu_Infos[nameIndex];
 				if (cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().material.mainTexture != null)
 				{
 					Destroy(cpu_2_Transform.FindChild("CPU_2_Avatar").GetComponent<SpriteRenderer>().material.mainTexture);
@@ -353,104 +353,104 @@ public partial class GamePlayManager : MonoBehaviour
 		// drops to three or fewer.
 		if (cache_Cpu_Infos != null && cache_Cpu_Infos.Count > 3)
 		{
-			numberRandom = 5;
+			nameSource = 5;
 		}
 		else
 		{
-			numberRandom = UnityEngine.Random.Range(1, 5);
+			nameSource = UnityEngine.Random.Range(1, 5);
 		}
 
-		switch (numberRandom)
+		switch (nameSource)
 		{
 			case 1:
-				number = UnityEngine.Random.Range(0, cpu_1Names.Count);
-				cpu_3_Name_Text.text = cpu_1Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_1Names.Count);
+				cpu_3_Name_Text.text = cpu_1Names[nameIndex];
 				cpu_1Names.Remove(cpu_3_Name_Text.text);
 
 				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num9 = UnityEngine.Random.Range(1, 11);
-				int type9 = UnityEngine.Random.Range(0, 3);
-				string str9 = string.Empty;
+				int frameNumber1 = UnityEngine.Random.Range(1, 11);
+				int frameType1 = UnityEngine.Random.Range(0, 3);
+				string frameId1 = string.Empty;
 
-				if (type9 == 0)
+				if (frameType1 == 0)
 				{
-					str9 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId1 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str9 = num9.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId1 = frameNumber1.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), str9);
+				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), frameId1);
 				break;
 			case 2:
-				number = UnityEngine.Random.Range(0, cpu_2Names.Count);
-				cpu_3_Name_Text.text = cpu_2Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_2Names.Count);
+				cpu_3_Name_Text.text = cpu_2Names[nameIndex];
 				cpu_2Names.Remove(cpu_3_Name_Text.text);
 
 				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num10 = UnityEngine.Random.Range(1, 11);
-				int type10 = UnityEngine.Random.Range(0, 3);
-				string str10 = string.Empty;
+				int frameNumber2 = UnityEngine.Random.Range(1, 11);
+				int frameType2 = UnityEngine.Random.Range(0, 3);
+				string frameId2 = string.Empty;
 
-				if (type10 == 0)
+				if (frameType2 == 0)
 				{
-					str10 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId2 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str10 = num10.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId2 = frameNumber2.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), str10);
+				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), frameId2);
 				break;
 			case 3:
-				number = UnityEngine.Random.Range(0, cpu_3Names.Count);
-				cpu_3_Name_Text.text = cpu_3Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_3Names.Count);
+				cpu_3_Name_Text.text = cpu_3Names[nameIndex];
 				cpu_3Names.Remove(cpu_3_Name_Text.text);
 
 				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				int num11 = UnityEngine.Random.Range(1, 11);
-				int type11 = UnityEngine.Random.Range(0, 3);
-				string str11 = string.Empty;
+				int frameNumber3 = UnityEngine.Random.Range(1, 11);
+				int frameType3 = UnityEngine.Random.Range(0, 3);
+				string frameId3 = string.Empty;
 
-				if (type11 == 0)
+				if (frameType3 == 0)
 				{
-					str11 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId3 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					str11 = num11.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					frameId3 = frameNumber3.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), str11);
+				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), frameId3);
 				break;
 			case 4:
-				number = UnityEngine.Random.Range(0, cpu_4Names.Count);
-				cpu_3_Name_Text.text = cpu_4Names[number];
+				nameIndex = UnityEngine.Random.Range(0, cpu_4Names.Count);
+				cpu_3_Name_Text.text = cpu_4Names[nameIndex];
 				cpu_4Names.Remove(cpu_3_Name_Text.text);
 
 				cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().sprite = default_Sprite;
 
-				// The steps are the same as in the other seats, but num12 is only drawn in the
+				// The steps are the same as in the other seats, but frameNumber4 is only drawn in the
 				// branch that uses it.
-				int type12 = UnityEngine.Random.Range(0, 3);
-				string str12 = string.Empty;
+				int frameType4 = UnityEngine.Random.Range(0, 3);
+				string frameId4 = string.Empty;
 
-				if (type12 == 0)
+				if (frameType4 == 0)
 				{
-					str12 = "S" + UnityEngine.Random.Range(1, 11).ToString();
+					frameId4 = "S" + UnityEngine.Random.Range(1, 11).ToString();
 				}
 				else
 				{
-					int num12 = UnityEngine.Random.Range(1, 11);
-					str12 = num12.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
+					int frameNumber4 = UnityEngine.Random.Range(1, 11);
+					frameId4 = frameNumber4.ToString() + "_" + UnityEngine.Random.Range(1, 6).ToString();
 				}
-				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), str12);
+				Utilities.ChangeAvatarFrame(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>(), frameId4);
 				break;
 			case 5:
-				number = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
-				cpu_3_Name_Text.text = cache_Cpu_Infos[number];
+				nameIndex = UnityEngine.Random.Range(0, cache_Cpu_Infos.Count);
+				cpu_3_Name_Text.text = cache_Cpu_Infos[nameIndex];
 				if (cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().material.mainTexture != null)
 				{
 					Destroy(cpu_3_Transform.FindChild("CPU_3_Avatar").GetComponent<SpriteRenderer>().material.mainTexture);
@@ -541,19 +541,19 @@ public partial class GamePlayManager : MonoBehaviour
 
 		// The middle buttons start at zero scale, which leaves them hidden until something scales
 		// them back up.
-		foreach (Transform a in middleButtonsAnim.transform)
+		foreach (Transform button in middleButtonsAnim.transform)
 		{
-			a.localScale = Vector3.zero;
+			button.localScale = Vector3.zero;
 		}
 
-		Color color = Color.white;
-		Color color2 = Color.white;
-		Color color3 = Color.white;
-		Color color4 = Color.white;
+		Color backgroundColor = Color.white;
+		Color lightColor = Color.white;
+		Color cornerColor = Color.white;
+		Color curtainColor = Color.white;
 
 		// The curtain colour is fixed at (225, 38, 38) on every level; only the edge sprite
 		// changes with level.
-		color4 = new Color(225f / 255f, 38f / 255f, 38f / 255f, 1f);
+		curtainColor = new Color(225f / 255f, 38f / 255f, 38f / 255f, 1f);
 
 		// Trophies by level: none up to 3, the first for 4 to 6, the first and second for 7 and 8,
 		// and only the third from 9 on. Level 0 or below also falls in the first band.
@@ -599,18 +599,18 @@ public partial class GamePlayManager : MonoBehaviour
 		// ColorSample is indexed by level minus one, with 0 to 255 channels scaled to Unity's 0 to
 		// 1 range. CurrentLevel must be from 1 up to the table's row count, or the lookup throws.
 		// All three colours are the same value.
-		color = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
-		color2 = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
-		color3 = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
+		backgroundColor = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
+		lightColor = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
+		cornerColor = new Color(ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 0] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 1] / 255f, ColorArray.ColorSample[GameVariables.CurrentLevel - 1, 2] / 255f, 1f);
 
-		mainBackgroundSprite.color = color;
-		light_Transform.GetComponent<tk2dSprite>().color = color2;
-		foreach (Transform a in corner_Transform)
+		mainBackgroundSprite.color = backgroundColor;
+		light_Transform.GetComponent<tk2dSprite>().color = lightColor;
+		foreach (Transform corner in corner_Transform)
 		{
-			a.GetComponent<tk2dSprite>().color = color3;
+			corner.GetComponent<tk2dSprite>().color = cornerColor;
 		}
-		curtain_Transform.FindChild("Left").GetComponent<tk2dSprite>().color = color4;
-		curtain_Transform.FindChild("Right").GetComponent<tk2dSprite>().color = color4;
+		curtain_Transform.FindChild("Left").GetComponent<tk2dSprite>().color = curtainColor;
+		curtain_Transform.FindChild("Right").GetComponent<tk2dSprite>().color = curtainColor;
 		SetSpeed();
 	}
 }
