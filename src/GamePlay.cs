@@ -183,10 +183,8 @@ public class GamePlay : MonoBehaviour
 
     void SetMaskObject(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param);
-        mask_Obj.SetActive(b);
+        bool active = Utilities.LoadBool(value);
+        mask_Obj.SetActive(active);
     }
     void Listening(string message = null)
     {
@@ -206,11 +204,9 @@ public class GamePlay : MonoBehaviour
     /// </summary>
     void SetGameplayObject(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param);
-        gamePlay_Obj.SetActive(b);
-        menu_Obj.SetActive(!b);
+        bool active = Utilities.LoadBool(value);
+        gamePlay_Obj.SetActive(active);
+        menu_Obj.SetActive(!active);
     }
     void TransparencyAnimation(object[] paras)
     {
@@ -225,10 +221,8 @@ public class GamePlay : MonoBehaviour
     }
     void SetMenuMusicActive(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param);
-        if (b)
+        bool active = Utilities.LoadBool(value);
+        if (active)
         {
             Manager.Music_AudioSource.Play();
         }
@@ -244,10 +238,8 @@ public class GamePlay : MonoBehaviour
     }
     void SetGameplayMusicActive(string value)
     {
-        var param = value;
-
-        bool b = Utilities.LoadBool(param);
-        if (b)
+        bool active = Utilities.LoadBool(value);
+        if (active)
         {
             gameplay_AudioSource.Play();
         }
