@@ -23,8 +23,7 @@ public partial class GamePlayManager : MonoBehaviour
 		{
 			if(sprite!=null)
 			{
-				Sprite TempSprite = Sprite.Create(Manager.Original_Texture, new Rect (0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2 (0.5f, 0.5f), 100);
-				sprite.sprite = TempSprite;
+				sprite.sprite = Sprite.Create(Manager.Original_Texture, new Rect (0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2 (0.5f, 0.5f), 100);
 			}
 		}
 		
@@ -46,8 +45,7 @@ public partial class GamePlayManager : MonoBehaviour
 				{
 					// Pivot (0.5, 0.5) centres the picture and 100 pixels per unit makes 129
 					// pixels about 1.29 world units wide.
-					Sprite TempSprite = Sprite.Create(selfTexture, new Rect (0, 0, selfTexture.width, selfTexture.height), new Vector2 (0.5f, 0.5f), 100);
-					sprite.sprite = TempSprite;
+					sprite.sprite = Sprite.Create(selfTexture, new Rect (0, 0, selfTexture.width, selfTexture.height), new Vector2 (0.5f, 0.5f), 100);
 				}	
 			}
 			else
@@ -57,8 +55,7 @@ public partial class GamePlayManager : MonoBehaviour
 				{
 					// Same pivot and pixels-per-unit as the downloaded case, so the default
 					// picture lines up with real ones.
-					Sprite TempSprite = Sprite.Create(Manager.Original_Texture, new Rect (0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2 (0.5f, 0.5f), 100);
-					sprite.sprite = TempSprite;
+					sprite.sprite = Sprite.Create(Manager.Original_Texture, new Rect (0, 0, Manager.Original_Texture.width, Manager.Original_Texture.height), new Vector2 (0.5f, 0.5f), 100);
 				}	
 				
 				
