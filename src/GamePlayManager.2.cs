@@ -27,7 +27,7 @@ public partial class GamePlayManager : MonoBehaviour
 
 		// Ratio of screen width to height; divided by 16:9 just below, so it is 1 on a 16:9
 		// screen, above 1 on wider screens and below 1 on narrower ones.
-		float offset = (float)Screen.width / (float)Screen.height;
+		float offset = (float)Screen.width / Screen.height;
 
 		suitType = 2;
 		// Every panel below is scaled by this factor on both X and Y. Example: a 2400x1080 screen
