@@ -557,23 +557,23 @@ public class Leaderboard : MonoBehaviour {
 
 		opponent_Transform.position = Opponent_Position;
 
-		long myPlayCount = Opponent_Data.playCount;
-		long myWinCount = Opponent_Data.winCount;
+		long playCount = Opponent_Data.playCount;
+		long winCount = Opponent_Data.winCount;
 
-		float myWinRate = 0.0F;
+		float winRate = 0.0F;
 
 		// Avoids dividing by zero for players with no games. Winning 7 of 20 games shows as "35 %
 		// " followed by the label.
-		if (myWinCount != 0 && myPlayCount != 0) {
+		if (winCount != 0 && playCount != 0) {
 
-			myWinRate = ((float)myWinCount / (float)myPlayCount) * 100;
+			winRate = ((float)winCount / playCount) * 100;
 		}
 
 		Utilities.SetAndLimitName (name_TextMesh, Opponent_Data.name);
 
 		ChangeText (level_TextMesh.transform, Utilities.CurrencyType (Opponent_Data.totalLevel));
 
-		ChangeText (winRate_TextMesh.transform, myWinRate.ToString ("F0") + " % " + Utilities.TextString ("Others", "WinRate", GameVariables.Language));
+		ChangeText (winRate_TextMesh.transform, winRate.ToString ("F0") + " % " + Utilities.TextString ("Others", "WinRate", GameVariables.Language));
 
 		Utilities.ChangeAvatarFrame (opponent_Sprite, Opponent_Data.headFrame);
 
@@ -608,20 +608,20 @@ public class Leaderboard : MonoBehaviour {
 		
 		leaderboardList_Transforms = new List<Transform> ();
 		JalreToGamble.Ranking.Data[] displayList = JalreToGamble.RankingCoin.rankingDatas;
-		JalreToGamble.Ranking myDatas = JalreToGamble.RankingCoin;
+		JalreToGamble.Ranking currentRanking = JalreToGamble.RankingCoin;
 		
 		switch (Leaderboard_Page) {
 
 		case Page.Coin:
 			displayList = JalreToGamble.RankingCoin.rankingDatas;
-			myDatas = JalreToGamble.RankingCoin;
+			currentRanking = JalreToGamble.RankingCoin;
 
 			break;
 
 		case Page.Level:
 
 			displayList = JalreToGamble.RankingTotalLevel.rankingDatas;
-			myDatas = JalreToGamble.RankingTotalLevel;
+			currentRanking = JalreToGamble.RankingTotalLevel;
 
 			break;
 		}
@@ -662,9 +662,9 @@ public class Leaderboard : MonoBehaviour {
 
 		ChangeTextAndColor (selfStat_Transform.FindChild ("Name"), GameVariables.gameSave.PlayerName, light_Color, dark_Color);
 
-		ChangeTextAndColor (selfStat_Transform.FindChild ("Rank"), myDatas.myRanking.ToString (), light_Color, dark_Color);
+		ChangeTextAndColor (selfStat_Transform.FindChild ("Rank"), currentRanking.myRanking.ToString (), light_Color, dark_Color);
 
-		ChangeTextAndColor (selfStat_Transform.FindChild ("Value"), Utilities.CurrencyType (myDatas.myValue), light_Color, dark_Color);
+		ChangeTextAndColor (selfStat_Transform.FindChild ("Value"), Utilities.CurrencyType (currentRanking.myValue), light_Color, dark_Color);
 
 		for (int i = 0; i < leaderboard_Counts; i++) {
 			
@@ -693,30 +693,30 @@ public class Leaderboard : MonoBehaviour {
 					
 				case ("Frame"):
 					
-					foreach (Transform text in child) {
+					foreach (Transform plate in child) {
 						
 						// The top three rows use gold plates and the others use black. The
 						// player's own rank always gets red, whatever its position.
 						if (i + 1 < 4) {
 							
-							if (myDatas.myRanking == (i + 1)) {
+							if (currentRanking.myRanking == (i + 1)) {
 								
-								text.GetComponent<tk2dSlicedSprite> ().SetSprite ("Rank_Buttom_Red");
+								plate.GetComponent<tk2dSlicedSprite> ().SetSprite ("Rank_Buttom_Red");
 								
 							} else {
 								
-								text.GetComponent<tk2dSlicedSprite> ().SetSprite ("Rank_Buttom_Gold");
+								plate.GetComponent<tk2dSlicedSprite> ().SetSprite ("Rank_Buttom_Gold");
 							}
 							
 						} else {
 							
-							if (myDatas.myRanking == (i + 1)) {
+							if (currentRanking.myRanking == (i + 1)) {
 								
-								text.GetComponent<tk2dSlicedSprite> ().SetSprite ("Rank_Buttom_Red");
+								plate.GetComponent<tk2dSlicedSprite> ().SetSprite ("Rank_Buttom_Red");
 								
 							} else {
 								
-								text.GetComponent<tk2dSlicedSprite> ().SetSprite ("Rank_Buttom_Black");
+								plate.GetComponent<tk2dSlicedSprite> ().SetSprite ("Rank_Buttom_Black");
 							}
 						}
 					}
@@ -748,11 +748,11 @@ public class Leaderboard : MonoBehaviour {
 					
 				case ("Country"):
 					
-					int index = sprite_Data.GetSpriteIdByName (displayList [i].country);
+					int spriteId = sprite_Data.GetSpriteIdByName (displayList [i].country);
 					
 					// A lookup result of 0 is treated as "not found" and shows the "default" flag,
 					// so the sprite with id 0 can never be shown as a country.
-					if (index != 0) {
+					if (spriteId != 0) {
 						
 						child.GetComponent<tk2dSprite> ().SetSprite (displayList [i].country);
 						
@@ -830,7 +830,7 @@ public class Leaderboard : MonoBehaviour {
 							// own-rank plate and the black plates take the light-on-dark pair.
 							if (i + 1 < 4) {
 								
-								if (myDatas.myRanking == (i + 1)) {
+								if (currentRanking.myRanking == (i + 1)) {
 									
 									ChangeTextAndMat (text, displayList [i].name, light_Material, dark_Material);
 									
@@ -854,7 +854,7 @@ public class Leaderboard : MonoBehaviour {
 								
 								value = Utilities.CurrencyType (displayList [i].value);
 								
-								if (myDatas.myRanking == (i + 1)) {
+								if (currentRanking.myRanking == (i + 1)) {
 									
 									ChangeTextAndMat (text, value, light_Material, dark_Material);
 									
@@ -998,7 +998,7 @@ public class Leaderboard : MonoBehaviour {
 	public void UpdateProfile(string message = null)
 
 	{
-		JalreToGamble.Ranking myDatas = new JalreToGamble.Ranking ();
+		JalreToGamble.Ranking currentRanking = new JalreToGamble.Ranking ();
 
 		foreach (Transform child in leaderboardList_Transforms) {
 			
@@ -1018,13 +1018,13 @@ public class Leaderboard : MonoBehaviour {
 						
 					case Page.Coin:
 						
-						myDatas = JalreToGamble.RankingCoin;
+						currentRanking = JalreToGamble.RankingCoin;
 						
 						break;
 						
 					case Page.Level:
 						
-						myDatas = JalreToGamble.RankingTotalLevel;
+						currentRanking = JalreToGamble.RankingTotalLevel;
 						
 						break;
 					}
@@ -1035,8 +1035,8 @@ public class Leaderboard : MonoBehaviour {
 
 					// An empty URL and this one fixed URL both fall back to the default sprite
 					// instead of starting a download.
-					if (string.IsNullOrEmpty (myDatas.rankingDatas [index].imageURL) == false
-						&& myDatas.rankingDatas [index].imageURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg") {
+					if (string.IsNullOrEmpty (currentRanking.rankingDatas [index].imageURL) == false
+						&& currentRanking.rankingDatas [index].imageURL != "https://lh3.googleusercontent.com/-XdUIqdMkCWA/AAAAAAAAAAI/AAAAAAAAAAA/4252rscbv5M/photo.jpg") {
 						// Checked before the increment, so up to four loads can be in flight at
 						// once. LoadUserImage decrements the count when a load comes back; an
 						// item skipped here goes back to z 0 and is asked for again later.
@@ -1045,7 +1045,7 @@ public class Leaderboard : MonoBehaviour {
 
 							loading_Renderers.Add (child.FindChild ("Profile").GetComponent<SpriteRenderer> ());
 
-							JalreTo.LoadAndCacheImage (myDatas.rankingDatas [index].imageURL,
+							JalreTo.LoadAndCacheImage (currentRanking.rankingDatas [index].imageURL,
 														gameObject, 
 														"LoadUserImage",
 														129, 129, 
@@ -1093,10 +1093,10 @@ public class Leaderboard : MonoBehaviour {
 
 		} else {
 
-			string okBtnLabel = Utilities.TextString ("Message", "TEXT_ERROR_LEADERBOARD", GameVariables.Language);
+			string errorText = Utilities.TextString ("Message", "TEXT_ERROR_LEADERBOARD", GameVariables.Language);
 			string[] buttonLabels = new string[] { "Submit" };
 			Message currentMsg = Message.NoNetwork;
-			Utilities.Message (okBtnLabel, buttonLabels, currentMsg, null);
+			Utilities.Message (errorText, buttonLabels, currentMsg, null);
 		}
 	}
 
@@ -1254,10 +1254,10 @@ public class Leaderboard : MonoBehaviour {
 
 		else {
 
-			string okBtnLabel = Utilities.TextString ("Message", "TEXT_ERROR_LEADERBOARD", GameVariables.Language);
+			string errorText = Utilities.TextString ("Message", "TEXT_ERROR_LEADERBOARD", GameVariables.Language);
 			string[] buttonLabels = new string[] { "Submit" };
 			Message currentMsg = Message.NoNetwork;
-			Utilities.Message (okBtnLabel, buttonLabels, currentMsg, null);
+			Utilities.Message (errorText, buttonLabels, currentMsg, null);
 		}
 	}
 
