@@ -65,10 +65,9 @@ public class Opponent : MonoBehaviour {
 	}
 	
 	private void SetButtons(string value) {
-		object obj = value;
 		// Arrives as a string because CCCallFunc passes "true"/"false". If the text cannot be read
 		// it falls back to true.
-		bool switcher = Utilities.LoadBool(obj, true);
+		bool switcher = Utilities.LoadBool(value, true);
 		
 		for (int i = 0; i < buttons.Length; i++) {
 			buttons[i].enabled = switcher;
@@ -140,24 +139,24 @@ public class Opponent : MonoBehaviour {
 	}
 	
 	private void Information() {
-		long playTime = Opponent_Data.playCount;
-		long winTime = Opponent_Data.winCount;
+		long playCount = Opponent_Data.playCount;
+		long winCount = Opponent_Data.winCount;
 		// Every game that is not a win counts as a loss here.
-		long lostTime = playTime - winTime;
-		long drawTime = playTime - (winTime + lostTime);
+		long lostCount = playCount - winCount;
+		long drawCount = playCount - (winCount + lostCount);
 		float winRate = 0;
 		
 		// Guards the division. With no games played, the rate stays 0.
-		if (winTime != 0 && playTime != 0) {
+		if (winCount != 0 && playCount != 0) {
 			// For example, 7 wins out of 20 games gives 35, which is shown as "35 % ".
-			winRate = ((float)winTime / (float)playTime) * 100f;
+			winRate = ((float)winCount / playCount) * 100f;
 		}
 		
 		Utilities.SetAndLimitName(name_TextMesh, Opponent_Data.name);
 		ChangeText(level_TextMesh, Utilities.CurrencyType(Opponent_Data.totalLevel));
-		ChangeText(win_TextMesh, Utilities.CurrencyType(winTime) + Utilities.TextString("Others", "Win", GameVariables.Language));
-		ChangeText(lost_TextMesh, Utilities.CurrencyType(lostTime) + Utilities.TextString("Others", "Lost", GameVariables.Language));
-		ChangeText(draw_TextMesh, Utilities.CurrencyType(drawTime) + Utilities.TextString("Others", "Draw", GameVariables.Language));
+		ChangeText(win_TextMesh, Utilities.CurrencyType(winCount) + Utilities.TextString("Others", "Win", GameVariables.Language));
+		ChangeText(lost_TextMesh, Utilities.CurrencyType(lostCount) + Utilities.TextString("Others", "Lost", GameVariables.Language));
+		ChangeText(draw_TextMesh, Utilities.CurrencyType(drawCount) + Utilities.TextString("Others", "Draw", GameVariables.Language));
 		ChangeText(winRate_TextMesh, winRate.ToString("F0") + " % " + Utilities.TextString("Others", "WinRate", GameVariables.Language));
 		ChangeText(coin_TextMesh, Utilities.CurrencyType (Opponent_Data.coin));
 		ChangeText(coinTitle_TextMesh, Utilities.TextString ("Others", "Personal_Coins", GameVariables.Language));
@@ -203,8 +202,7 @@ public class Opponent : MonoBehaviour {
 	}
 	
 	private void SetOpponentObject(string value) {
-		object obj = value;
-		bool switcher = Utilities.LoadBool(obj, false);
+		bool switcher = Utilities.LoadBool(value, false);
 		
 		opponent_Obj.SetActive(switcher);
 	}
