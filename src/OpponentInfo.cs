@@ -21,7 +21,7 @@ public class OpponentInfo : MonoBehaviour
         {
             // Row objects are named by their 1-based rank, e.g. "3" gives index 2; a name that is
             // not a number throws.
-            int position = int.Parse(inputButton.transform.parent.name) - 1;
+            int index = int.Parse(inputButton.transform.parent.name) - 1;
             // Any page other than Level falls back to the coin ranking.
             JalreToGamble.Ranking currentRanking = JalreToGamble.RankingCoin;
             
@@ -39,13 +39,13 @@ public class OpponentInfo : MonoBehaviour
             // animates in again.
             Leaderboard.Self_Obj.SendMessage("SetOpponentObject", "false");
             
-            Leaderboard.Opponent_Data = currentRanking.rankingDatas[position];
+            Leaderboard.Opponent_Data = currentRanking.rankingDatas[index];
             // The panel is placed up and left of the row, offset by 1.1 and 1.69 units scaled by
             // GameVariables.Scale.
             Leaderboard.Opponent_Position = new Vector3(inputButton.transform.parent.position.x - 1.1f * GameVariables.Scale, inputButton.transform.parent.position.y + 1.69f * GameVariables.Scale, 0);
             Leaderboard.Self_Obj.SendMessage("OpponentInAnimation");
             
-            Opponent.Opponent_Data = currentRanking.rankingDatas[position];
+            Opponent.Opponent_Data = currentRanking.rankingDatas[index];
         }
     }
 }
