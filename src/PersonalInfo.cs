@@ -66,8 +66,7 @@ public class PersonalInfo : MonoBehaviour {
 	}
 	
 	private void SetButtons(string value) {
-		object obj = value;
-		bool switcher = Utilities.LoadBool(obj, true);
+		bool switcher = Utilities.LoadBool(value, true);
 		
 		for (int i = 0; i < buttons.Length; i++) {
 			buttons[i].enabled = switcher;
@@ -136,17 +135,17 @@ public class PersonalInfo : MonoBehaviour {
 	private void UpdateText() {
 		// Whatever is neither won nor lost counts as a draw. For example, 20 played, 12 won and 5
 		// lost gives 3 draws.
-		int tempPlayCount = (int)GameVariables.gameSave.Achievement_Played - ((int)GameVariables.gameSave.Achievement_Win + (int)GameVariables.gameSave.Achievement_Lost);
+		int drawCount = GameVariables.gameSave.Achievement_Played - (GameVariables.gameSave.Achievement_Win + GameVariables.gameSave.Achievement_Lost);
 		float winRate = 0;
 		
 		// Avoids dividing by zero. With no games played, the rate shows as 0%.
-		if ((int)GameVariables.gameSave.Achievement_Win != 0 && (int)GameVariables.gameSave.Achievement_Played != 0) {
-			winRate = (float)(int)GameVariables.gameSave.Achievement_Win / (float)(int)GameVariables.gameSave.Achievement_Played * 100;
+		if (GameVariables.gameSave.Achievement_Win != 0 && GameVariables.gameSave.Achievement_Played != 0) {
+			winRate = (float)GameVariables.gameSave.Achievement_Win / GameVariables.gameSave.Achievement_Played * 100;
 		}
 		
-		SetText(win_TextMesh, Utilities.CurrencyType((int)GameVariables.gameSave.Achievement_Win) + Utilities.TextString("Others", "Win", GameVariables.Language));
-		SetText(lose_TextMesh, Utilities.CurrencyType((int)GameVariables.gameSave.Achievement_Lost) + Utilities.TextString("Others", "Lost", GameVariables.Language));
-		SetText(draw_TextMesh, Utilities.CurrencyType(tempPlayCount) + Utilities.TextString("Others", "Draw", GameVariables.Language));
+		SetText(win_TextMesh, Utilities.CurrencyType(GameVariables.gameSave.Achievement_Win) + Utilities.TextString("Others", "Win", GameVariables.Language));
+		SetText(lose_TextMesh, Utilities.CurrencyType(GameVariables.gameSave.Achievement_Lost) + Utilities.TextString("Others", "Lost", GameVariables.Language));
+		SetText(draw_TextMesh, Utilities.CurrencyType(drawCount) + Utilities.TextString("Others", "Draw", GameVariables.Language));
 		SetText(winRate_TextMesh, winRate.ToString("F0") + "%" + Utilities.TextString("Others", "WinRate", GameVariables.Language));
 		
 		Utilities.SetAndLimitName(name_TextMesh, GameVariables.gameSave.PlayerName);
@@ -155,7 +154,7 @@ public class PersonalInfo : MonoBehaviour {
 		SetText(coinTitle_TextMesh, "Personal_Coins", true);
 		SetText(statTitle_TextMesh, "Personal_Stats", true);
 		
-		SetText(level_TextMesh, Utilities.CurrencyType((int)GameVariables.gameSave.CurrentTitleLevel));
+		SetText(level_TextMesh, Utilities.CurrencyType(GameVariables.gameSave.CurrentTitleLevel));
 		SetText(levelTitle_TextMesh, "PlayerLevel", true);
 		
 		SetText(allLevel_TextMesh, Utilities.GetAllLevel());
@@ -205,22 +204,22 @@ public class PersonalInfo : MonoBehaviour {
 	}
 	
 	private void UpdateExperienceBar() {
-		double originalExpNumber = 0;
+		double gainedExp = 0;
 		// Level 1 uses 11 as its starting EXP instead of a table lookup.
-		float lastExpNumber = 11;
-		double afterSubtractionNumber = 0;
+		float levelStartExp = 11;
+		double levelExpSpan = 0;
 		
-		if ((int)GameVariables.gameSave.CurrentTitleLevel > 1) {
+		if (GameVariables.gameSave.CurrentTitleLevel > 1) {
 			// The table's EXP column is text, so it is parsed. A non-numeric entry makes
 			// float.Parse throw.
-			lastExpNumber = Mathf.Round(float.Parse(Utilities.TextString("TitleLevel", "TitleLevel_" + GameVariables.gameSave.CurrentTitleLevel.ToString(), "EXP")));
+			levelStartExp = Mathf.Round(float.Parse(Utilities.TextString("TitleLevel", "TitleLevel_" + GameVariables.gameSave.CurrentTitleLevel.ToString(), "EXP")));
 		}
 		
 		// Converting Text to Number
 		// == Start
-		originalExpNumber = (double)GameVariables.gameSave.CurrentTitleLevelExp - lastExpNumber;
+		gainedExp = GameVariables.gameSave.CurrentTitleLevelExp - levelStartExp;
 		
-		int nextLevel = (int)GameVariables.gameSave.CurrentTitleLevel + 1;
+		int nextLevel = GameVariables.gameSave.CurrentTitleLevel + 1;
 		
 		// Keeps the lookup at TitleLevel_1000 at most. At the cap, both lookups hit the same row
 		// and the span is zero.
@@ -230,26 +229,26 @@ public class PersonalInfo : MonoBehaviour {
 		
 		// This is the EXP span of the current level. For example, with level 5 at 100 and level 6
 		// at 180, the span is 80.
-		afterSubtractionNumber = Mathf.Round(float.Parse(Utilities.TextString("TitleLevel", "TitleLevel_" + nextLevel.ToString(), "EXP"))) - Mathf.Round(float.Parse(Utilities.TextString("TitleLevel", "TitleLevel_" + GameVariables.gameSave.CurrentTitleLevel.ToString(), "EXP")));
+		levelExpSpan = Mathf.Round(float.Parse(Utilities.TextString("TitleLevel", "TitleLevel_" + nextLevel.ToString(), "EXP"))) - Mathf.Round(float.Parse(Utilities.TextString("TitleLevel", "TitleLevel_" + GameVariables.gameSave.CurrentTitleLevel.ToString(), "EXP")));
 		// == End
 		
 		// Update progress bar
 		// == Start
-		originalExpNumber = Mathf.Round((float)originalExpNumber);
-		afterSubtractionNumber = Mathf.Round((float)afterSubtractionNumber);
+		gainedExp = Mathf.Round((float)gainedExp);
+		levelExpSpan = Mathf.Round((float)levelExpSpan);
 		
 		// The clip rect is shifted left by the unfilled fraction. With 40 of 80 gained, x is -(1 -
 		// 0.5) = -0.5, so half the bar shows. At the capped level the span is zero and the bar
 		// shows full.
-		float filled = afterSubtractionNumber > 0 ? (float)originalExpNumber / (float)afterSubtractionNumber : 1;
+		float filled = levelExpSpan > 0 ? (float)gainedExp / (float)levelExpSpan : 1;
 		exp_Transform.GetComponent<tk2dClippedSprite>().ClipRect = new Rect(-1 * (1 - filled), 0, 1, 1);
 		// == End
 		
 		// Update progress bar number
-		string tempNumber = Utilities.CurrencyType(originalExpNumber) + "/" + Utilities.CurrencyType(afterSubtractionNumber);
+		string progressText = Utilities.CurrencyType(gainedExp) + "/" + Utilities.CurrencyType(levelExpSpan);
 		// The bar must have a child named "Percentage" with a TextMesh. It shows values such as
 		// "40/80".
-		SetText(exp_Transform.FindChild("Percentage").GetComponent<TextMesh>(), tempNumber);
+		SetText(exp_Transform.FindChild("Percentage").GetComponent<TextMesh>(), progressText);
 	}
 	
 	private void OnPersonalInfoTextureLoaded() {
@@ -263,8 +262,7 @@ public class PersonalInfo : MonoBehaviour {
 	}
 	
 	private void SetPersonalObject(string value) {
-		object obj = value;
-		bool switcher = Utilities.LoadBool(obj, false);
+		bool switcher = Utilities.LoadBool(value, false);
 		
 		personal_Obj.SetActive(switcher);
 	}
