@@ -73,13 +73,12 @@ public class Rename : MonoBehaviour
 
     void SetButtons(string value)
     {
-        object para = (object)value;
         // An unreadable value counts as true, which leaves the buttons enabled.
-        bool isTrue = Utilities.LoadBool(para, true);            //Enable / Disable all button (Used when playing animation)
+        bool isEnabled = Utilities.LoadBool(value, true);            //Enable / Disable all button (Used when playing animation)
 
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i].enabled = isTrue;
+            buttons[i].enabled = isEnabled;
         }
     }
 
@@ -139,19 +138,19 @@ public class Rename : MonoBehaviour
         }
     }
 
-    static void TextChange(TextMesh tempText, string type)
+    static void TextChange(TextMesh textMesh, string key)
     {
-        string temp = Utilities.TextString("Others", type, GameVariables.Language);
+        string localizedText = Utilities.TextString("Others", key, GameVariables.Language);
         // Localized strings store line breaks as a literal backslash-n, which is turned into a
         // real newline here.
-        temp = temp.Replace("\\n", "\n");
-        tempText.text = temp;
+        localizedText = localizedText.Replace("\\n", "\n");
+        textMesh.text = localizedText;
 
         // Every child is expected to have a TextMesh; each one gets the same text, such as an
         // outline or shadow copy.
-        foreach (Transform _temp in tempText.transform)
+        foreach (Transform child in textMesh.transform)
         {
-            _temp.GetComponent<TextMesh>().text = temp;
+            child.GetComponent<TextMesh>().text = localizedText;
         }
     }
 
@@ -176,18 +175,17 @@ public class Rename : MonoBehaviour
     // Set the Level Part accordingly
     void SetRenameObject(string value)
     {
-        object para = (object)value;
-        bool isTrue = Utilities.LoadBool(para, false);
+        bool isActive = Utilities.LoadBool(value, false);
 
-        rename_Obj.SetActive(isTrue);
+        rename_Obj.SetActive(isActive);
     }
 
     // Control UI Scale operation
     void ScaleAnimation(object[] paras)
     {
-        float n = Utilities.LoadFloat(paras[0], 0);
-        Transform _transform = (Transform)paras[1];
-        _transform.localScale = new Vector3(n, n, n);
+        float scale = Utilities.LoadFloat(paras[0], 0);
+        Transform targetTrans = (Transform)paras[1];
+        targetTrans.localScale = new Vector3(scale, scale, scale);
     }
 
     // Update save to rename player name
