@@ -78,9 +78,7 @@ public class Setting : MonoBehaviour
 		// current values when it scales in.
 		SettingUpdate();
 		
-		GameObject tempObj = Self_Obj;
-		string tempMessage = "OnSettingTextureLoaded";
-		object[] paras = new object[] { new Material[][] { GameMaterials.Setting_Materials }, new string[] { "Setting" }, tempObj, tempMessage };
+		object[] paras = new object[] { new Material[][] { GameMaterials.Setting_Materials }, new string[] { "Setting" }, Self_Obj, "OnSettingTextureLoaded" };
 		Utilities.StartLoadingTextures(paras);
 	}
 	
@@ -96,10 +94,9 @@ public class Setting : MonoBehaviour
 	
 	void SetButtons(string value)
 	{
-		object tempValue = value;
 		// The string is read as a bool with a default of true. SetSettingObject reads it with a
 		// default of false instead.
-		bool tempState = Utilities.LoadBool(tempValue, true);
+		bool tempState = Utilities.LoadBool(value, true);
 		
 		for (int count = 0; count < buttons.Length; count++)
 		{
@@ -230,9 +227,9 @@ public class Setting : MonoBehaviour
 		tempParent.GetComponent<TextMesh>().text = text;
 		
 		// Only direct children get the same text, which must each carry a TextMesh.
-		foreach (Transform temp in tempParent)
+		foreach (Transform child in tempParent)
 		{
-			temp.GetComponent<TextMesh>().text = text;
+			child.GetComponent<TextMesh>().text = text;
 		}
 	}
 	
@@ -285,17 +282,17 @@ public class Setting : MonoBehaviour
 	static void SetLanguageSprite(tk2dSprite tempSprite, string usName, string twName, string childName)
 	{
 		string parentName = "Setting_";
-		string tempName = parentName + childName + "_";
-		string language = string.Empty;
-		// With a language other than EN_US or ZH_TW, parentName stays "Setting_" and language
+		string childObjectName = parentName + childName + "_";
+		string childSpriteName = string.Empty;
+		// With a language other than EN_US or ZH_TW, parentName stays "Setting_" and childSpriteName
 		// stays empty, so both SetSprite calls get names that no case here builds.
 		switch (GameVariables.Language)
 		{
 		case "EN_US":
-			parentName += usName; language += tempName + usName;
+			parentName += usName; childSpriteName += childObjectName + usName;
 			break;
 		case "ZH_TW":
-			parentName += twName; language += tempName + twName;
+			parentName += twName; childSpriteName += childObjectName + twName;
 			break;
 		}
 		
@@ -303,7 +300,7 @@ public class Setting : MonoBehaviour
 		
 		// The child is looked up by the name "Setting_<childName>_", for example "Setting_EN_US_",
 		// and its sprite becomes that name plus "On" or "Off".
-		tempSprite.transform.FindChild(tempName).GetComponent<tk2dSprite>().SetSprite(language);
+		tempSprite.transform.FindChild(childObjectName).GetComponent<tk2dSprite>().SetSprite(childSpriteName);
 	}
 	
 	static void SetSupportText(Transform textTransform)
@@ -335,7 +332,7 @@ public class Setting : MonoBehaviour
 	
 	static void SetHomeSprite(tk2dSprite tempSprite, Transform textTransform)
 	{
-		string text = "Menu";
+		string textName = "Menu";
 		switch (GameVariables.CurrentScene)
 		{
 		case Scene.Gameplay:
@@ -343,16 +340,16 @@ public class Setting : MonoBehaviour
 			// The sprite's object is renamed here, and OnButtonReleased switches on the button's
 			// name, so this decides whether a press goes to HOME_BUTTON or LEAVE_BUTTON.
 			tempSprite.name = Setting.HOME_BUTTON;
-			text = "Menu";
+			textName = "Menu";
 			break;
 		default:
 			tempSprite.SetSprite("Setting_Leave");
 			tempSprite.name = Setting.LEAVE_BUTTON;
-			text = "Leave";
+			textName = "Leave";
 			break;
 		}
 		
-		TextChange(textTransform, text);
+		TextChange(textTransform, textName);
 	}
 	
 	float SetVolume(float value, string volumeName)
@@ -401,8 +398,7 @@ public class Setting : MonoBehaviour
 	
 	void SetSettingObject(string value)
 	{
-		object tempValue = value;
-		bool state = Utilities.LoadBool(tempValue, false);
+		bool state = Utilities.LoadBool(value, false);
 		
 		setting_Obj.SetActive(state);
 	}
@@ -411,10 +407,10 @@ public class Setting : MonoBehaviour
 	{
 		// The tween passes the current value in paras[0] and the target Transform in paras[1].
 		// Scale is uniform on all three axes.
-		float tempValue = Utilities.LoadFloat(paras[0]);
-		Transform puzzleTransform = (Transform)paras[1];
+		float scale = Utilities.LoadFloat(paras[0]);
+		Transform targetTransform = (Transform)paras[1];
 		
-		puzzleTransform.localScale = new Vector3(tempValue, tempValue, tempValue);
+		targetTransform.localScale = new Vector3(scale, scale, scale);
 	}
 	
 	void OnButtonReleased(tk2dButton inputButton)
@@ -466,8 +462,8 @@ public class Setting : MonoBehaviour
 				break;
 			
 			case LEAVE_BUTTON:
-				string[] button_Texts2 = new string[3] { "Return", "LeaveGame", "GoLook" };
-				Utilities.Message(Utilities.TextString("Message", "TEXT_NOTICE_QUIT", GameVariables.Language), button_Texts2, Message.LeaveGame, null);
+				string[] quitButton_Texts = new string[3] { "Return", "LeaveGame", "GoLook" };
+				Utilities.Message(Utilities.TextString("Message", "TEXT_NOTICE_QUIT", GameVariables.Language), quitButton_Texts, Message.LeaveGame, null);
 				break;
 			
 			case SUPPORT_BUTTON:
