@@ -342,7 +342,7 @@ public class Quests : MonoBehaviour
         double currentExp = 0;          //current acheivement
         double destExp = 0;             //destination of acheivement
         // CurrentLevel is 1-based, so it is shifted by 1 to index LevelInfos.
-        double level = (double)GameVariables.LevelInfos[Utilities.CurrentLevel() - 1].condition;     //Level data used to scale rewards and destination
+        double levelCondition = (double)GameVariables.LevelInfos[Utilities.CurrentLevel() - 1].condition;     //Level data used to scale rewards and destination
 
         //Since it is Normal Quest, exp bar will always be reset to 0
         //41 - 99     : Easy
@@ -354,12 +354,12 @@ public class Quests : MonoBehaviour
             tier = 1; destExp = 5;
             // Example: a level condition of 2000 pays 20 coins for an easy quest and 100 for a
             // normal one.
-            rewards = level * .01;
+            rewards = levelCondition * .01;
         }
         else if (rate > 10 && rate <= 40)
         {
             tier = 2; destExp = 20;
-            rewards = level * .05;
+            rewards = levelCondition * .05;
         }
         else if (rate > 0 && rate <= 10)
         {
@@ -376,7 +376,7 @@ public class Quests : MonoBehaviour
         if (randomIndex == 4 || randomIndex == 5)
         {
             destExp /= 100;
-            destExp *= level;
+            destExp *= levelCondition;
         }
 
         // New quests always start at zero progress with shouldRenew false, so they stay until they
@@ -396,7 +396,7 @@ public class Quests : MonoBehaviour
         int tier = 0;           // over all BG
         int backgroundDeco = 0; // Deco for tempQuest
 
-        string name;            // variable to store Quest Info
+        string questName;       // variable to store Quest Info
         TextMesh progressText;  // variable to store Quest Info
         tk2dClippedSprite expBarSprite; // variable to store Quest Info
         string iconSprite;      // variable to store Quest Info
@@ -425,26 +425,26 @@ public class Quests : MonoBehaviour
                 backgroundDeco = 3;
             #endregion
 
-            foreach (Transform obj in normalTransform)
+            foreach (Transform element in normalTransform)
             {
                 #region Update UI of Quest
-                switch (obj.name)
+                switch (element.name)
                 {
                     #region Quest Name (Name Rolling Exclusive)
                     case "Name":
-                        name = Utilities.TextString("DailyQuest", "Quest_" + tempQuest.id, GameVariables.Language);
+                        questName = Utilities.TextString("DailyQuest", "Quest_" + tempQuest.id, GameVariables.Language);
 
                         // Replace your "%" with Reward dest.exp
-                        name = name.Replace("%", Utilities.CurrencyType(tempQuest.destEXP));
+                        questName = questName.Replace("%", Utilities.CurrencyType(tempQuest.destEXP));
 
-                        obj.GetComponent<TextMesh>().text = name;
+                        element.GetComponent<TextMesh>().text = questName;
                         break;
                     #endregion
 
                     #region Progress Bar
                     case "Exp":
-                        progressText = obj.FindChild("Progress").GetComponent<TextMesh>();
-                        expBarSprite = obj.FindChild("ExpBar").GetComponent<tk2dClippedSprite>();
+                        progressText = element.FindChild("Progress").GetComponent<TextMesh>();
+                        expBarSprite = element.FindChild("ExpBar").GetComponent<tk2dClippedSprite>();
 
 
                         // If overshoot, set current exp to destexp
@@ -479,14 +479,14 @@ public class Quests : MonoBehaviour
                                 iconSprite = "Gem_2";
                                 break;
                         }
-                        obj.GetComponent<tk2dSprite>().SetSprite(iconSprite);
+                        element.GetComponent<tk2dSprite>().SetSprite(iconSprite);
                         break;
                     #endregion
 
                     #region Reward
                     case "Rewards":
-                        rewardsText = obj.FindChild("Title").GetComponent<TextMesh>();
-                        valueText = obj.FindChild("Value").GetComponent<TextMesh>();
+                        rewardsText = element.FindChild("Title").GetComponent<TextMesh>();
+                        valueText = element.FindChild("Value").GetComponent<TextMesh>();
 
                         rewardsText.text = Utilities.TextString("DailyQuest", "Reward", GameVariables.Language);
                         valueText.text = Utilities.CurrencyType(tempQuest.rewards);
@@ -506,11 +506,11 @@ public class Quests : MonoBehaviour
                         // instead.
                         if (tempQuest.currentEXP < tempQuest.destEXP)
                         {
-                            obj.gameObject.SetActive(true);
+                            element.gameObject.SetActive(true);
 
-                            changeButtonSprite = obj.FindChild("Change_").GetComponent<tk2dSprite>();
-                            changeButtonText = obj.FindChild("Value").GetComponent<TextMesh>();
-                            changeIconTransform = obj.FindChild("Icon");
+                            changeButtonSprite = element.FindChild("Change_").GetComponent<tk2dSprite>();
+                            changeButtonText = element.FindChild("Value").GetComponent<TextMesh>();
+                            changeIconTransform = element.FindChild("Icon");
 
                             // Button art is stored per language as the sprite's base name plus the
                             // language code.
@@ -533,7 +533,7 @@ public class Quests : MonoBehaviour
                         }
                         else
                         {
-                            obj.gameObject.SetActive(false);
+                            element.gameObject.SetActive(false);
                         }
                         break;
                     #endregion
@@ -545,14 +545,14 @@ public class Quests : MonoBehaviour
                             // Adds to the count that CheckIcons shows as the badge on the main
                             // page button.
                             GameVariables.Quest_Counts++;   // add up the Quests Marks (shows in Main Page button)
-                            obj.gameObject.SetActive(true);
+                            element.gameObject.SetActive(true);
 
-                            getRewardButtonSprite = obj.FindChild("GetReward_").GetComponent<tk2dSprite>();
+                            getRewardButtonSprite = element.FindChild("GetReward_").GetComponent<tk2dSprite>();
                             getRewardButtonSprite.SetSprite(getRewardButtonSprite.name + GameVariables.Language);
                         }
                         else
                         {
-                            obj.gameObject.SetActive(false);
+                            element.gameObject.SetActive(false);
                         }
                         break;
                     #endregion
@@ -631,9 +631,9 @@ public class Quests : MonoBehaviour
     // Update UI element scale
     void ScaleAnimation(object[] paras)
     {
-        float n = Utilities.LoadFloat(paras[0], 0);
-        Transform _transform = (Transform)paras[1];
-        _transform.localScale = new Vector3(n, n, n);
+        float scale = Utilities.LoadFloat(paras[0], 0);
+        Transform target = (Transform)paras[1];
+        target.localScale = new Vector3(scale, scale, scale);
     }
 
     // Button Control
@@ -678,12 +678,12 @@ public class Quests : MonoBehaviour
                         // Recalculated here so the prompt shows the current fee even if the UI was
                         // drawn before questGemCounts changed.
                         CheckGem();
-                        string tempStr = Utilities.TextString("DailyQuest", "Change_Gem", GameVariables.Language);
+                        string prompt = Utilities.TextString("DailyQuest", "Change_Gem", GameVariables.Language);
 
                         // Replace your % with the gems needed to change
-                        tempStr = tempStr.Replace("%", Utilities.CurrencyType(CurrentGem_Counts));
+                        prompt = prompt.Replace("%", Utilities.CurrencyType(CurrentGem_Counts));
                         Utilities.Message(
-                            tempStr,
+                            prompt,
                             new string[] { "No", "Yes" },
                             Message.GemQuestChange);
                     }
@@ -692,29 +692,29 @@ public class Quests : MonoBehaviour
                 // Get Reward button (Adding currency)
                 case GETREWARD_BUTTON:
                     // Uses the same panel naming as CHANGE_BUTTON to find the quest index.
-                    int tempIndex = int.Parse(inputButton.transform.parent.parent.name) - 1;
+                    int questIndex = int.Parse(inputButton.transform.parent.parent.name) - 1;
                     string getRewardMessage = string.Empty;
 
                     // Use Type from Quest Tier
-                    if (GameVariables.gameSave.questList[tempIndex].questLevel <= 2) // Soft Currency
+                    if (GameVariables.gameSave.questList[questIndex].questLevel <= 2) // Soft Currency
                     {
-                        Utilities.UpdateCoin(GameVariables.gameSave.questList[tempIndex].rewards);
+                        Utilities.UpdateCoin(GameVariables.gameSave.questList[questIndex].rewards);
                         getRewardMessage = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_COIN", GameVariables.Language);
                     }
                     else // Premium Currency
                     {
                         // Gem rewards are cast to int, so any fraction is dropped; coin rewards
                         // are passed as a double.
-                        Utilities.UpdateGem((int)GameVariables.gameSave.questList[tempIndex].rewards);
+                        Utilities.UpdateGem((int)GameVariables.gameSave.questList[questIndex].rewards);
                         getRewardMessage = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND", GameVariables.Language);
                     }
 
                     // Replace your % with the actual reward
-                    getRewardMessage = getRewardMessage.Replace("%", Utilities.CurrencyType(GameVariables.gameSave.questList[tempIndex].rewards));
+                    getRewardMessage = getRewardMessage.Replace("%", Utilities.CurrencyType(GameVariables.gameSave.questList[questIndex].rewards));
 
                     // Renew is flagged and InitQuest runs in the same step, so the claimed quest
                     // is replaced and saved before another press can claim it again.
-                    GameVariables.gameSave.questList[tempIndex].shouldRenew = true; // Flag that to generate new quest
+                    GameVariables.gameSave.questList[questIndex].shouldRenew = true; // Flag that to generate new quest
                     InitQuest();                                                    // Init quest to generate new quest
                     Utilities.Message(getRewardMessage, new string[] { "Submit" }, Message.NoAction);
                     break;
