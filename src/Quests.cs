@@ -79,8 +79,7 @@ public class Quests : MonoBehaviour
         Utilities.SpriteLanguageSetting(localization_Sprites);          //Set the UI image related with Language
         // The loader calls back OnQuestsTextureLoaded on Self_Obj by name, which starts the
         // in-transition, so renaming that method breaks entering the page.
-        object[] tempObj = { new Material[][] { GameMaterials.Quest_Materials, GameMaterials.QADaily_Materials }, new string[] { "Quest", "Q&A&Daily" }, Self_Obj, "OnQuestsTextureLoaded" };
-        Utilities.StartLoadingTextures(tempObj);                        //Load required materials and textures
+        Utilities.StartLoadingTextures(new object[] { new Material[][] { GameMaterials.Quest_Materials, GameMaterials.QADaily_Materials }, new string[] { "Quest", "Q&A&Daily" }, Self_Obj, "OnQuestsTextureLoaded" });                        //Load required materials and textures
     }
     #endregion
 
@@ -97,14 +96,13 @@ public class Quests : MonoBehaviour
 
     void SetButtons(string value)
     {
-        object para = (object)value;
         // A string that LoadBool cannot read counts as true here, so a malformed value leaves the
         // buttons enabled.
-        bool isTrue = Utilities.LoadBool(para, true);            //Enable / Disable all button (Used when playing animation)
+        bool isEnabled = Utilities.LoadBool(value, true);            //Enable / Disable all button (Used when playing animation)
 
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i].enabled = isTrue;
+            buttons[i].enabled = isEnabled;
         }
     }
 
@@ -342,7 +340,7 @@ public class Quests : MonoBehaviour
         double currentExp = 0;          //current acheivement
         double destExp = 0;             //destination of acheivement
         // CurrentLevel is 1-based, so it is shifted by 1 to index LevelInfos.
-        double levelCondition = (double)GameVariables.LevelInfos[Utilities.CurrentLevel() - 1].condition;     //Level data used to scale rewards and destination
+        double levelCondition = GameVariables.LevelInfos[Utilities.CurrentLevel() - 1].condition;     //Level data used to scale rewards and destination
 
         //Since it is Normal Quest, exp bar will always be reset to 0
         //41 - 99     : Easy
@@ -456,7 +454,7 @@ public class Quests : MonoBehaviour
                                                            Utilities.CurrencyType(tempQuest.destEXP));
 
                         // Visual Presentation of current exp
-                        expBarSprite.ClipRect = new Rect(-1 * (1 - (float)((double)tempQuest.currentEXP / (double)tempQuest.destEXP)), 0, 1, 1);
+                        expBarSprite.ClipRect = new Rect(-1 * (1 - (float)(tempQuest.currentEXP / tempQuest.destEXP)), 0, 1, 1);
                         break;
                     #endregion
 
@@ -613,19 +611,17 @@ public class Quests : MonoBehaviour
     // Set quests object accordingly
     void SetMainObject(string value)
     {
-        object para = (object)value;
-        bool isTrue = Utilities.LoadBool(para, false);
+        bool isActive = Utilities.LoadBool(value, false);
 
-        main_Obj.SetActive(isTrue);
+        main_Obj.SetActive(isActive);
     }
 
     // Set quests object accordingly
     void SetQuestsObject(string value)
     {
-        object para = (object)value;
-        bool isTrue = Utilities.LoadBool(para, false);
+        bool isActive = Utilities.LoadBool(value, false);
 
-        quests_Obj.SetActive(isTrue);
+        quests_Obj.SetActive(isActive);
     }
 
     // Update UI element scale
