@@ -63,9 +63,9 @@ public class SignIn : MonoBehaviour {
     void SetButtons(string value) {
         // Strings such as "true" and "false" come from animation callbacks. Anything unreadable
         // counts as true, so buttons are not left disabled.
-        bool valueBool = Utilities.LoadBool(value, true);
+        bool isEnabled = Utilities.LoadBool(value, true);
         for (int i = 0; i < buttons.Length; i++) {
-            buttons[i].enabled = valueBool;
+            buttons[i].enabled = isEnabled;
         }
     }
     //.......................................................................
@@ -239,35 +239,35 @@ public class SignIn : MonoBehaviour {
             SignIn_Transform = thirtyDay_Transform;
         }
         // sign in info check
-        foreach (Transform temp in current_Transform) {
-            int day = int.Parse(temp.name);
+        foreach (Transform cell in current_Transform) {
+            int day = int.Parse(cell.name);
             string title = string.Empty;
 
             // Past day 7 only the "30" cell gets a generated title. The other 30-day cells keep
             // the title text they already have.
             if (signInDay <= 7) {
                 title = Utilities.TextString("SignIn", "Day", GameVariables.Language);
-                title = title.Replace("%", temp.name);
+                title = title.Replace("%", cell.name);
             }
-            else if (temp.name == "30") {
+            else if (cell.name == "30") {
                 title = Utilities.TextString("SignIn", "Day", GameVariables.Language);
-                title = title.Replace("%", temp.name);
+                title = title.Replace("%", cell.name);
             }
 
             // Cell state from its day number. Today unclaimed is ON, lit, idle-animated and
             // clickable. Future days are OFF and greyed. Today claimed is CLEAR with a check mark.
             // Earlier days are PAST with a check mark and a faded title colour.
             if (day == signInDay && !JalreToGamble.IsSignInToday) {
-                UpdateInfo(temp, ON, title, LIGHT, false, on_Color, Color.white, true, true);
+                UpdateInfo(cell, ON, title, LIGHT, false, on_Color, Color.white, true, true);
             }
             else if (day > signInDay) {
-                UpdateInfo(temp, OFF, title, NORMAL, false, Color.white, Color.grey, false, false);
+                UpdateInfo(cell, OFF, title, NORMAL, false, Color.white, Color.grey, false, false);
             }
             else if (day == signInDay && JalreToGamble.IsSignInToday) {
-                UpdateInfo(temp, CLEAR, title, LIGHT, true, on_Color, Color.white, false, false);
+                UpdateInfo(cell, CLEAR, title, LIGHT, true, on_Color, Color.white, false, false);
             }
             else if (day < signInDay) {
-                UpdateInfo(temp, PAST, title, LIGHT, true, past_Color, Color.grey, false, false);
+                UpdateInfo(cell, PAST, title, LIGHT, true, past_Color, Color.grey, false, false);
             }
         
         }
@@ -277,64 +277,62 @@ public class SignIn : MonoBehaviour {
     //--------------------------------------------------------------------------
     // Update Single Sign In Info
     //--------------------------------------------------------------------------
-    void UpdateInfo(Transform tempTransform, string signSpriteName, string titleText, string arrowName, bool isCleared, Color titleColor, Color valueColor, bool isIdle, bool isColliderOn) {
+    void UpdateInfo(Transform cell, string signSpriteName, string titleText, string arrowName, bool isCleared, Color titleColor, Color valueColor, bool isIdle, bool isColliderOn) {
         
-     foreach (Transform temp in tempTransform) {
-            string name = temp.name;
-
-           switch(name) {
+     foreach (Transform child in cell) {
+           switch(child.name) {
                 case "sign_A_":
                     // The child's own name is the sprite prefix. For example, "sign_A_" plus "on"
                     // gives sprite "sign_A_on".
-                    temp.GetComponent<tk2dSprite>().SetSprite(temp.name + signSpriteName);
+                    child.GetComponent<tk2dSprite>().SetSprite(child.name + signSpriteName);
                     break;
                 case "sign_a_":
-                    temp.GetComponent<tk2dSprite>().SetSprite(temp.name + signSpriteName);
+                    child.GetComponent<tk2dSprite>().SetSprite(child.name + signSpriteName);
                     break;
                  case "sign_B_":
-                    temp.GetComponent<tk2dSprite>().SetSprite(temp.name + signSpriteName);
+                    child.GetComponent<tk2dSprite>().SetSprite(child.name + signSpriteName);
                     break;
                  case "sign_b_":
-                    temp.GetComponent<tk2dSprite>().SetSprite(temp.name + signSpriteName);
+                    child.GetComponent<tk2dSprite>().SetSprite(child.name + signSpriteName);
                     break;
                 case "Value":
                     // Days 1, 7 and 30 keep their preset value text because those days grant gems.
                     // Every other day shows the level-based coin amount.
-                    if (tempTransform.name != "1" && tempTransform.name != "7" && tempTransform.name != "30") {
-                        temp.GetComponent<tk2dTextMesh>().text = Utilities.CurrencyType(GetRewardValue());
+                    if (cell.name != "1" && cell.name != "7" && cell.name != "30") {
+                        child.GetComponent<tk2dTextMesh>().text = Utilities.CurrencyType(GetRewardValue());
                     }
-                    temp.GetComponent<tk2dTextMesh>().color = valueColor;
+                    child.GetComponent<tk2dTextMesh>().color = valueColor;
                     break;
                 case "Title":
                     // A null or empty title leaves the existing text but still applies the colour.
                     if (titleText != null && titleText != string.Empty) {
-                        temp.GetComponent<TextMesh>().text = titleText;
+                        child.GetComponent<TextMesh>().text = titleText;
                     }
-                    temp.GetComponent<TextMesh>().color = titleColor;
+                    child.GetComponent<TextMesh>().color = titleColor;
                     break;
                 case "Check":
                     if (isCleared) {
-                        temp.gameObject.SetActive(true);
+                        child.gameObject.SetActive(true);
                     }
                     else {
-                        temp.gameObject.SetActive(false);
+                        child.gameObject.SetActive(false);
                     }
                     break;
                 case "Arrow":
-                    temp.GetComponent<tk2dSprite>().SetSprite("FrameLine_" + arrowName);
+                    child.GetComponent<tk2dSprite>().SetSprite("FrameLine_" + arrowName);
                     break;
                 case SIGNIN_BUTTON:
                     if (isColliderOn) {
-                        temp.gameObject.SetActive(true);
+                        child.gameObject.SetActive(true);
                     }
                     else {
-                        temp.gameObject.SetActive(false);
+                        child.gameObject.SetActive(false);
                     }
                     break;
                 // Any other child is hidden whenever a state is applied, so extra children never
                 // stay visible.
                 default:
-                    temp.gameObject.SetActive(false);
+                    child.gameObject.SetActive(false);
                     break;
             }
             
@@ -342,10 +340,10 @@ public class SignIn : MonoBehaviour {
 
         // Only the clickable "today" cell plays the idle loop. Every other state stops it.
         if (isIdle) {
-            tempTransform.GetComponent<Animation>().Play("Sign_Idle");
+            cell.GetComponent<Animation>().Play("Sign_Idle");
         }
         else {
-            tempTransform.GetComponent<Animation>().Stop();
+            cell.GetComponent<Animation>().Stop();
         }
     }
     //--------------------------------------------------------------------------
@@ -408,11 +406,11 @@ public class SignIn : MonoBehaviour {
 
             // Only the cell matching signInDay switches from its idle loop to the "Signed"
             // animation.
-            foreach (Transform temp in current_Transform) {
-                int day = int.Parse(temp.name);
+            foreach (Transform cell in current_Transform) {
+                int day = int.Parse(cell.name);
                 if (day == signInDay) {
-                    temp.GetComponent<Animation>().Stop();
-                    temp.GetComponent<Animation>().Play("Signed");
+                    cell.GetComponent<Animation>().Stop();
+                    cell.GetComponent<Animation>().Play("Signed");
                 }
             }
 
@@ -456,8 +454,8 @@ public class SignIn : MonoBehaviour {
     //--------------------------------------------------------------------------
     void SetSignInObject(string value) {
         // Unreadable values count as false here, so the panel stays hidden.
-        bool valueBool = Utilities.LoadBool(value, false);
-        signIn_Obj.SetActive(valueBool);
+        bool isActive = Utilities.LoadBool(value, false);
+        signIn_Obj.SetActive(isActive);
     }
     //--------------------------------------------------------------------------
     // Animation
