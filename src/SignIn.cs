@@ -50,8 +50,7 @@ public class SignIn : MonoBehaviour {
          SetLanguageText();
          // Texture loading calls back OnSignInTextureLoaded on this object, and that callback
          // starts the online query.
-         object[] paras = { new Material[][] { GameMaterials.SignIn_Materials }, new string[] { "SignIn" }, Self_Obj, "OnSignInTextureLoaded" };
-        Utilities.StartLoadingTextures(paras);
+        Utilities.StartLoadingTextures(new object[] { new Material[][] { GameMaterials.SignIn_Materials }, new string[] { "SignIn" }, Self_Obj, "OnSignInTextureLoaded" });
     }
     //--------------------------------------------------------------------------
     void SetDelegate() {
@@ -173,7 +172,7 @@ public class SignIn : MonoBehaviour {
     }
     void SignInCheck(string log = null) {
         // check if first time sign in
-            if ((int)signInDay <= 1 && !JalreToGamble.IsSignInToday) {
+            if (signInDay <= 1 && !JalreToGamble.IsSignInToday) {
                 foreach (TextMesh noticeTextMesh in notice_TextMeshes) {
                     string incomplete= Utilities.TextString("SignIn", "InComplete", GameVariables.Language);
                     noticeTextMesh.text =incomplete;
@@ -183,11 +182,11 @@ public class SignIn : MonoBehaviour {
                 long numDay = 0;
                 // This branch can only run when IsSignInToday is true, so both paths here give the
                 // same count, signInDay.
-                if ((int)signInDay == 1 && JalreToGamble.IsSignInToday) {
+                if (signInDay == 1 && JalreToGamble.IsSignInToday) {
                     numDay = 1;
                 }
                 else {
-                    numDay = (int)signInDay;
+                    numDay = signInDay;
                 }
                 foreach (TextMesh noticeTextMesh in notice_TextMeshes) {
                     string complete = Utilities.TextString("SignIn", "Completed", GameVariables.Language);
@@ -384,7 +383,7 @@ public class SignIn : MonoBehaviour {
         if (isSuccess) {
             // The server's continuous streak becomes signInDay before the calendar is built, and
             // everything after depends on it.
-            signInDay = (ObscuredInt)JalreToGamble.SignInContinuous;
+            signInDay = JalreToGamble.SignInContinuous;
             Utilities.CheckTips();
 
             Transition_In();
