@@ -172,19 +172,19 @@ public class Purchase : MonoBehaviour
 
     private void SetButtons(string value)
     {
-        bool paras = Utilities.LoadBool(value, true);
+        bool isEnabled = Utilities.LoadBool(value, true);
 
         for (int i = 0; i < buttons.Length; i++)
         {
-            buttons[i].enabled = paras;
+            buttons[i].enabled = isEnabled;
         }
 
         for (int i = 0; i < Buy_Buttons.Count; i++)
         {
-            Buy_Buttons[i].enabled = paras;
+            Buy_Buttons[i].enabled = isEnabled;
         }
 
-        swipe_Control.controlEnabled = paras;
+        swipe_Control.controlEnabled = isEnabled;
     }
 
     private void SetStaticVariable()
@@ -351,30 +351,30 @@ public class Purchase : MonoBehaviour
 
                 Transform content = diamond_Transforms[i].FindChild("Content");
 
-                string s = Utilities.TextString("Daily", "Diamond_2", "Content_" + GameVariables.Language);
-                s = s.Replace(@"\n", "\n");
+                string contentText = Utilities.TextString("Daily", "Diamond_2", "Content_" + GameVariables.Language);
+                contentText = contentText.Replace(@"\n", "\n");
 
-                content.GetComponent<TextMesh>().text = s;
-                (content.FindChild("Outline")).GetComponent<TextMesh>().text = s;
+                content.GetComponent<TextMesh>().text = contentText;
+                (content.FindChild("Outline")).GetComponent<TextMesh>().text = contentText;
             }
             else
             {
                 Transform reward = diamond_Transforms[i].FindChild("Reward");
-                string dc = reward.GetComponent<TextMesh>().text;
+                string rewardText = reward.GetComponent<TextMesh>().text;
                 if (GameVariables.Language == "EN_US")
                 {
-                    dc = dc.Replace(Utilities.TextString("Shop", "Diamond_1", "Name_ZH_TW"), Utilities.TextString("Shop", "Diamond_1", "Name_EN_US"));
+                    rewardText = rewardText.Replace(Utilities.TextString("Shop", "Diamond_1", "Name_ZH_TW"), Utilities.TextString("Shop", "Diamond_1", "Name_EN_US"));
                 }
                 else
                 {
-                    dc = dc.Replace(Utilities.TextString("Shop", "Diamond_1", "Name_EN_US"), Utilities.TextString("Shop", "Diamond_1", "Name_ZH_TW"));
+                    rewardText = rewardText.Replace(Utilities.TextString("Shop", "Diamond_1", "Name_EN_US"), Utilities.TextString("Shop", "Diamond_1", "Name_ZH_TW"));
                 }
 
-                reward.GetComponent<TextMesh>().text = dc;
+                reward.GetComponent<TextMesh>().text = rewardText;
 
                 foreach (Transform tempTransform in reward)
                 {
-                    tempTransform.GetComponent<TextMesh>().text = dc;
+                    tempTransform.GetComponent<TextMesh>().text = rewardText;
                 }
             }
         }
@@ -1021,33 +1021,33 @@ public class Purchase : MonoBehaviour
     }
     private void SetMainObject(string value)
     {
-        bool paras = Utilities.LoadBool(value, false);
-        main_Obj.SetActive(paras);
+        bool isActive = Utilities.LoadBool(value, false);
+        main_Obj.SetActive(isActive);
     }
 
     private void SetDiamondObject(string value)
     {
-        bool paras = Utilities.LoadBool(value, false);
-        diamond_Obj.SetActive(paras);
+        bool isActive = Utilities.LoadBool(value, false);
+        diamond_Obj.SetActive(isActive);
     }
 
     private void SetCoinObject(string value)
     {
-        bool paras = Utilities.LoadBool(value, false);
-        coin_Obj.SetActive(paras);
+        bool isActive = Utilities.LoadBool(value, false);
+        coin_Obj.SetActive(isActive);
     }
 
     private void SetAvatarFrameObject(string value)
     {
-        bool paras = Utilities.LoadBool(value, false);
-        avatarFrame_Obj.SetActive(paras);
+        bool isActive = Utilities.LoadBool(value, false);
+        avatarFrame_Obj.SetActive(isActive);
     }
 
     private void ScaleAnimation(object[] paras)
     {
         float scale = Utilities.LoadFloat(paras[0], 0f);
-        Transform transform = (Transform)paras[1];
-        transform.localScale = new Vector3(scale, scale, scale);
+        Transform target = (Transform)paras[1];
+        target.localScale = new Vector3(scale, scale, scale);
 
         swipe_Control.smoothValue.x = 0;
         swipe_Control.Setup();
@@ -1059,8 +1059,8 @@ public class Purchase : MonoBehaviour
         {
             if (avatarFrameList_Transforms[i] != null)
             {
-                Transform TempTrans = avatarFrameList_Transforms[i].FindChild("Profile");
-                foreach (Transform trans in TempTrans)
+                Transform profile = avatarFrameList_Transforms[i].FindChild("Profile");
+                foreach (Transform trans in profile)
                 {
                     Sprite frame = trans.GetComponent<SpriteRenderer>().sprite;
                     if (frame != null)
