@@ -686,9 +686,7 @@ public class Purchase : MonoBehaviour
 
                 foreach (Transform tempTran in TempTrans)
                 {
-                    string name = tempTran.name;
-
-                    switch (name)
+                    switch (tempTran.name)
                     {
                         case "Profile":
                             {
