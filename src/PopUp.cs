@@ -72,11 +72,10 @@ public class PopUp : MonoBehaviour
     
     private void SetButtons(string value)
     {
-        object obj2 = value;
-        bool flag = Utilities.LoadBool(obj2, true);
+        bool isEnabled = Utilities.LoadBool(value, true);
         for (int a = 0; a < this.buttons.Length; a++)
         {
-            this.buttons[a].enabled = flag;
+            this.buttons[a].enabled = isEnabled;
         }
     }
     
@@ -207,10 +206,10 @@ public class PopUp : MonoBehaviour
     /// </summary>
     private static string GetButtonText(string name)
     {
-        string str = Utilities.TextString("Buttons", name, GameVariables.Language);
-        if (!string.IsNullOrEmpty(str))
+        string translated = Utilities.TextString("Buttons", name, GameVariables.Language);
+        if (!string.IsNullOrEmpty(translated))
         {
-            return str;
+            return translated;
         }
         return name;
     }
@@ -225,9 +224,9 @@ public class PopUp : MonoBehaviour
         if (tempText.transform.childCount > 0)
         {
             // Every child is given the same text, so each child must carry a TextMesh component.
-            foreach (Transform transform in tempText.transform)
+            foreach (Transform child in tempText.transform)
             {
-                transform.GetComponent<TextMesh>().text = message;
+                child.GetComponent<TextMesh>().text = message;
             }
         }
     }
@@ -258,21 +257,19 @@ public class PopUp : MonoBehaviour
     
     private void SetPopUpObject(string value)
     {
-        object obj2 = value;
         // With a missing or unreadable value, the default is to hide both the panel and the mask.
-        bool flag = Utilities.LoadBool(obj2, false);
-        this.popUp_Obj.SetActive(flag);
-        this.mask_Obj.SetActive(flag);
+        bool isActive = Utilities.LoadBool(value, false);
+        this.popUp_Obj.SetActive(isActive);
+        this.mask_Obj.SetActive(isActive);
     }
     
     private void ScaleAnimation(object[] paras)
     {
         // paras[0] is the tweened value and paras[1] is the transform, in the order given to
         // CCActionTween.Create. The value is applied uniformly on all three axes.
-        object obj3 = paras[0];
-        float val = Utilities.LoadFloat(obj3, 0f);
-        Transform transform = (Transform) paras[1];
-        transform.localScale = new Vector3(val, val, val);
+        float scale = Utilities.LoadFloat(paras[0], 0f);
+        Transform target = (Transform) paras[1];
+        target.localScale = new Vector3(scale, scale, scale);
     }
     
     private void OnButtonReleased(tk2dButton inputButton)
@@ -286,13 +283,13 @@ public class PopUp : MonoBehaviour
             switch (MessageType)
             {
             case Message.JalreTo:
-                GameObject gameObject = Manager.PopUpListener;
+                GameObject listener = Manager.PopUpListener;
                 // The listener is cleared before the callback, so the callback can register a new
                 // listener without it being wiped afterwards. Yes sends 1 and No sends 0.
                 Manager.PopUpListener = null;
-                if (gameObject != null)
+                if (listener != null)
                 {
-                    gameObject.SendMessage(Manager.PopUpCallBack, 1, SendMessageOptions.DontRequireReceiver);
+                    listener.SendMessage(Manager.PopUpCallBack, 1, SendMessageOptions.DontRequireReceiver);
                 }
                 break;
             case Message.Lobby:
@@ -319,8 +316,7 @@ public class PopUp : MonoBehaviour
                 }
                 else
                 {
-                    string[] strArray1 = new string[] { "Submit" };
-                    Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_DIAMOND", GameVariables.Language), strArray1, Message.NoGem, null);
+                    Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_DIAMOND", GameVariables.Language), new string[] { "Submit" }, Message.NoGem, null);
                 }
                 break;
             case Message.ExchangeCoin:
@@ -338,18 +334,18 @@ public class PopUp : MonoBehaviour
             {
                 // If no frame id matches, the price stays 0 and no gems are deducted. A duplicate
                 // id would add the frame to avatarList more than once.
-                double num2 = 0.0;
+                double price = 0.0;
                 GameVariables.gameSave.CurrentAvatarFrame = Purchase.CurrentAvatarFrame;
                 for (int i = 0; i < GameVariables.gameSave.avatarFrames.Length; i++)
                 {
                     if (GameVariables.gameSave.avatarFrames[i].id == Purchase.CurrentAvatarFrame)
                     {
-                        num2 = GameVariables.gameSave.avatarFrames[i].price;
+                        price = GameVariables.gameSave.avatarFrames[i].price;
                         GameVariables.gameSave.avatarFrames[i].unlocked = true;
                         GameVariables.gameSave.avatarList.Add(Purchase.CurrentAvatarFrame);
                     }
                 }
-                Utilities.UpdateGem(-num2);
+                Utilities.UpdateGem(-price);
                 Utilities.ChangeAvatarFrame(Manager.Profile_Sprite, GameVariables.gameSave.CurrentAvatarFrame);
                 Purchase.Self_Obj.SendMessage("AvatarFrameReset");
                 Utilities.SaveGame();
@@ -362,36 +358,35 @@ public class PopUp : MonoBehaviour
                 if (JalreTo.HasNetwork())
                 {
                     Loading.LoadingAnimation(true);
-                    string str2 = "0";
+                    string friendId = "0";
                     if ((Objects != null) && (Objects.Length > 0))
                     {
-                        str2 = Utilities.LoadString(Objects[0], "0");
+                        friendId = Utilities.LoadString(Objects[0], "0");
                     }
                     // A pending RemoveAlliance trade for this id is completed instead of starting
                     // a new one, so the 10 gems are not charged again.
-                    if (JalreToGamble.HasUnaccomplishedTrade(JalreToGamble.Trade.RemoveAlliance, str2))
+                    if (JalreToGamble.HasUnaccomplishedTrade(JalreToGamble.Trade.RemoveAlliance, friendId))
                     {
                         int[] show_fail = new int[] { -200, -500, -501 };
-                        JalreToGamble.AccomplishTrade(Manager.Manager_Static, Alliance.Self_Obj, "OnAccomplishRemoveAlliance", JalreToGamble.Trade.RemoveAlliance, str2, show_fail);
+                        JalreToGamble.AccomplishTrade(Manager.Manager_Static, Alliance.Self_Obj, "OnAccomplishRemoveAlliance", JalreToGamble.Trade.RemoveAlliance, friendId, show_fail);
                     }
                     else
                     {
                         Hashtable hashtable = new Hashtable();
                         hashtable.Add("Price", "10");
                         hashtable.Add("Type", "Remove");
-                        string str3 = JSON.JsonEncode(hashtable);
+                        string payload = JSON.JsonEncode(hashtable);
                         // The local deduction of 10 matches the "Price" entry in the payload and
                         // happens before the server reply. The callback on Alliance has to account
                         // for a failure.
                         Utilities.UpdateGem(-10d);
                         int[] show_fail = new int[] { -200, -500, -501 };
-                        JalreToGamble.RemoveAlliance(Manager.Manager_Static, Alliance.Self_Obj, "OnRemoveAlliance", str2, str3, show_fail);
+                        JalreToGamble.RemoveAlliance(Manager.Manager_Static, Alliance.Self_Obj, "OnRemoveAlliance", friendId, payload, show_fail);
                     }
                 }
                 else
                 {
-                    string[] strArray2 = new string[] { "Submit" };
-                    Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_INTERNET", GameVariables.Language), strArray2, Message.NoNetwork, null);
+                    Utilities.Message(Utilities.TextString("Message", "TEXT_ERROR_INTERNET", GameVariables.Language), new string[] { "Submit" }, Message.NoNetwork, null);
                 }
                 break;
             case Message.ReturnToBuildingPop:
@@ -453,11 +448,11 @@ public class PopUp : MonoBehaviour
                 break;
             case Message.JalreTo:
             {
-                GameObject obj3 = Manager.PopUpListener;
+                GameObject listener = Manager.PopUpListener;
                 Manager.PopUpListener = null;
-                if (obj3 != null)
+                if (listener != null)
                 {
-                    obj3.SendMessage(Manager.PopUpCallBack, 0, SendMessageOptions.DontRequireReceiver);
+                    listener.SendMessage(Manager.PopUpCallBack, 0, SendMessageOptions.DontRequireReceiver);
                 }
                 break;
             }
@@ -504,56 +499,56 @@ public class PopUp : MonoBehaviour
     /// </summary>
     public static string ResolveTextSize(string input, int lineLength)
     {
-        string[] strArray1 = new string[0];
+        string[] tokens = new string[0];
         switch (GameVariables.Language)
         {
         case "ZH_TW":
-            strArray1 = new string[input.Length];
+            tokens = new string[input.Length];
             for (int i = 0; i < input.Length; i++)
             {
-                strArray1[i] = Convert.ToString(input[i]);
+                tokens[i] = Convert.ToString(input[i]);
             }
             break;
         case "EN_US":
-            strArray1 = input.Split(new char[] { ' ' });
+            tokens = input.Split(new char[] { ' ' });
             break;
         }
-        string str2 = string.Empty;
-        string str3 = string.Empty;
-        foreach (string str4 in strArray1)
+        string result = string.Empty;
+        string line = string.Empty;
+        foreach (string token in tokens)
         {
-            string str6 = string.Empty;
+            string candidate = string.Empty;
             switch (GameVariables.Language)
             {
             case "ZH_TW":
-                str6 = str3 + string.Empty + str4;
+                candidate = line + string.Empty + token;
                 break;
             case "EN_US":
                 // Each token is prefixed with a space, so the first line starts with " " and that
                 // space counts toward the limit. With a limit of 40, " Hello world" is 12
                 // characters.
-                str6 = str3 + " " + str4;
+                candidate = line + " " + token;
                 break;
             }
             // A token that doesn't fit starts a new line without a leading space. A single token
             // longer than lineLength stays whole on its own line.
-            if (str6.Length > lineLength)
+            if (candidate.Length > lineLength)
             {
-                str2 = str2 + str3 + "\n";
-                str3 = str4;
+                result = result + line + "\n";
+                line = token;
             }
             else
             {
-                str3 = str6;
+                line = candidate;
             }
         }
-        str2 = str2 + str3;
+        result = result + line;
         // This removes only the leading space from the first line. Later lines never begin with
         // one.
-        if (str2.Length > 0 && str2.Substring(0, 1) == " ")
+        if (result.Length > 0 && result.Substring(0, 1) == " ")
         {
-            return str2.Substring(1, str2.Length - 1);
+            return result.Substring(1, result.Length - 1);
         }
-        return str2;
+        return result;
     }
 }
