@@ -54,8 +54,7 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
     {
         // The count is first converted to an int for the counter achievements. Coins use the raw
         // double, and EXP ignores the amount except to check whether it is exactly 1.
-        object valueObj = value;
-        var valueInt = Utilities.LoadInt(valueObj, 0);
+        var valueInt = Utilities.LoadInt(value, 0);
 
         switch (achievement)
         {
@@ -109,12 +108,12 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
                 }
                 break;
             case Achievement.EXP:
-                double expDouble = 0;
+                double expGain = 0;
                 for (var i = 0; i < GameVariables.gameSave.buildingList.Length; i++)
                 {
                     if (GameVariables.gameSave.buildingList[i].name == "scroll")
                     {
-                        expDouble = GameVariables.gameSave.buildingList[i].currentEffect;
+                        expGain = GameVariables.gameSave.buildingList[i].currentEffect;
                     }
                 }
 
@@ -128,7 +127,7 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
                     {
                         if (GameVariables.gameSave.buildingList[i].name == "crown")
                         {
-                            expDouble *= (double)GameVariables.gameSave.buildingList[i].currentEffect / 100;
+                            expGain *= GameVariables.gameSave.buildingList[i].currentEffect / 100;
                         }
                     }
                 }
@@ -136,14 +135,14 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
                 // At level 1000 or above, no exp is added at all.
                 if (GameVariables.gameSave.CurrentTitleLevel < 1000)
                 {
-                    GameVariables.gameSave.CurrentTitleLevelExp += expDouble;
+                    GameVariables.gameSave.CurrentTitleLevelExp += expGain;
 
-                    float exp = float.Parse(Utilities.TextString("TitleLevel", "TitleLevel_1000", "EXP"));
+                    float maxExp = float.Parse(Utilities.TextString("TitleLevel", "TitleLevel_1000", "EXP"));
                     // Exp is capped at the level-1000 threshold, so the loop below cannot climb
                     // past that table entry.
-                    if (GameVariables.gameSave.CurrentTitleLevelExp >= exp)
+                    if (GameVariables.gameSave.CurrentTitleLevelExp >= maxExp)
                     {
-                        GameVariables.gameSave.CurrentTitleLevelExp = exp;
+                        GameVariables.gameSave.CurrentTitleLevelExp = maxExp;
                     }
 
                     // This loop can raise several levels from a single gain. It compares against
@@ -238,7 +237,7 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
         hashtable.Add("Date", thisGame.Date);
         hashtable.Add("DidWin", thisGame.DidWin.ToString());
         hashtable.Add("Result", thisGame.Result);
-        string s = JSON.JsonEncode(hashtable);
+        string entryJson = JSON.JsonEncode(hashtable);
 
         GameVariables.gameSave.historyCounts += 1;
         GameVariables.gameSave.historyIndex += 1;
@@ -252,7 +251,7 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
         if (GameVariables.gameSave.historyIndex > 50)
             GameVariables.gameSave.historyIndex = 1;
 
-        GameVariables.gameSave.gameHistory[GameVariables.gameSave.historyIndex - 1] = s;
+        GameVariables.gameSave.gameHistory[GameVariables.gameSave.historyIndex - 1] = entryJson;
 
         // After each game the decoded list is rebuilt in slot order, not time order. Once the ring
         // has wrapped, the newest game is not last in the list. Entries that do not decode to a
@@ -262,10 +261,9 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
         {
             if (GameVariables.gameSave.gameHistory[i] == null) continue;
 
-            object list_1 = JSON.JsonDecode(GameVariables.gameSave.gameHistory[i]);
-            var list_2 = (Hashtable)list_1;
-            if (list_2 != null)
-                GameVariables.HistoryData.Add(list_2);
+            var entry = (Hashtable)JSON.JsonDecode(GameVariables.gameSave.gameHistory[i]);
+            if (entry != null)
+                GameVariables.HistoryData.Add(entry);
         }
 
         Utilities.WinRateUpdate();
@@ -420,9 +418,8 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
         {
             if (GameVariables.gameSave.gameHistory[i] == null) continue;
 
-            object list_1 = JSON.JsonDecode(GameVariables.gameSave.gameHistory[i]);
-            var list_2 = (Hashtable)list_1;
-            GameVariables.HistoryData.Add(list_2);
+            var entry = (Hashtable)JSON.JsonDecode(GameVariables.gameSave.gameHistory[i]);
+            GameVariables.HistoryData.Add(entry);
         }
     }
 
@@ -710,10 +707,10 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
 
         if (diamond > 0)
         {
-            string str = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND",
+            string message = Utilities.TextString("Message", "TEXT_NOTICE_REWARD_DIAMOND",
                 GameVariables.Language);
-            str = str.Replace("%", Utilities.CurrencyType(MissionReward));
-            Utilities.Message(str, new []{"Submit"}, Message.NoAction);
+            message = message.Replace("%", Utilities.CurrencyType(MissionReward));
+            Utilities.Message(message, new []{"Submit"}, Message.NoAction);
             Utilities.UpdateGem(diamond);
         }
     }
@@ -754,23 +751,23 @@ public class Manager : MonoBehaviour, JalreToGamble.IBehavior
                         // ahead; after 19:00 the delay would be zero or negative and nothing is
                         // scheduled.
                         var timestamp = DateTime.Today.AddHours(19);
-                        var timecrap = timestamp.Subtract(DateTime.Now);
+                        var signInDelay = timestamp.Subtract(DateTime.Now);
 
-                        if (timecrap.TotalSeconds > 0)
+                        if (signInDelay.TotalSeconds > 0)
                         {
                             JalreTo.RegisterNotification("4000", "icon",
                                 Utilities.TextString("Others", "Game", GameVariables.Language),
                                 Utilities.TextString("Notification", "SignIn", GameVariables.Language),
-                                (int) timecrap.TotalSeconds);
+                                (int) signInDelay.TotalSeconds);
                         }
                     }
 
                     var repeat = DateTime.Today.AddHours(43);
-                    var even = repeat.Subtract(DateTime.Now);
+                    var repeatDelay = repeat.Subtract(DateTime.Now);
                     JalreTo.RegisterNotification("4001", "icon",
                         Utilities.TextString("Others", "Game", GameVariables.Language),
                         Utilities.TextString("Notification", "SignIn", GameVariables.Language),
-                        (int) even.TotalSeconds, 86400);
+                        (int) repeatDelay.TotalSeconds, 86400);
                 }
             }
         }
