@@ -135,14 +135,13 @@ public class Menu : MonoBehaviour
 
 	private void SetButtons (string value)
 	{
-		object _Paras = value;
 		// The string comes from an action callback. A value that cannot be parsed enables the
 		// buttons by default.
-		bool _Bool = Utilities.LoadBool (_Paras, true);
+		bool _Enabled = Utilities.LoadBool (value, true);
 
 		for (int _B = 0; _B < buttons.Length; _B ++)
 		{
-			buttons[ _B ].enabled = _Bool;
+			buttons[ _B ].enabled = _Enabled;
 		}
 	}
 
@@ -308,10 +307,10 @@ public class Menu : MonoBehaviour
 	private void Transition_Out (object[] paras)
 	{
 		// Expects the target object at index 0 and the callback method name at index 1.
-		GameObject _Temp_Obj = (GameObject)paras[ 0 ];
+		GameObject _Target_Obj = (GameObject)paras[ 0 ];
 		string _CallBack = paras[ 1 ].ToString ();
 		
-		ButtonOutAnimation (_Temp_Obj, _CallBack);
+		ButtonOutAnimation (_Target_Obj, _CallBack);
 	}
 
 	private string ReturnIABText (float value)
@@ -340,7 +339,7 @@ public class Menu : MonoBehaviour
 		// Compares the saved day stamp with the start of today's local date. On the first lobby
 		// visit of a new day, the quest gem counters go back to zero and the save is written at
 		// once, so the reset survives a restart.
-		if ((long)GameVariables.gameSave.dailyTime != Utilities.GetTimestamp(System.DateTime.Today))
+		if (GameVariables.gameSave.dailyTime != Utilities.GetTimestamp(System.DateTime.Today))
 		{
 			Quests.CurrentGem_Counts = 0;
 			GameVariables.gameSave.questGemCounts = 0;
