@@ -65,11 +65,9 @@ public class Level : MonoBehaviour {
     /// <param name="value">Value.</param>
     private void SetButtons(string value) {
 
-        object val = value;
-
         // Values that cannot be read as a bool enable the buttons, while SetLevelObject falls back
         // to inactive.
-        bool status = Utilities.LoadBool(val, true);
+        bool status = Utilities.LoadBool(value, true);
 
         for (int index = 0; index < buttons.Length; index++) {
             buttons[index].enabled = status;
@@ -136,14 +134,13 @@ public class Level : MonoBehaviour {
     /// paras[0] is the object that receives the callback, and paras[1] is the callback method name.
     /// </summary>
     private void    Transition_Out(object[] paras) {
-        GameObject father_Obj = (GameObject)paras [0];
+        GameObject target_Obj = (GameObject)paras [0];
         string call_Back = paras [1].ToString();
-        OutAnimation (father_Obj, call_Back);
+        OutAnimation (target_Obj, call_Back);
     }
 
     private void SetLevelObject(string value) {
-        object val = value;
-        bool status = Utilities.LoadBool(val, false);
+        bool status = Utilities.LoadBool(value, false);
         Level_Obj.SetActive(status);
     }
 
@@ -187,7 +184,7 @@ public class Level : MonoBehaviour {
             foreach (Transform child in root) {
                 switch (child.name) {
                 case "Price":
-                    ChildText(child, Utilities.CurrencyType((double)level.price), 0);
+                    ChildText(child, Utilities.CurrencyType(level.price), 0);
                     break;
 
                 case "Entry":
@@ -195,7 +192,7 @@ public class Level : MonoBehaviour {
                     break;
 
                 case "Condition":
-                    ChildText(child, Utilities.CurrencyType((double)level.condition), 0);
+                    ChildText(child, Utilities.CurrencyType(level.condition), 0);
                     break;
 
                 case "PerCard":
@@ -203,7 +200,7 @@ public class Level : MonoBehaviour {
                     break;
 
                 case "Section":
-                    ChildText(child, Utilities.TextString("Others", "Section", GameVariables.Language), (int)level.levelID);
+                    ChildText(child, Utilities.TextString("Others", "Section", GameVariables.Language), level.levelID);
                     break;
                 }
             }
