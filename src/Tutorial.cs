@@ -85,10 +85,9 @@ public class Tutorial : MonoBehaviour {
         }
     }
     private void SetButtons(string value) {
-        object convertValue = value;
         // A value that cannot be read as a bool counts as true, so buttons re-enable rather than
         // stay locked.
-        bool isActive = Utilities.LoadBool(convertValue,true);
+        bool isActive = Utilities.LoadBool(value,true);
         for(int i = 0;i < buttons.Length;i++) {
             buttons[i].enabled = isActive;
         }
@@ -323,33 +322,29 @@ public class Tutorial : MonoBehaviour {
     }
     // Object
     private void SetMainObject(string value) {
-        object convertValue = value;
         // Unreadable values count as false here, so the page stays hidden.
-        bool isActive = Utilities.LoadBool(convertValue,false);
+        bool isActive = Utilities.LoadBool(value,false);
         main_Obj.SetActive(isActive);
     }
     private void SetDiamondObject(string value) {
-        object convertValue = value;
-        bool isActive = Utilities.LoadBool(convertValue,false);
+        bool isActive = Utilities.LoadBool(value,false);
         diamond_Obj.SetActive(isActive);
     }
     private void SetCoinObject(string value) {
-        object convertValue = value;
-        bool isActive = Utilities.LoadBool(convertValue,false);
+        bool isActive = Utilities.LoadBool(value,false);
         coin_Obj.SetActive(isActive);
     }
     private void SetHowToPlayObject(string value) {
-        object convertValue = value;
-        bool isActive = Utilities.LoadBool(convertValue,false);
+        bool isActive = Utilities.LoadBool(value,false);
         howToPlay_Obj.SetActive(isActive);
     }
     // Transform
     private void ScaleAnimation(object[] paras) {
         // paras[0] is the tween value and paras[1] the page transform; scale is uniform on all
         // three axes.
-        float number = Utilities.LoadFloat(paras[0],0f);
+        float scale = Utilities.LoadFloat(paras[0],0f);
         Transform tempTransform = (Transform)paras[1];
-        tempTransform.localScale = new Vector3(number,number,number);
+        tempTransform.localScale = new Vector3(scale,scale,scale);
     }
     // Button
     private void OnButtonReleased(tk2dButton inputButton) {
