@@ -243,10 +243,9 @@ public static class GameVariables
     {
         gameSave = new GameSave();
         // Resources.Load returns null when the asset is missing, so this line throws if nothing
-        // exists at TextPath. The cast on the next line needs the decoded JSON to have an object
+        // exists at TextPath. The cast needs the decoded JSON to have an object
         // at its top level.
-        object a = JSON.JsonDecode(((TextAsset)Resources.Load(TextPath)).text);
-        SaveTable = (Hashtable)a;
+        SaveTable = (Hashtable)JSON.JsonDecode(((TextAsset)Resources.Load(TextPath)).text);
         // History starts empty on every initialization.
         HistoryData = new List<Hashtable>();
 
@@ -262,29 +261,29 @@ public static class GameVariables
         }
 
         //load special frame
-        int u = 10;
+        int slot = 10;
         // This loop runs 11 times (0 to 10 inclusive), filling indices 10 to 20. Together with the
         // 10 user frames it fills the 21-slot array exactly, so changing either count means
         // resizing the array.
         for (int i = 0; i <= 10; i++)
         {
-            AvatarFrameSprites[u] = new AvatarFrameSprite();
+            AvatarFrameSprites[slot] = new AvatarFrameSprite();
 
             // The first special frame gets an empty id. The others get the plain numbers "1" to
             // "10", which stay apart from the "S"-prefixed user frame ids.
             if (i == 0)
             {
-                AvatarFrameSprites[u].id = string.Empty;
+                AvatarFrameSprites[slot].id = string.Empty;
             }
             else
             {
-                AvatarFrameSprites[u].id = i.ToString();
+                AvatarFrameSprites[slot].id = i.ToString();
 
             }
 
-            AvatarFrameSprites[u].sprite = null;
+            AvatarFrameSprites[slot].sprite = null;
             
-            u++;
+            slot++;
         }
 
         //LOAD MATERIAL
