@@ -52,9 +52,9 @@ public class Initialization : MonoBehaviour {
 	{
 		JalreTo.DebugLog(message);
 
-		object[] objArray = {new Material[][]{GameMaterials.Menu_Materials, GameMaterials.Coin_Materials, GameMaterials.Setting_Materials},
+		object[] loadArgs = {new Material[][]{GameMaterials.Menu_Materials, GameMaterials.Coin_Materials, GameMaterials.Setting_Materials},
 			new string[]{"Menu", "Coin", "Setting"}, this.gameObject, "OnFinishedLoadingTexture"};
-		Utilities.StartLoadingTextures(objArray);
+		Utilities.StartLoadingTextures(loadArgs);
 	}
 
 	void OnFinishedLoadingTexture () 
