@@ -103,23 +103,23 @@ public class Loading : MonoBehaviour
         SceneResolution(resolution_Transform);
     }
 
-    private void SceneResolution(Transform tempTransform)
+    private void SceneResolution(Transform target)
     {
-        Vector3 screenPos = Camera.main.WorldToScreenPoint(tempTransform.position);
+        Vector3 screenPos = Camera.main.WorldToScreenPoint(target.position);
 
         // Converts screen pixels to viewport using a 1136 by 640 reference. For example, x 284
         // gives 0.25. An axis at exactly 0 is centred at 0.5 instead.
-        if (tempTransform.position.x != 0 && tempTransform.position.y != 0)
+        if (target.position.x != 0 && target.position.y != 0)
         {
             screenPos = new Vector3(screenPos.x / 1136, screenPos.y / 640, 0);
         }
 
-        else if (tempTransform.position.x == 0 && tempTransform.position.y != 0)
+        else if (target.position.x == 0 && target.position.y != 0)
         {
             screenPos = new Vector3(0.5f, screenPos.y / 640, 0);
         }
 
-        else if (tempTransform.position.x != 0 && tempTransform.position.y == 0)
+        else if (target.position.x != 0 && target.position.y == 0)
         {
             screenPos = new Vector3(screenPos.x / 1136, 0.5f, 0);
         }
@@ -134,8 +134,8 @@ public class Loading : MonoBehaviour
 
 
         // Keeps the original z so draw order is unchanged.
-        tempTransform.position = new Vector3(screenPos.x, screenPos.y, tempTransform.position.z);
-        tempTransform.localScale = new Vector3(GameVariables.Scale, GameVariables.Scale, 1);
+        target.position = new Vector3(screenPos.x, screenPos.y, target.position.z);
+        target.localScale = new Vector3(GameVariables.Scale, GameVariables.Scale, 1);
     }
 
 }
