@@ -68,13 +68,13 @@ public class Splash : MonoBehaviour {
 	} // LoadBulkTextures
 
 	private bool HasTexture(Material[] mats){
-		int current = 0;
+		int loaded = 0;
 		for (int i = 0; i < mats.Length; i++) {
 			if(mats[i].mainTexture != null){
-				current ++;
+				loaded ++;
 			} // if
 		} // for
-		if (current >= mats.Length) {
+		if (loaded >= mats.Length) {
 			return true;
 		} // if
 		return false;
