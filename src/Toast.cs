@@ -84,11 +84,11 @@ public class Toast : MonoBehaviour {
     // Set Object Value
     //--------------------------------------------------------------------------
     void SetToastObject(string value) {
-        bool valueBool = Utilities.LoadBool(value, false);
+        bool visible = Utilities.LoadBool(value, false);
 
-        toast_Obj.SetActive(valueBool);
+        toast_Obj.SetActive(visible);
 
-        if (!valueBool) {
+        if (!visible) {
             // Once hidden, the toast group is detached from whatever parent Initialization gave
             // it.
             toast_Transform.parent.parent = null;
