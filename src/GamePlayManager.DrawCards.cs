@@ -283,10 +283,10 @@ public partial class GamePlayManager : MonoBehaviour
         // Threshold in percent. It falls 5 points per level and rises 25 points every 5 levels,
         // minus 10 points per 5-level band, with that subtraction capped at 50. Examples: level 1
         // gives 100, level 5 gives 80, level 6 gives (1 - 0.25 + 0.25 - 0.1) * 100 = 90.
-        float cpuBiasThreshold = ((float)(1 - 0.05f * (GameVariables.CurrentLevel - 1) + (0.25 * (Math.Floor((double)(GameVariables.CurrentLevel - 1) / 5))) - (Math.Min(0.5, 0.10000000149011612*Math.Floor((double)(GameVariables.CurrentLevel - 1) / 5))))) * 100;
+        float cpuLavaMob = ((float)(1 - 0.05f * (GameVariables.CurrentLevel - 1) + (0.25 * (Math.Floor((double)(GameVariables.CurrentLevel - 1) / 5))) - (Math.Min(0.5, 0.10000000149011612*Math.Floor((double)(GameVariables.CurrentLevel - 1) / 5))))) * 100;
         // The player threshold sits 30 points below the CPU one and never goes under 0. At level 1
         // it is 70.
-        float playerBiasThreshold = Math.Max(cpuBiasThreshold - 30, 0);
+        float playerLavaMob = Math.Max(cpuLavaMob - 30, 0);
 
         // Chance, in percent, that a CPU plays weakly. It drops from 50 at level 1 to 0 from level
         // 6 on.
@@ -313,12 +313,12 @@ public partial class GamePlayManager : MonoBehaviour
         }
 
         // Player bias is checked first. A CPU can only be biased when the win rate is above
-        // playerBiasThreshold, and then only if it also reaches cpuBiasThreshold.
-        if (winRate <= playerBiasThreshold)
+        // playerLavaMob, and then only if it also reaches cpuLavaMob.
+        if (winRate <= playerLavaMob)
         {
             isPlayerLavaMob = true;
         }
-        else if (winRate >= cpuBiasThreshold)
+        else if (winRate >= cpuLavaMob)
         {
             // Unity's integer Random.Range excludes the upper bound, so this picks CPU 1, 2 or 3.
             whichCPULavaMob = UnityEngine.Random.Range(1, 4);
@@ -663,15 +663,15 @@ public partial class GamePlayManager : MonoBehaviour
 
                         // Create Card Deck Texture and Enable The Scripts
 
-                        Transform tempCard1 = PoolManager.Pools["CardSpawner"].Spawn("Card", new Vector3(cpu_3_xPosition, 2.38f, 0), Quaternion.Euler(new Vector3(0, 0, 0)), spawnerTransform);
-                            tempCard1.localPosition = new Vector3(cpu_3_xPosition, 2.38f, 0);
-                            tempCard1.localScale = new Vector3(1, 1, 1);
-                            tempCard1.FindChild("Card").tag = "CPU_Card";
-                            tempCard1.FindChild("Card").GetComponent<tk2dSprite>().SetSprite("icon_ai_card");
-                            tempCard1.FindChild("Card").GetComponent<tk2dSprite>().SortingOrder = cpu_3_Index;
+                        Transform cpu_3_Card = PoolManager.Pools["CardSpawner"].Spawn("Card", new Vector3(cpu_3_xPosition, 2.38f, 0), Quaternion.Euler(new Vector3(0, 0, 0)), spawnerTransform);
+                            cpu_3_Card.localPosition = new Vector3(cpu_3_xPosition, 2.38f, 0);
+                            cpu_3_Card.localScale = new Vector3(1, 1, 1);
+                            cpu_3_Card.FindChild("Card").tag = "CPU_Card";
+                            cpu_3_Card.FindChild("Card").GetComponent<tk2dSprite>().SetSprite("icon_ai_card");
+                            cpu_3_Card.FindChild("Card").GetComponent<tk2dSprite>().SortingOrder = cpu_3_Index;
 
                             cpu_3_xPosition++;
-                            cpu_3_DeckTransform_List.Add(tempCard1);
+                            cpu_3_DeckTransform_List.Add(cpu_3_Card);
 
                     cpu_3_Index++;
                     drawOrder = 3;
@@ -736,15 +736,15 @@ public partial class GamePlayManager : MonoBehaviour
 
                         // Create Card Deck Texture and Enable The Scripts
 
-                        Transform tempCard2 = PoolManager.Pools["CardSpawner"].Spawn("Card", new Vector3(cpu_2_xPosition, 10, 0), Quaternion.Euler(Vector3.zero), spawnerTransform);
-                            tempCard2.localPosition = new Vector3(cpu_2_xPosition, 10, 0);
-                            tempCard2.localScale = new Vector3(1, 1, 1);
-                            tempCard2.FindChild("Card").tag = "CPU_Card";
-                            tempCard2.FindChild("Card").GetComponent<tk2dSprite>().SetSprite("icon_ai_card");
-                            tempCard2.FindChild("Card").GetComponent<tk2dSprite>().SortingOrder = cpu_2_Index;
+                        Transform cpu_2_Card = PoolManager.Pools["CardSpawner"].Spawn("Card", new Vector3(cpu_2_xPosition, 10, 0), Quaternion.Euler(Vector3.zero), spawnerTransform);
+                            cpu_2_Card.localPosition = new Vector3(cpu_2_xPosition, 10, 0);
+                            cpu_2_Card.localScale = new Vector3(1, 1, 1);
+                            cpu_2_Card.FindChild("Card").tag = "CPU_Card";
+                            cpu_2_Card.FindChild("Card").GetComponent<tk2dSprite>().SetSprite("icon_ai_card");
+                            cpu_2_Card.FindChild("Card").GetComponent<tk2dSprite>().SortingOrder = cpu_2_Index;
 
                             cpu_2_xPosition++;
-                            cpu_2_DeckTransform_List.Add(tempCard2);
+                            cpu_2_DeckTransform_List.Add(cpu_2_Card);
 
                     cpu_2_Index++;
                     drawOrder = 4;
@@ -809,15 +809,15 @@ public partial class GamePlayManager : MonoBehaviour
 
                         // Create Card Deck Texture and Enable The Scripts
 
-                        Transform tempCard3 = PoolManager.Pools["CardSpawner"].Spawn("Card", new Vector3(cpu_1_xPosition, 2.05f, 0), Quaternion.Euler(new Vector3(0, 0, 0)), spawnerTransform);
-                            tempCard3.localPosition = new Vector3(cpu_1_xPosition, 2.05f, 0);
-                            tempCard3.localScale = new Vector3(1, 1, 1);
-                            tempCard3.FindChild("Card").tag = "CPU_Card";
-                            tempCard3.FindChild("Card").GetComponent<tk2dSprite>().SetSprite("icon_ai_card");
-                            tempCard3.FindChild("Card").GetComponent<tk2dSprite>().SortingOrder = cpu_1_Index;
+                        Transform cpu_1_Card = PoolManager.Pools["CardSpawner"].Spawn("Card", new Vector3(cpu_1_xPosition, 2.05f, 0), Quaternion.Euler(new Vector3(0, 0, 0)), spawnerTransform);
+                            cpu_1_Card.localPosition = new Vector3(cpu_1_xPosition, 2.05f, 0);
+                            cpu_1_Card.localScale = new Vector3(1, 1, 1);
+                            cpu_1_Card.FindChild("Card").tag = "CPU_Card";
+                            cpu_1_Card.FindChild("Card").GetComponent<tk2dSprite>().SetSprite("icon_ai_card");
+                            cpu_1_Card.FindChild("Card").GetComponent<tk2dSprite>().SortingOrder = cpu_1_Index;
 
                             cpu_1_xPosition++;
-                            cpu_1_DeckTransform_List.Add(tempCard3);
+                            cpu_1_DeckTransform_List.Add(cpu_1_Card);
 
                     cpu_1_Index++;
                     drawOrder = 1;
