@@ -40,7 +40,7 @@ public class AddButton : MonoBehaviour
                         string uid = inputButton.transform.parent.FindChild("uid").GetComponent<TextMesh>().text;
                         
                         // Keeps the list row that was acted on, for the invite response to use.
-                        Alliance.Temp_Transform = inputButton.transform.parent.parent;
+                        Alliance.InvitedRow_Transform = inputButton.transform.parent.parent;
 
                         Loading.LoadingAnimation(true);
                         JalreToGamble.InviteAlliance(Manager.Manager_Static, Alliance.Self_Obj, "OnInviteAlliance", uid,

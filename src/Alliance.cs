@@ -40,7 +40,7 @@ public class Alliance : MonoBehaviour
 
     public static Transform Add_Transform;
 
-    public static Transform Temp_Transform;
+    public static Transform InvitedRow_Transform;
 
     public static Page Alliance_Page = Page.Main;
 
@@ -387,24 +387,24 @@ public class Alliance : MonoBehaviour
 
     private void Generate(JalreToGamble.AllianceData data, string backgroundName, bool isInvitation, float position, int counter)
     {
-        Transform transform = PoolManager.Pools["CardSpawner"].Spawn("Ally", this.alliesList_Transform);
-        transform.localPosition = new Vector3(2f, position, 0f);
-        transform.name = counter.ToString();
-        transform.localScale = new Vector3(1f, 1f, 1f);
-        foreach (Transform transform2 in transform)
+        Transform row = PoolManager.Pools["CardSpawner"].Spawn("Ally", this.alliesList_Transform);
+        row.localPosition = new Vector3(2f, position, 0f);
+        row.name = counter.ToString();
+        row.localScale = new Vector3(1f, 1f, 1f);
+        foreach (Transform part in row)
         {
-            string name = transform2.name;
-            if (name != null)
+            string partName = part.name;
+            if (partName != null)
             {
-                if (!(name == "Backgrounds"))
+                if (!(partName == "Backgrounds"))
                 {
-                    if (!(name == "Request"))
+                    if (!(partName == "Request"))
                     {
-                        if (!(name == "Friend"))
+                        if (!(partName == "Friend"))
                         {
-                            if (name == "Profile")
+                            if (partName == "Profile")
                             {
-                                Utilities.ChangeAvatarFrame(transform2.GetComponent<SpriteRenderer>(), data.avatarFrame);
+                                Utilities.ChangeAvatarFrame(part.GetComponent<SpriteRenderer>(), data.avatarFrame);
                             }
                         }
                         else if (isInvitation)
@@ -412,92 +412,92 @@ public class Alliance : MonoBehaviour
                             // Invitation rows hide the friend panel but still write the uid into
                             // btn_Unfriend. UpdateProfile reads the uid from there for every
                             // Allies row.
-                            transform2.gameObject.SetActive(false);
-                            foreach (Transform transform3 in transform2)
+                            part.gameObject.SetActive(false);
+                            foreach (Transform friendChild in part)
                             {
-                                string name2 = transform3.name;
-                                if (name2 != null && name2 == "btn_Unfriend")
+                                string friendChildName = friendChild.name;
+                                if (friendChildName != null && friendChildName == "btn_Unfriend")
                                 {
-                                    transform3.FindChild("uid").GetComponent<TextMesh>().text = data.uid;
+                                    friendChild.FindChild("uid").GetComponent<TextMesh>().text = data.uid;
                                 }
                             }
                         }
                         else
                         {
-                            transform2.gameObject.SetActive(true);
-                            foreach (Transform transform4 in transform2)
+                            part.gameObject.SetActive(true);
+                            foreach (Transform friendChild in part)
                             {
-                                string name3 = transform4.name;
-                                if (name3 != null)
+                                string friendChildName = friendChild.name;
+                                if (friendChildName != null)
                                 {
-                                    if (!(name3 == "Icon"))
+                                    if (!(friendChildName == "Icon"))
                                     {
-                                        if (!(name3 == "Value"))
+                                        if (!(friendChildName == "Value"))
                                         {
-                                            if (!(name3 == "Description"))
+                                            if (!(friendChildName == "Description"))
                                             {
-                                                if (!(name3 == "Gem"))
+                                                if (!(friendChildName == "Gem"))
                                                 {
-                                                    if (!(name3 == "btn_Heart"))
+                                                    if (!(friendChildName == "btn_Heart"))
                                                     {
-                                                        if (name3 == "btn_Unfriend")
+                                                        if (friendChildName == "btn_Unfriend")
                                                         {
-                                                            transform4.FindChild("uid").GetComponent<TextMesh>().text = data.uid;
+                                                            friendChild.FindChild("uid").GetComponent<TextMesh>().text = data.uid;
                                                         }
                                                     }
                                                     else if (data.friendshipLevel >= JalreToGamble.GetMaxAllianceFriendshipLevel())
                                                     {
-                                                        transform4.gameObject.SetActive(false);
+                                                        friendChild.gameObject.SetActive(false);
                                                     }
                                                     else
                                                     {
-                                                        transform4.gameObject.SetActive(true);
+                                                        friendChild.gameObject.SetActive(true);
                                                     }
                                                 }
                                                 else if (data.friendshipLevel >= JalreToGamble.GetMaxAllianceFriendshipLevel())
                                                 {
-                                                    transform4.gameObject.SetActive(false);
+                                                    friendChild.gameObject.SetActive(false);
                                                 }
                                                 else
                                                 {
-                                                    transform4.gameObject.SetActive(true);
-                                                    transform4.FindChild("Value").GetComponent<TextMesh>().text = data.friendshipCost.ToString("N0");
+                                                    friendChild.gameObject.SetActive(true);
+                                                    friendChild.FindChild("Value").GetComponent<TextMesh>().text = data.friendshipCost.ToString("N0");
                                                 }
                                             }
                                             else
                                             {
-                                                transform4.GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "FriendLevel", GameVariables.Language);
+                                                friendChild.GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "FriendLevel", GameVariables.Language);
                                             }
                                         }
                                         else
                                         {
-                                            transform4.GetComponent<TextMesh>().text = data.friendshipLevel.ToString("N0");
+                                            friendChild.GetComponent<TextMesh>().text = data.friendshipLevel.ToString("N0");
                                         }
                                     }
                                     else
                                     {
                                         int friendshipLevel = data.friendshipLevel;
-                                        string text = string.Empty;
+                                        string faceNumber = string.Empty;
                                         // Friendship level picks one of four faces in bands of 25:
                                         // 0-25 is Face_1, 26-50 Face_2, 51-75 Face_3 and 76-100
                                         // Face_4. Any other value leaves the suffix empty.
                                         if (friendshipLevel >= 0 && friendshipLevel <= 25)
                                         {
-                                            text = "1";
+                                            faceNumber = "1";
                                         }
                                         else if (friendshipLevel >= 26 && friendshipLevel <= 50)
                                         {
-                                            text = "2";
+                                            faceNumber = "2";
                                         }
                                         else if (friendshipLevel >= 51 && friendshipLevel <= 75)
                                         {
-                                            text = "3";
+                                            faceNumber = "3";
                                         }
                                         else if (friendshipLevel >= 76 && friendshipLevel <= 100)
                                         {
-                                            text = "4";
+                                            faceNumber = "4";
                                         }
-                                        transform4.GetComponent<tk2dSprite>().SetSprite("Face_" + text);
+                                        friendChild.GetComponent<tk2dSprite>().SetSprite("Face_" + faceNumber);
                                         continue;
                                     }
                                 }
@@ -506,50 +506,50 @@ public class Alliance : MonoBehaviour
                     }
                     else if (isInvitation)
                     {
-                        transform2.gameObject.SetActive(true);
-                        foreach (Transform transform5 in transform2)
+                        part.gameObject.SetActive(true);
+                        foreach (Transform requestChild in part)
                         {
-                            string name4 = transform5.name;
-                            if (name4 != null)
+                            string requestChildName = requestChild.name;
+                            if (requestChildName != null)
                             {
-                                if (!(name4 == "Text"))
+                                if (!(requestChildName == "Text"))
                                 {
-                                    if (!(name4 == "Buttons"))
+                                    if (!(requestChildName == "Buttons"))
                                     {
-                                        if (name4 == "Ignored")
+                                        if (requestChildName == "Ignored")
                                         {
                                             // The "Ignored" banner starts hidden on every spawn,
                                             // because pooled rows may still be showing it from
                                             // earlier use.
-                                            transform5.gameObject.SetActive(false);
-                                            transform5.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Ignored", GameVariables.Language);
+                                            requestChild.gameObject.SetActive(false);
+                                            requestChild.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Ignored", GameVariables.Language);
                                         }
                                     }
                                     else
                                     {
-                                        transform5.gameObject.SetActive(true);
-                                        foreach (Transform transform6 in transform5)
+                                        requestChild.gameObject.SetActive(true);
+                                        foreach (Transform buttonChild in requestChild)
                                         {
-                                            string name5 = transform6.name;
-                                            if (name5 != null)
+                                            string buttonChildName = buttonChild.name;
+                                            if (buttonChildName != null)
                                             {
-                                                if (!(name5 == "btn_Respond"))
+                                                if (!(buttonChildName == "btn_Respond"))
                                                 {
-                                                    if (!(name5 == "btn_Ignore"))
+                                                    if (!(buttonChildName == "btn_Ignore"))
                                                     {
-                                                        if (name5 == "uid")
+                                                        if (buttonChildName == "uid")
                                                         {
-                                                            transform6.GetComponent<TextMesh>().text = data.uid;
+                                                            buttonChild.GetComponent<TextMesh>().text = data.uid;
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        transform6.FindChild("Ignore_").GetComponent<tk2dSprite>().SetSprite("Ignore_" + GameVariables.Language);
+                                                        buttonChild.FindChild("Ignore_").GetComponent<tk2dSprite>().SetSprite("Ignore_" + GameVariables.Language);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    transform6.FindChild("Sure_").GetComponent<tk2dSprite>().SetSprite("Sure_" + GameVariables.Language);
+                                                    buttonChild.FindChild("Sure_").GetComponent<tk2dSprite>().SetSprite("Sure_" + GameVariables.Language);
                                                 }
                                             }
                                         }
@@ -557,40 +557,40 @@ public class Alliance : MonoBehaviour
                                 }
                                 else
                                 {
-                                    transform5.GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Invitation", GameVariables.Language);
+                                    requestChild.GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Invitation", GameVariables.Language);
                                 }
                             }
                         }
                     }
                     else
                     {
-                        transform2.gameObject.SetActive(false);
+                        part.gameObject.SetActive(false);
                     }
                 }
                 else
                 {
-                    foreach (Transform transform7 in transform2)
+                    foreach (Transform backgroundChild in part)
                     {
-                        string name6 = transform7.name;
-                        if (name6 != null)
+                        string backgroundChildName = backgroundChild.name;
+                        if (backgroundChildName != null)
                         {
-                            if (!(name6 == "Background"))
+                            if (!(backgroundChildName == "Background"))
                             {
-                                if (!(name6 == "Name"))
+                                if (!(backgroundChildName == "Name"))
                                 {
-                                    if (name6 == "Level")
+                                    if (backgroundChildName == "Level")
                                     {
-                                        transform7.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Level", GameVariables.Language) + " " + data.totalLevel.ToString("N0");
+                                        backgroundChild.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Level", GameVariables.Language) + " " + data.totalLevel.ToString("N0");
                                     }
                                 }
                                 else
                                 {
-                                    transform7.FindChild("Text").GetComponent<TextMesh>().text = data.name;
+                                    backgroundChild.FindChild("Text").GetComponent<TextMesh>().text = data.name;
                                 }
                             }
                             else
                             {
-                                transform7.GetComponent<tk2dSlicedSprite>().SetSprite(backgroundName);
+                                backgroundChild.GetComponent<tk2dSlicedSprite>().SetSprite(backgroundName);
                             }
                         }
                     }
@@ -601,63 +601,63 @@ public class Alliance : MonoBehaviour
 
     private void GenerateAdd(JalreToGamble.AllianceData data, float x_Position, float y_Position)
     {
-        Transform transform = PoolManager.Pools["CardSpawner"].Spawn("Add_Ally", this.addList_Transform);
-        transform.localPosition = new Vector3(x_Position, y_Position, 0f);
-        transform.localScale = new Vector3(1f, 1f, 1f);
-        foreach (Transform transform2 in transform)
+        Transform row = PoolManager.Pools["CardSpawner"].Spawn("Add_Ally", this.addList_Transform);
+        row.localPosition = new Vector3(x_Position, y_Position, 0f);
+        row.localScale = new Vector3(1f, 1f, 1f);
+        foreach (Transform part in row)
         {
-            string name = transform2.name;
-            if (name != null)
+            string partName = part.name;
+            if (partName != null)
             {
-                if (!(name == "Backgrounds"))
+                if (!(partName == "Backgrounds"))
                 {
-                    if (!(name == "Invite"))
+                    if (!(partName == "Invite"))
                     {
-                        if (!(name == "Invited"))
+                        if (!(partName == "Invited"))
                         {
-                            if (name == "Profile")
+                            if (partName == "Profile")
                             {
-                                Utilities.ChangeAvatarFrame(transform2.GetComponent<SpriteRenderer>(), data.avatarFrame);
+                                Utilities.ChangeAvatarFrame(part.GetComponent<SpriteRenderer>(), data.avatarFrame);
                             }
                         }
                         else
                         {
-                            transform2.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Sent", GameVariables.Language);
+                            part.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Sent", GameVariables.Language);
                             // "Invited" starts hidden and "Invite" shown. OnInviteAlliance swaps
-                            // them on the row kept in Temp_Transform.
-                            transform2.gameObject.SetActive(false);
+                            // them on the row kept in InvitedRow_Transform.
+                            part.gameObject.SetActive(false);
                         }
                     }
                     else
                     {
-                        transform2.gameObject.SetActive(true);
-                        transform2.FindChild("uid").GetComponent<TextMesh>().text = data.uid;
+                        part.gameObject.SetActive(true);
+                        part.FindChild("uid").GetComponent<TextMesh>().text = data.uid;
                     }
                 }
                 else
                 {
-                    foreach (Transform transform3 in transform2)
+                    foreach (Transform backgroundChild in part)
                     {
-                        string name2 = transform3.name;
-                        if (name2 != null)
+                        string backgroundChildName = backgroundChild.name;
+                        if (backgroundChildName != null)
                         {
-                            if (!(name2 == "Background"))
+                            if (!(backgroundChildName == "Background"))
                             {
-                                if (!(name2 == "Name"))
+                                if (!(backgroundChildName == "Name"))
                                 {
-                                    if (name2 == "Level")
+                                    if (backgroundChildName == "Level")
                                     {
-                                        transform3.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Level", GameVariables.Language) + " " + data.totalLevel.ToString("N0");
+                                        backgroundChild.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Level", GameVariables.Language) + " " + data.totalLevel.ToString("N0");
                                     }
                                 }
                                 else
                                 {
-                                    Utilities.SetAndLimitName(transform3.FindChild("Text").GetComponent<TextMesh>(), data.name);
+                                    Utilities.SetAndLimitName(backgroundChild.FindChild("Text").GetComponent<TextMesh>(), data.name);
                                 }
                             }
                             else
                             {
-                                transform3.GetComponent<tk2dSlicedSprite>().SetSprite("BG_S2");
+                                backgroundChild.GetComponent<tk2dSlicedSprite>().SetSprite("BG_S2");
                             }
                         }
                     }
@@ -1462,26 +1462,26 @@ public class Alliance : MonoBehaviour
         }
         else
         {
-            // Temp_Transform is set only when a recommended card sent the invite. Invites typed in
-            // by ID skip the card update.
-            if (!(Alliance.Temp_Transform == null))
+            // InvitedRow_Transform is set only when a recommended card sent the invite. Invites typed
+            // in by ID skip the card update.
+            if (!(Alliance.InvitedRow_Transform == null))
             {
-                foreach (Transform transform in Alliance.Temp_Transform)
+                foreach (Transform child in Alliance.InvitedRow_Transform)
                 {
-                    string name = transform.name;
-                    if (name != null)
+                    string childName = child.name;
+                    if (childName != null)
                     {
-                        if (!(name == "Invite"))
+                        if (!(childName == "Invite"))
                         {
-                            if (name == "Invited")
+                            if (childName == "Invited")
                             {
-                                transform.gameObject.SetActive(true);
-                                transform.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Sent", GameVariables.Language);
+                                child.gameObject.SetActive(true);
+                                child.FindChild("Text").GetComponent<TextMesh>().text = Utilities.TextString("Alliance", "Sent", GameVariables.Language);
                             }
                         }
                         else
                         {
-                            transform.gameObject.SetActive(false);
+                            child.gameObject.SetActive(false);
                         }
                     }
                 }
@@ -1492,7 +1492,7 @@ public class Alliance : MonoBehaviour
         }
         // Cleared after every reply, so a later ID invite cannot update a card from an earlier
         // invite.
-        Alliance.Temp_Transform = null;
+        Alliance.InvitedRow_Transform = null;
     }
 
     private void OnRespondAlliance(bool isSuccess)
