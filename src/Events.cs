@@ -928,21 +928,21 @@ public class Events : MonoBehaviour
 
     #region Visual
     // Change text + material
-    void ChangeTextAndMat(Transform root, string text, Material mat_1, Material mat_2)
+    void ChangeTextAndMat(Transform root, string text, Material rootMaterial, Material childMaterial)
     {
         // Both shared materials take the texture of this text's current material, so the font
         // texture carries over after the materials are swapped. Since the materials are shared,
         // every text that uses them is affected.
-        mat_1.mainTexture = root.GetComponent<MeshRenderer>().material.mainTexture;
-        mat_2.mainTexture = root.GetComponent<MeshRenderer>().material.mainTexture;
+        rootMaterial.mainTexture = root.GetComponent<MeshRenderer>().material.mainTexture;
+        childMaterial.mainTexture = root.GetComponent<MeshRenderer>().material.mainTexture;
 
         text = text.Replace(@"\n", "\n");
         root.GetComponent<TextMesh>().text = text;
-        root.GetComponent<MeshRenderer>().sharedMaterial = mat_1;
+        root.GetComponent<MeshRenderer>().sharedMaterial = rootMaterial;
         foreach (Transform child in root)
         {
             child.GetComponent<TextMesh>().text = text;
-            child.GetComponent<MeshRenderer>().sharedMaterial = mat_2;
+            child.GetComponent<MeshRenderer>().sharedMaterial = childMaterial;
         }
     }
 

@@ -74,7 +74,7 @@ public class GameOverManager : MonoBehaviour
     public TextMesh cpu_2_NameText;
     public TextMesh cpu_3_NameText;
 
-    public TextMesh tempText;
+    public TextMesh ppcLabelText;
 
     public Animation gameOverEnd_Anim;
 
@@ -343,7 +343,7 @@ public class GameOverManager : MonoBehaviour
     /// <param name="text"></param>
     /// <param name="count"></param>
     /// <returns></returns>
-    string MultiplyString(string text, int count)
+    string AppendSpaces(string text, int count)
     {
         for (int i = 0; i < count; i++)
         {
@@ -395,9 +395,9 @@ public class GameOverManager : MonoBehaviour
                 {
                     tempCount += 10;
                 }
-                blankValue = MultiplyString(blankValue, tempCount);
+                blankValue = AppendSpaces(blankValue, tempCount);
                 // At 1000 and above, one extra space is appended beyond the computed width.
-                blankValue = MultiplyString(blankValue, 1);
+                blankValue = AppendSpaces(blankValue, 1);
             }
             else
             {
@@ -422,10 +422,10 @@ public class GameOverManager : MonoBehaviour
                 {
                     tempCount += 10;
                 }
-                blankValue = MultiplyString(blankValue, tempCount);
+                blankValue = AppendSpaces(blankValue, tempCount);
             }
-            tempText.text = Utilities.TextString("Others", "PPC", GameVariables.Language);
-            tempText.text = tempText.text.Replace("[ppc]", blankValue);
+            ppcLabelText.text = Utilities.TextString("Others", "PPC", GameVariables.Language);
+            ppcLabelText.text = ppcLabelText.text.Replace("[ppc]", blankValue);
         }
         else
         {
@@ -460,8 +460,8 @@ public class GameOverManager : MonoBehaviour
                 {
                     tempCount += 10;
                 }
-                blankValue = MultiplyString(blankValue, tempCount);
-                blankValue = MultiplyString(blankValue, 1);
+                blankValue = AppendSpaces(blankValue, tempCount);
+                blankValue = AppendSpaces(blankValue, 1);
             }
             else
             {
@@ -486,10 +486,10 @@ public class GameOverManager : MonoBehaviour
                 {
                     tempCount += 10;
                 }
-                blankValue = MultiplyString(blankValue, tempCount);
+                blankValue = AppendSpaces(blankValue, tempCount);
             }
-            tempText.text = Utilities.TextString("Others", "PPC", GameVariables.Language);
-            tempText.text = tempText.text.Replace("[ppc]", blankValue);
+            ppcLabelText.text = Utilities.TextString("Others", "PPC", GameVariables.Language);
+            ppcLabelText.text = ppcLabelText.text.Replace("[ppc]", blankValue);
 
             HasAddedBet = false;
         }

@@ -20,7 +20,7 @@ public static class GameVariables
     /// <summary>
     /// Set together with TextureType: 100 for UHD and 50 for HD.
     /// </summary>
-    public static int pixelToInt;
+    public static int pixelsPerUnit;
     /// <summary>
     /// Each theme holds two colours. The channels are written as 0 to 255 and divided by 255f to
     /// get Unity's 0 to 1 range.
@@ -331,12 +331,12 @@ public static class GameVariables
         if (height >= 1500)
         {
             TextureType = "UHD";
-            pixelToInt = 100;
+            pixelsPerUnit = 100;
         }
         else
         {
             TextureType = "HD";
-            pixelToInt = 50;
+            pixelsPerUnit = 50;
         }
 
         float aspectRatio = 0;

@@ -916,18 +916,18 @@ public class Leaderboard : MonoBehaviour {
 	 * Used to change the product name text and material
 	 */
 	
-	void ChangeTextAndMat (Transform root, string text, Material mat_1, Material mat_2)
+	void ChangeTextAndMat (Transform root, string text, Material rootMaterial, Material childMaterial)
 		
 	{
 		// Both materials take the font texture of this text mesh before being shared, so the
 		// outline children render with the same glyphs.
-		mat_1.mainTexture = root.GetComponent<MeshRenderer> ().material.mainTexture;
+		rootMaterial.mainTexture = root.GetComponent<MeshRenderer> ().material.mainTexture;
 		
-		mat_2.mainTexture = root.GetComponent<MeshRenderer> ().material.mainTexture;
+		childMaterial.mainTexture = root.GetComponent<MeshRenderer> ().material.mainTexture;
 		
 		if (level_Material.mainTexture == null) {
 			
-			level_Material.mainTexture = mat_1.mainTexture;
+			level_Material.mainTexture = rootMaterial.mainTexture;
 		}
 		
 		// Converts a literal backslash-n from the text data into a real line break.
@@ -935,15 +935,15 @@ public class Leaderboard : MonoBehaviour {
 		
 		root.GetComponent<TextMesh> ().text = text;
 		
-		// The root gets mat_1 and every child gets mat_2. The children act as an outline or shadow
-		// layer carrying the same text.
-		root.GetComponent<MeshRenderer> ().sharedMaterial = mat_1;
+		// The root gets rootMaterial and every child gets childMaterial. The children act as an outline
+		// or shadow layer carrying the same text.
+		root.GetComponent<MeshRenderer> ().sharedMaterial = rootMaterial;
 		
 		foreach (Transform child in root) {
 			
 			child.GetComponent<TextMesh> ().text = text;
 			
-			child.GetComponent<MeshRenderer> ().sharedMaterial = mat_2;
+			child.GetComponent<MeshRenderer> ().sharedMaterial = childMaterial;
 		}
 	}
 	

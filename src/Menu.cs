@@ -292,7 +292,7 @@ public class Menu : MonoBehaviour
 	private void LoadBackgroundSprite (string message)
 	{
 		JalreTo.DebugLog (message);
-		Utilities.LoadSprite (background_Sprite, "bg_Hall_", GameVariables.pixelToInt);
+		Utilities.LoadSprite (background_Sprite, "bg_Hall_", GameVariables.pixelsPerUnit);
 	}
 
 	/// <summary>
