@@ -1735,13 +1735,13 @@ public class Alliance : MonoBehaviour
         // changes the child list being enumerated.
         while (this.alliesList_Transform.childCount > 0)
         {
-            foreach (Transform transform in this.alliesList_Transform)
+            foreach (Transform row in this.alliesList_Transform)
             {
                 // The row is moved under the spawner before despawning, so it leaves the list and
                 // childCount drops.
-                transform.parent = this.spawner_Transform;
-                Transform profile = transform.FindChild("Profile");
-                PoolManager.Pools["CardSpawner"].Despawn(transform);
+                row.parent = this.spawner_Transform;
+                Transform profile = row.FindChild("Profile");
+                PoolManager.Pools["CardSpawner"].Despawn(row);
                 // Only textures created per avatar are destroyed. The shared default texture is
                 // kept because every default row uses it.
                 if (!(profile == null) && !(profile.GetComponent<SpriteRenderer>() == null) && !(profile.GetComponent<SpriteRenderer>().material.mainTexture == null) && !(profile.GetComponent<SpriteRenderer>().material.mainTexture == Manager.Original_Texture))
@@ -1757,11 +1757,11 @@ public class Alliance : MonoBehaviour
         }
         while (this.addList_Transform.childCount > 0)
         {
-            foreach (Transform transform3 in this.addList_Transform)
+            foreach (Transform row in this.addList_Transform)
             {
-                transform3.parent = this.spawner_Transform;
-                Transform profile = transform3.FindChild("Profile");
-                PoolManager.Pools["CardSpawner"].Despawn(transform3);
+                row.parent = this.spawner_Transform;
+                Transform profile = row.FindChild("Profile");
+                PoolManager.Pools["CardSpawner"].Despawn(row);
                 if (!(profile == null) && !(profile.GetComponent<SpriteRenderer>() == null) && !(profile.GetComponent<SpriteRenderer>().material.mainTexture == null) && !(profile.GetComponent<SpriteRenderer>().material.mainTexture == Manager.Original_Texture))
                 {
                     UnityEngine.Object.Destroy(profile.GetComponent<SpriteRenderer>().material.mainTexture);
